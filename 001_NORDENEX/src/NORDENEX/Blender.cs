@@ -1,0 +1,138 @@
+using System;
+
+namespace NORDENEX
+{
+	/// <summary>
+	/// Class used to create a lookup table to use when alpha blending.
+	/// </summary>
+	unsafe public abstract class Blender
+	{
+		private byte[] Premuls;
+		private byte[] Predivs;
+		private byte[] AlphaLookup;
+
+		/// <summary>
+		/// Create the lookup table
+		/// </summary>
+		public Blender()
+		{
+			AlphaLookup = new byte[256*256];
+			Premuls = new byte[256*256];
+			Predivs = new byte[256*256];
+			
+			if(AlphaLookup == null || Premuls == null || Predivs == null)
+			{
+				throw new OutOfMemoryException("Compositor lookup tables could not be allocated. An out of memory exception occured when trying to allocate 192 kB of memory.");
+			}
+
+			// Tables are indexed by i | (j << 8), with i in the low byte and j in the high byte,
+			// so every (i, j) pair has its own slot in 65536.
+			for(uint i = 0; i < 256; i++)
+			{
+				for(uint j = 0; j < 256; j++)
+				{
+					uint k = i | (j << 8);
+
+					// Scales i by j/255. For example, i = 200 and j = 128 give 100.
+					uint pre = (uint)(i * j / 255);
+					Premuls[k] = (byte)pre;
+
+					float la = (float)j/255.0f;
+					float border = (float)i/255.0f;
+					
+					// This is "over" alpha: j plus i times (1 - j). For example, i = j = 128 gives
+					// 191.
+					float f = la + border * (1.0f - la);
+
+					AlphaLookup[k] = (byte)(f * 255);
+
+					// j = 0 avoids dividing by zero. Fully transparent results map to 0.
+					if(j == 0)
+					{
+						Predivs[k] = 0;
+					}
+					else
+					{
+						Predivs[k] = (byte)(i * 255 / j);
+					}
+				}
+			}
+		}
+
+        /// <summary>
+        /// Blends fully, then ImageUtility.SelectionWeigh mixes the original pixel back in,
+        /// weighted by 255 - selection.
+        /// </summary>
+        public void Blend(uint src, uint* dest, byte selection)
+        {
+            uint oldData = *dest;
+            Blend(src, dest);
+            ImageUtility.SelectionWeigh(dest, oldData, (byte)(255 - selection));
+        }
+
+		/// <summary>
+		/// Blends one pixel.
+		/// </summary>
+		/// <param name="src">Pixel to compose, in original compositor format (ABGR).</param>
+		/// <param name="dest">Destination color, to be eveaded.</param>
+		public void Blend(uint src, uint* dest)
+		{
+			uint l_border_r = (src & 0xFF);
+			uint l_border_g = (src & 0xFF00) >> 8;
+			uint l_border_b = (src & 0xFF0000) >> 16;
+			uint l_border_a = (src & 0xFF000000) >> 24;
+			uint l_1_a = (0xFF - l_border_a) << 8;
+
+			uint l_la_r = (*dest & 0xFF);
+			uint l_la_g = (*dest & 0xFF00) >> 8;
+			uint l_la_b = (*dest & 0xFF0000) >> 16;
+			uint l_la_a = *dest >> 24;
+
+			uint la_a_shifted = l_la_a << 8;
+			uint border_a_shifted = l_border_a << 8;
+			
+			// Source alpha is the high byte and destination alpha the low byte, so this is src_a +
+			// dest_a * (1 - src_a).
+			uint final_a = AlphaLookup[border_a_shifted | l_la_a];
+
+			// Each channel is the premultiplied source plus the premultiplied destination scaled
+			// by (1 - src_a).
+			uint final_r = ((uint)(Premuls[border_a_shifted | l_border_r] + 
+							(uint)Premuls[(uint)Premuls[la_a_shifted | l_la_r] | (uint)l_1_a]));
+			uint final_g = ((uint)(Premuls[border_a_shifted | l_border_g] + 
+							(uint)Premuls[(uint)Premuls[la_a_shifted | l_la_g] | (uint)l_1_a]));
+			uint final_b = ((uint)(Premuls[border_a_shifted | l_border_b] + 
+							(uint)Premuls[(uint)Premuls[la_a_shifted | l_la_b] | (uint)l_1_a]));
+			
+			uint final_a_shifted = final_a << 8;
+
+			// Divides by the combined alpha to return from premultiplied form to straight colour.
+			final_r = (uint)(Predivs[(uint)final_r | final_a_shifted]);
+			final_g = (uint)(Predivs[(uint)final_g | final_a_shifted]);
+			final_b = (uint)(Predivs[(uint)final_b | final_a_shifted]);
+			
+			//resulting pixel
+			uint result = (uint)((final_r | (final_g << 8) | (final_b << 16) | (final_a << 24)));
+
+			//store it!
+			*dest = result;
+		}
+
+		/// <summary>
+		/// Blends a pixel array onto another, pixel by pixel.
+		/// </summary>
+		/// <param name="src">Pixel array to compose</param>
+		/// <param name="dest">Destination array, to be evaded</param>
+		/// <param name="count">Number of pixels to blend</param>
+		public void Blend(uint* src, uint* dest, int count)
+		{
+			// Both pointers must each cover count pixels. A count of zero or less does nothing.
+			for(int i = 0; i < count; i++)
+			{
+				this.Blend(*src, dest);
+				src++;
+				dest++;
+			}
+		}
+	}
+}
