@@ -19,7 +19,8 @@ namespace DorvoTor
         CannotLock,
         CannotGetSurface,
         InvalidObjectType,
-        NameConflict
+        NameConflict,
+        Ok = Success
     };
 
     /// <summary>

@@ -1248,10 +1248,6 @@ namespace NORDENEX
             return NORDENEXReturnCode.Success;
         }
 
-        /// <summary>
-        /// Smooth uses the quick resize and every other mode uses bilinear, the reverse of what the
-        /// names suggest.
-        /// </summary>
         public unsafe NORDENEXReturnCode Resize(int ImageIndex, int NewWidth, int NewHeight, ResizeMode mode)
         {
             if (ImageIndex < 0 || ImageIndex >= m_images.Count)
@@ -1278,7 +1274,7 @@ namespace NORDENEX
 
             uint* newData = (uint*)NORDENEXMemory.Alloc(NewWidth * NewHeight * 4);
 
-            if (mode == ResizeMode.Smooth)
+            if (mode == ResizeMode.NearestNeighbor)
             {
                 ImageUtility.ResizeQuick(oldData, oldWidth, oldHeight, newData, NewWidth, NewHeight);
             }

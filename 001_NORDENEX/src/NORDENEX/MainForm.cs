@@ -111,12 +111,12 @@ namespace NORDENEX {
             InitMPTag(tsmiCrop, new Crop());
             InitMPTag(tsmiEditClearAlpha, new ClearAlpha());
             InitMPTag(tsmiMakeOpaque, new OpaqueAlpha());
-            InitMPTag(tsmiCustomResize, new ResizeCustom());
+            InitMPTag(tsmiCustomResize, new NORDENEX.Modifiers.ResizeCustom());
 
             InitIPTag(tsmiCountWhiteRegions, new ContigWhiteCount());
             InitIPTag(tsmiIsGrayscale, new IsGrayscale());
 
-            InitMPTag(tsmiRenderTextFrame, new AddText());
+            InitMPTag(tsmiRenderTextFrame, new NORDENEX.Modifiers.AddText());
             // Both text items share one AddText instance, so its wiring is done once.
             InitMPTag(tsmiRenderTextToLayer, (Modifier)tsmiRenderTextFrame.Tag);
 
@@ -884,7 +884,7 @@ namespace NORDENEX {
 
             string CompileErrs;
             // The primary effect is required. A compile error closes the application.
-            if (EO.OK != renderingSystem.Device.CreateEffect("MainEffect", NORDENEX.Properties.Resources.HLSLMain, out CompileErrs)) {
+            if (ReturnCode.Success != renderingSystem.Device.CreateEffect("MainEffect", NORDENEX.Properties.Resources.HLSLMain, out CompileErrs)) {
                 MessageBox.Show(this, "Failed to create primary pixel shader effect collection.\nCompiler errors:\n\n" + CompileErrs, NORDENEXApplication.Name, MessageBoxButtons.OK, MessageBoxIcon.Error);
                 this.Close();
                 return;
@@ -1370,7 +1370,7 @@ namespace NORDENEX {
                     // The tool's globals and code are spliced into the shared shader template at
                     // its two placeholders before compiling.
                     FullCode = FullCode.Replace("%USERDECS%", HDT.HLSLGlobals).Replace("%PLUGINCODE%", HDT.HLSLCode);
-                    if (EO.OK != renderingSystem.Device.CreateEffect("ToolEffect", FullCode, out CompileErrs)) {
+                    if (ReturnCode.Success != renderingSystem.Device.CreateEffect("ToolEffect", FullCode, out CompileErrs)) {
                         MessageBox.Show(this, "Could not create drawing tool pixel shader.\nCompilation errors:\n\n" + CompileErrs, NORDENEXApplication.Name, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Error);
                         // On a compile failure the tool is neither activated nor shown in
                         // ToolToolStrip. The method returns before the strip visibility and layout
@@ -1388,7 +1388,7 @@ namespace NORDENEX {
 
                     string FullCode = Properties.Resources.ToolsShader;
                     FullCode = FullCode.Replace("%USERDECS%", HDT.HLSLGlobals).Replace("%PLUGINCODE%", HDT.HLSLCode);
-                    if (EO.OK != renderingSystem.Device.CreateEffect("ToolEffect", FullCode, out CompileErrs)) {
+                    if (ReturnCode.Success != renderingSystem.Device.CreateEffect("ToolEffect", FullCode, out CompileErrs)) {
                         MessageBox.Show(this, "Could not create drawing tool pixel shader.\nCompilation errors:\n\n" + CompileErrs, NORDENEXApplication.Name, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Error);
                         Btn.Checked = false;
                         return;
@@ -1768,7 +1768,7 @@ namespace NORDENEX {
                 UpdateSBar();
 
                 if (Doc.WorkingMode == Document.eWorkingMode.Layers) {
-                    if (EO.OK != renderingSystem.MakeBGImage(docs[m_docIndex]) || EO.OK != renderingSystem.MakeFGImage(docs[m_docIndex])) {
+                    if (NORDENEXReturnCode.Success != renderingSystem.MakeBGImage(docs[m_docIndex]) || NORDENEXReturnCode.Success != renderingSystem.MakeFGImage(docs[m_docIndex])) {
                         MessageBox.Show("Render Engine Error\n\nFailed to create image. This may occur because you are out of video memory or your working image is too large for the internal hardware texture constraints.", NORDENEXApplication.Name, System.Windows.Forms.MessageBoxButtons.OK, MessageBoxIcon.Error);
                     }
                 }

@@ -139,7 +139,7 @@ namespace NORDENEX
 			//and the selection isn't empty and not all layers have the same dimensions,
 			//we have to inform the user that they cannot use this type of modifier
 			//in indexed mode and with a selection.
-			if(doc.WorkingMode == Document.Mode.Indexed && !emptySel && !doc.AllSelectedSameDimensions) {
+			if(doc.WorkingMode == Document.eWorkingMode.Frames && !emptySel && !doc.AllSelectedSameDimensions) {
 				MessageBox.Show(appForm, Properties.Resources.SelectionConflictModifier,
 					NORDENEXApplication.Name, MessageBoxButtons.OK,
 					MessageBoxIcon.Asterisk);
@@ -172,7 +172,7 @@ namespace NORDENEX
 				.Replace("%PLUGINCODE%", plug.HLSLMainCodeSlice)
 				.Replace("%SELECTIONWEIGH%", weigh);
 
-			NORDENEXReturnCode r = rs.Device.CreateEffect(effectName, codeWithSelection, out compErr);
+			NORDENEXReturnCode r = (NORDENEXReturnCode)rs.Device.CreateEffect(effectName, codeWithSelection, out compErr);
 			if(r != NORDENEXReturnCode.Success) { //We had a compile error, probably with the plugin author's HLSL code!
 				MessageBox.Show(appForm, "Could not compile HLSL shader for modifier.\nCompilation errors:\n" + compErr,
 					 NORDENEXApplication.Name, MessageBoxButtons.OK,
@@ -297,7 +297,7 @@ namespace NORDENEX
 					false);
 				rs.Device.UpdateTextureData(RenderingSystem.PrimaryTextureName, mainBackup);
 
-				if(NORDENEXReturnCode.Success != rs.Device.CreateRenderTarget("MainImageRT", wi, he, false))
+				if(DorvoTor.ReturnCode.Success != rs.Device.CreateRenderTarget("MainImageRT", wi, he, false))
 					throw new Exception("Could not create render target!");
 
 				rs.Device.UpdateTextureData("MainImageRT", mainBackup);

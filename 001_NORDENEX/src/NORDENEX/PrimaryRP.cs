@@ -195,7 +195,7 @@ namespace NORDENEX
 
                 List<Rectangle> dirtyRegions = new List<Rectangle>();
                 // A null mask means the tool paints without selection clipping.
-                dt.MouseDown(e, clr, pData, imgx, imgy, w, h, _selEmptyOnMDown ? (byte[])null : doc.Selection.Bytes, dirtyRegions);
+                dt.MouseDown(e, clr, pData, imgx, imgy, w, h, _selEmptyOnMDown ? (byte*)null : doc.Selection.Bytes, dirtyRegions);
                 _rs.AddDirtyRegions(dirtyRegions);
             }
 
@@ -361,7 +361,7 @@ namespace NORDENEX
             {
                 DrawingTool t = (DrawingTool)_tool;
                 List<Rectangle> dirtyRegions = new List<Rectangle>();
-                t.MouseMove(e, clr, pData, imgx, imgy, w, h, _selEmptyOnMDown ? (byte[])null : doc.Selection.Bytes, dirtyRegions);
+                t.MouseMove(e, clr, pData, imgx, imgy, w, h, _selEmptyOnMDown ? (byte*)null : doc.Selection.Bytes, dirtyRegions);
                 _rs.AddDirtyRegions(dirtyRegions);
             }
             else if (_tool is SelectionTool)
@@ -451,7 +451,7 @@ namespace NORDENEX
 
                 Rectangle undoableRect = new Rectangle();
                 Rectangle dirtyRect = new Rectangle();
-                dt.MouseUp(e, clr, pData, imgx, imgy, w, h, _selEmptyOnMDown ? (byte[])null : doc.Selection.Bytes, ref dirtyRect, ref undoableRect);
+                dt.MouseUp(e, clr, pData, imgx, imgy, w, h, _selEmptyOnMDown ? (byte*)null : doc.Selection.Bytes, ref dirtyRect, ref undoableRect);
 
                 // A stroke that began with no selection may have left a temporary selection
                 // behind, so it is cleared here.

@@ -2,7 +2,6 @@ using System.Windows.Forms;
 
 using NORDENEX;
 using NORDENEX.Base;
-using NORDENEX.Misc;
 using NORDENEX.Forms;
 
 namespace NORDENEX

@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
 using NORDENEX.Base;
-using NORDENEX.Data;
 using System.Drawing;
 using System.Windows.Forms;
-using TELSABEX=ExpertObjC;
 
 
 namespace NORDENEX
@@ -121,7 +119,7 @@ namespace NORDENEX
             
             // Marks pixels already tested, so each is evaluated once and the loop ends after at
             // most w*h evaluations.
-            TELSABEX.BooleanBitArray check = new ExpertObjC.BooleanBitArray(w*h);
+            EOBooleanBitArray check = new EOBooleanBitArray(w*h);
             
             bool clearFirst = ActiveDocument.Selection.IsEmpty;
             

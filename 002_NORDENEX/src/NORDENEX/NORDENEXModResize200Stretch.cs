@@ -5,7 +5,7 @@ namespace NORDENEX
     class NORDENEXModResize200Stretch : NORDENEX.Base.CPUModifier
     {
         unsafe public override NORDENEXReturnCode Execute(UInt32 *imgData, int imgWidth, int imgHeight, byte * sel, Document doc,
-            int imageIndex, Modifier.ExecuteFlags flags)
+            int imageIndex, NORDENEX.Base.Modifier.ExecuteFlags flags)
         {
             // Both sides are doubled with no overflow check, so very large images can wrap the int
             // sizes.

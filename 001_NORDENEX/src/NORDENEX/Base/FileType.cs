@@ -15,7 +15,8 @@ namespace NORDENEX.Base
         [Flags()]
         public enum LoadSaveFlags {
             None = 0,
-            NoPrompt = 0x01
+            NoPrompt = 0x01,
+            SilentMode = NoPrompt
         }
 
         /// <summary>

@@ -11,7 +11,7 @@ namespace NORDENEX.Modifiers
     {
         public SelectionFromChannel() { }
 
-        public override NORDENEXReturnCode Execute(Document doc, ExecuteFlags Flags)
+        public override unsafe NORDENEXReturnCode Execute(Document doc, ExecuteFlags Flags)
         {
             // if image doesn't exist exit
             if (doc.Images.Count == 0)

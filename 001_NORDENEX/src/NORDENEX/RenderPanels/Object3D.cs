@@ -17,7 +17,7 @@ namespace NORDENEX.RenderPanels
             Model.Group sphere = new Model.Group("RPSphere");
             ModelPrimitives.CreateSphere(sphere, 15.0f, 20, 20, ModelPrimitives.TextureMode.Once, new Vector3D(), (uint)0xFFFFFFFF);
 
-            if (device.Device3D.CreateObject("RPSphere", sphere) != DorvoTor.ErrorCode.Success)
+            if (device.Device3D.CreateObject("RPSphere", sphere) != DorvoTor.ReturnCode.Success)
             {
                 throw new Exception("Could not create sphere geometry in render engine");
             }
@@ -25,7 +25,7 @@ namespace NORDENEX.RenderPanels
             Model.Group box = new Model.Group("RPBox");
             ModelPrimitives.CreateCube(box, 20, 20, 20, new Vector3D(), ModelPrimitives.Facing.Outward, (uint)0xFFFFFFFF);
 
-            if (device.Device3D.CreateObject("RPBox", box) != DorvoTor.ErrorCode.Success)
+            if (device.Device3D.CreateObject("RPBox", box) != DorvoTor.ReturnCode.Success)
             {
                 throw new Exception("Could not create box geometry in render engine");
             }
@@ -35,7 +35,7 @@ namespace NORDENEX.RenderPanels
             // (lowest face at y = -10).
             ModelPrimitives.CreateRectangle(plane, 50, 50, ModelPrimitives.Plane.XZ, new Vector3D(0, -20, 0), (uint)0xFFFFFFFF);
 
-            if (device.Device3D.CreateObject("Plane", plane) != DorvoTor.ErrorCode.Success)
+            if (device.Device3D.CreateObject("Plane", plane) != DorvoTor.ReturnCode.Success)
             {
                 throw new Exception("Could not create plane geometry in render engine");
             }

@@ -84,7 +84,7 @@ namespace NORDENEX.Undos
         /// Executes this undo step.
         /// </summary>
         /// <param name="doc">Current document.</param>
-        public override void Execute(Base.Document doc)
+        public override void Execute(Document doc)
         {
             // UpdateRectangle receives Right and Bottom, which are exclusive edges, rather than a
             // width and height.

@@ -18,7 +18,7 @@ namespace System.Drawing {
 			return new Point( r.Left + r.Width / 2, r.Top + r.Height / 2 );
 		}
 
-		public static PointF GetCenterPoint( RectangleF r ) {
+		public static PointF GetCenterPoint( this RectangleF r ) {
 			return new PointF( r.Left + r.Width / 2, r.Top + r.Height / 2 );
 		}
 

@@ -20,7 +20,7 @@ namespace NORDENEX.Modifiers
             m_update = null;
         }
 
-        public override NORDENEXReturnCode Execute(NORDENEX.Data.Document doc, int imageIndex, NORDENEX.Base.Modifier.ExecuteFlags flags, NORDENEX.Delegates.Basic updateFunc)
+        public override NORDENEXReturnCode Execute(NORDENEX.Document doc, int imageIndex, NORDENEX.Base.Modifier.ExecuteFlags flags, NORDENEX.Delegates.Basic updateFunc)
         {
             // Pushes the stored values first, so the initial preview and batch runs use them.
             EffectController.SetBoolean("g_absolute", m_absolute);

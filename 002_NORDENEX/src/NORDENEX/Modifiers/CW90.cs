@@ -5,7 +5,7 @@ namespace NORDENEX.Modifiers
     class CW90 : NORDENEX.Base.CPUModifier
     {
         unsafe public override NORDENEXReturnCode Execute(UInt32 *imgData, int imgWidth, int imgHeight, byte * sel, Document doc,
-            int imageIndex, Modifier.ExecuteFlags flags)
+            int imageIndex, NORDENEX.Base.Modifier.ExecuteFlags flags)
         {
             // Only the image index is passed; the document rotates the image itself, and the pixel
             // arguments are not used.

@@ -31,7 +31,7 @@ namespace NORDENEX.Modifiers
         /// The shader values are set and the preview is refreshed before any dialog opens, so a
         /// repeated run without a dialog uses the last values.
         /// </summary>
-        public override NORDENEXReturnCode Execute(Document doc, int imageIndex, Modifier.ExecuteFlags flags, Basic updateFunc)
+        public override NORDENEXReturnCode Execute(Document doc, int imageIndex, NORDENEX.Base.Modifier.ExecuteFlags flags, Basic updateFunc)
         {
             EffectController.SetFloat("g_H", m_h);
             EffectController.SetFloat("g_l", m_l);

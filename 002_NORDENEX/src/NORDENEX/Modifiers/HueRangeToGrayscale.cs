@@ -83,7 +83,7 @@ namespace NORDENEX.Modifiers
         {
             get
             {
-                return Properties.Resources.wheel16;
+                return global::MainPlugin.Properties.Resources.wheel16;
             }
         }
         

@@ -4,7 +4,7 @@ namespace NORDENEX.Modifiers
 {
     class MirrorXRight : NORDENEX.Base.HLSLModifier1
     {
-        public override NORDENEXReturnCode Execute(NORDENEX.Data.Document doc, int imageIndex, NORDENEX.Base.Modifier.ExecuteFlags flags,
+        public override NORDENEXReturnCode Execute(NORDENEX.Document doc, int imageIndex, NORDENEX.Base.Modifier.ExecuteFlags flags,
             NORDENEX.Delegates.Basic updateFunc)
         { 
             return NORDENEXReturnCode.Success;
