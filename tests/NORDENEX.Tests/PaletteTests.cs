@@ -1,0 +1,32 @@
+using System;
+using System.Linq;
+using Xunit;
+
+namespace NORDENEX.Tests
+{
+	public class PaletteTests
+	{
+		static unsafe uint[] Palette(uint maxColors, uint[] pixels)
+		{
+			fixed (uint* p = pixels)
+				return new WelroVia(maxColors).GeneratePalette(p, pixels.Length);
+		}
+
+		[Fact]
+		public void PaletteHoldsTheImageColours()
+		{
+			uint[] pixels = { 0xFFFF0000, 0xFF00FF00, 0xFF0000FF, 0xFFFF0000, 0xFF00FF00 };
+			uint[] pal = Palette(256, pixels);
+			Assert.Equal(pixels.Distinct().OrderBy(c => c), pal.OrderBy(c => c));
+		}
+
+		[Fact]
+		public void ManyColoursAreMergedDownToTheLimit()
+		{
+			uint[] pixels = Enumerable.Range(0, 256).Select(i => 0xFF000000u | (uint)(i * 0x010101)).ToArray();
+			uint[] pal = Palette(4, pixels);
+			Assert.InRange(pal.Length, 2, 4);
+			Assert.Throws<ArgumentException>(() => new WelroVia(1));
+		}
+	}
+}
