@@ -133,7 +133,7 @@ namespace NORDENEX.Forms
             // rbVertical
             //
             this.rbVertical.AutoSize = true;
-            this.rbVertical.Location = new Point(100, 72);
+            this.rbVertical.Location = new Point(115, 72);
             this.rbVertical.Name = "rbVertical";
             this.rbVertical.TabIndex = 3;
             this.rbVertical.Text = "Vertical";
