@@ -6,8 +6,10 @@ namespace NORDENEX.Forms
     /// <summary>
     /// Tool window listing the usage hints of the active tool.
     /// </summary>
-    internal partial class HintsForm : Form
+    internal class HintsForm : Form
     {
+        private System.Windows.Forms.ListBox lbHints;
+
         Dictionary<string, string[]> m_hints = new Dictionary<string, string[]>();
 
         public HintsForm()
@@ -46,6 +48,33 @@ namespace NORDENEX.Forms
                 e.Cancel = true;
                 Hide();
             }
+        }
+
+        private void InitializeComponent()
+        {
+            this.lbHints = new System.Windows.Forms.ListBox();
+            this.SuspendLayout();
+            // 
+            // lbHints
+            // 
+            this.lbHints.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.lbHints.IntegralHeight = false;
+            this.lbHints.Name = "lbHints";
+            this.lbHints.TabIndex = 0;
+            // 
+            // HintsForm
+            // 
+            this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
+            this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
+            this.ClientSize = new System.Drawing.Size(254, 120);
+            this.Controls.Add(this.lbHints);
+            this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.SizableToolWindow;
+            this.Name = "HintsForm";
+            this.ShowInTaskbar = false;
+            this.StartPosition = System.Windows.Forms.FormStartPosition.Manual;
+            this.Text = "Hints";
+            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.HintsForm_FormClosing);
+            this.ResumeLayout(false);
         }
     }
 }
