@@ -26,9 +26,10 @@ namespace NORDENEX.Tests
 		public void RectanglesAndQuadsTurnAboutTheirCenter()
 		{
 			Rectangle2D r = new Rectangle2D(new Vector2D(5, 5), new Vector2D(2, 0), new Vector2D(0, 1));
+			// Rotate turns against GetCCWAngle's direction (FreeTransform passes old minus new angle).
 			r.Rotate(Math.PI / 2);
 			Assert.Equal(0f, r.U.X, 4);
-			Assert.Equal(2f, r.U.Y, 4);
+			Assert.Equal(-2f, r.U.Y, 4);
 			r.Expand(1);
 			Assert.Equal(6f, r.Width, 4);
 			Assert.Equal(4f, r.Height, 4);

@@ -35,12 +35,14 @@ namespace TELSABEX
 		}
 
 		/// <summary>
-		/// Rotates this vector counter-clockwise by angle radians in place and returns the result.
+		/// Rotates this vector in place by angle radians and returns the result. The turn is the
+		/// opposite way to GetCCWAngle, e.g. (1, 0) by π/2 gives (0, -1): FreeTransform rotates by
+		/// the previous minus the current mouse angle, so the quad follows the mouse.
 		/// </summary>
 		public Vector2D Rotate(double angle)
 		{
 			double c = Math.Cos(angle), s = Math.Sin(angle);
-			Set((float)(X * c - Y * s), (float)(X * s + Y * c));
+			Set((float)(X * c + Y * s), (float)(Y * c - X * s));
 			return this;
 		}
 
