@@ -98,7 +98,10 @@ namespace DorvoTor
             return WriteTexture(tex, new Rectangle(0, 0, width, height), (byte*)imgData, width * BytesPerPixel(format));
         }
 
-        public override ReturnCode CreateTexture(string texName, string fileName)
+        /// <summary>
+        /// Any image file that System.Drawing reads; the pixels are converted to 32-bit BGRA.
+        /// </summary>
+        public override unsafe ReturnCode CreateTexture(string texName, string fileName)
         {
             Bitmap file;
             try
@@ -110,11 +113,12 @@ namespace DorvoTor
                 return ReturnCode.InvalidData;
             }
             using (file)
-            using (Bitmap bmp = new Bitmap(file.Width, file.Height, PixelFormat.Format32bppArgb))
             {
-                using (Graphics g = Graphics.FromImage(bmp))
-                    g.DrawImage(file, new Rectangle(0, 0, file.Width, file.Height));
-                return CreateTexture(texName, bmp);
+                BitmapData data = file.LockBits(new Rectangle(0, 0, file.Width, file.Height),
+                    ImageLockMode.ReadOnly, PixelFormat.Format32bppArgb);
+                ReturnCode r = CreateTexture(texName, file.Width, file.Height, TextureType.Color, data.Scan0.ToPointer());
+                file.UnlockBits(data);
+                return r;
             }
         }
 
