@@ -133,10 +133,13 @@ namespace DorvoTor
             m_textures[texName] = tex;
             if (clear)
             {
-                Surface current = m_device.GetRenderTarget(0);
-                m_device.SetRenderTarget(0, tex.GetSurfaceLevel(0));
-                m_device.Clear(ClearFlags.Target, 0, 1.0f, 0);
-                m_device.SetRenderTarget(0, current);
+                using (Surface current = m_device.GetRenderTarget(0))
+                using (Surface target = tex.GetSurfaceLevel(0))
+                {
+                    m_device.SetRenderTarget(0, target);
+                    m_device.Clear(ClearFlags.Target, 0, 1.0f, 0);
+                    m_device.SetRenderTarget(0, current);
+                }
             }
             return ReturnCode.Success;
         }
