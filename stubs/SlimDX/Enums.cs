@@ -3,19 +3,19 @@ using System;
 
 namespace SlimDX.Direct3D9
 {
-    public enum DeviceType { Hardware = 1, Reference = 2 }
+    public enum DeviceType { Hardware = 1 }
 
     [Flags]
-    public enum CreateFlags { SoftwareVertexProcessing = 0x20, HardwareVertexProcessing = 0x40 }
+    public enum CreateFlags { HardwareVertexProcessing = 0x40 }
 
-    public enum SwapEffect { Discard = 1, Flip = 2, Copy = 3 }
+    public enum SwapEffect { Discard = 1 }
 
-    public enum Format { Unknown = 0, A8R8G8B8 = 21, X8R8G8B8 = 22, A8 = 28, D24S8 = 75 }
+    public enum Format { A8R8G8B8 = 21, X8R8G8B8 = 22, A8 = 28, D24S8 = 75 }
 
-    public enum ResourceType { Surface = 1, Texture = 3 }
+    public enum ResourceType { Texture = 3 }
 
     [Flags]
-    public enum Usage { None = 0, RenderTarget = 1, DepthStencil = 2, WriteOnly = 8 }
+    public enum Usage { None = 0, RenderTarget = 1, WriteOnly = 8 }
 
     public enum Pool { Default = 0, Managed = 1, SystemMemory = 2 }
 
@@ -29,13 +29,13 @@ namespace SlimDX.Direct3D9
     public enum ClearFlags { None = 0, Target = 1, ZBuffer = 2, Stencil = 4 }
 
     [Flags]
-    public enum VertexFormat { None = 0, Position = 0x2, Normal = 0x10, Diffuse = 0x40, Texture1 = 0x100, Texture2 = 0x200, Texture4 = 0x400 }
+    public enum VertexFormat { Position = 0x2, Normal = 0x10, Diffuse = 0x40, Texture1 = 0x100, Texture2 = 0x200, Texture4 = 0x400 }
 
     [Flags]
     public enum ShaderFlags { None = 0 }
 
     [Flags]
-    public enum FX { None = 0, DoNotSaveState = 1 }
+    public enum FX { DoNotSaveState = 1 }
 
     public enum PrimitiveType { PointList = 1, LineList = 2, TriangleList = 4, TriangleStrip = 5 }
 
@@ -49,7 +49,7 @@ namespace SlimDX.Direct3D9
 
     public enum Cull { None = 1, Clockwise = 2, Counterclockwise = 3 }
 
-    public enum FillMode { Point = 1, Wireframe = 2, Solid = 3 }
+    public enum FillMode { Wireframe = 2, Solid = 3 }
 
     public enum Blend { Zero = 1, One = 2, SourceAlpha = 5, InverseSourceAlpha = 6 }
 
