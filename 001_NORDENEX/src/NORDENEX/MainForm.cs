@@ -912,7 +912,8 @@ namespace NORDENEX {
                     string FilenameListSuffix = Plugins[i].TypeItems[j].OpenFilter;
                     // Only the pattern part after the last '|' of each plugin filter is added,
                     // e.g. "Example|*.abc" adds ";*.abc" to the combined entry.
-                    FilenameListStart = FilenameListStart + ";" + FilenameListSuffix.Substring(FilenameListSuffix.LastIndexOf('|') + 1);
+                    if (FilenameListSuffix != null)
+                        FilenameListStart = FilenameListStart + ";" + FilenameListSuffix.Substring(FilenameListSuffix.LastIndexOf('|') + 1);
                 }
             }
 
