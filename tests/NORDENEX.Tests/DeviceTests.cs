@@ -57,17 +57,17 @@ namespace NORDENEX.Tests
 		public unsafe void UpdateTextureRectangleChangesOnlyItsClippedRectangle()
 		{
 			uint[] image = Enumerable.Range(1, 12).Select(i => (uint)i).ToArray();
-			uint[] zeros = new uint[12];
-			fixed (uint* img = image, z = zeros)
+			uint[] back = Enumerable.Repeat(100u, 12).ToArray();
+			fixed (uint* img = image, b = back)
 			{
-				m_dev.CreateTexture("tex", 4, 3, TextureType.Color, z);
+				m_dev.CreateTexture("tex", 4, 3, TextureType.Color, b);
 				m_dev.CreateRenderTarget("rt", 4, 3, false);
+				m_dev.UpdateTextureData("rt", b);
 				foreach (string name in new[] { "tex", "rt" })
 				{
-					m_dev.UpdateTextureData(name, z);
 					m_dev.UpdateTextureRectangle(name, new Rectangle(1, 0, 2, 2), img);
 					m_dev.UpdateTextureRectangle(name, new Rectangle(3, 2, 5, 5), img);
-					Assert.Equal(new uint[] { 0, 2, 3, 0, 0, 6, 7, 0, 0, 0, 0, 12 }, Read(name, 12));
+					Assert.Equal(new uint[] { 100, 2, 3, 100, 100, 6, 7, 100, 100, 100, 100, 12 }, Read(name, 12));
 				}
 			}
 		}
