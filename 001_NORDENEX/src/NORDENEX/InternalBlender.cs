@@ -1,0 +1,9 @@
+namespace NORDENEX
+{
+	/// <summary>
+	/// The program's own compositor: the lookup-table blender as Blender builds it.
+	/// </summary>
+	internal class InternalBlender : Blender
+	{
+	}
+}
