@@ -205,7 +205,7 @@ internal class EOGIFLoader
 			int x = f.Left + i % f.Width;
 			int y = f.Top + (rows != null ? rows[row] : row);
 			int index = indices[i];
-			if (index != transparent && index < f.Palette.Length && x < m_width && y < m_height)
+			if (index != transparent && index < f.Palette.Length)
 				screen[y * m_width + x] = f.Palette[index];
 		}
 
@@ -220,13 +220,8 @@ internal class EOGIFLoader
 	{
 		if (f.Disposal == 2)
 		{
-			int right = Math.Min(f.Left + f.Width, m_width);
-			int bottom = Math.Min(f.Top + f.Height, m_height);
-			for (int y = f.Top; y < bottom; y++)
-			{
-				for (int x = f.Left; x < right; x++)
-					screen[y * m_width + x] = 0;
-			}
+			for (int y = f.Top; y < f.Top + f.Height; y++)
+				Array.Clear(screen, y * m_width + f.Left, f.Width);
 		}
 		else if (previous != null)
 		{
