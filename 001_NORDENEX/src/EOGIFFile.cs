@@ -34,8 +34,8 @@ internal class EOGIFFile
 	/// <summary>
 	/// Creates the file and writes the header. globalPalette may be null when every frame has its
 	/// own palette; sortedPalette only sets the header flag saying it is sorted by importance. An
-	/// animated file gets the NETSCAPE2.0 extension, which repeats forever when loopForever is set
-	/// and plays once otherwise.
+	/// animated file gets the NETSCAPE2.0 extension, with a loop count of 0 (repeat forever) when
+	/// loopForever is set, else 1.
 	/// </summary>
 	public void OpenForWriting(string fileName, int width, int height, uint[] globalPalette, bool sortedPalette, bool animated, bool loopForever)
 	{
