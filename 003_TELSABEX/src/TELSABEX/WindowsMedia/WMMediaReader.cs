@@ -111,6 +111,82 @@ namespace TELSABEX.WindowsMedia
         
         #region Multimedia Functions
         
+        /// <summary>
+        /// Opens a media file and sets its first video output to deliver RGB32 frames
+        /// </summary>
+        /// <param name="fileName">Path of the media file</param>
+        /// <returns>True if the file was opened and has a video stream, false otherwise</returns>
+        public unsafe bool Open(string fileName)
+        {
+            IWMOutputMediaProps pProps = null;
+            IntPtr pType = IntPtr.Zero;
+            try
+            {
+                m_pReader = Functions.CreateSyncReader();
+                if (m_pReader == null)
+                {
+                    InfoMsg = "Failed to create the sync reader";
+                    return false;
+                }
+                Marshal.ThrowExceptionForHR(m_pReader.Open(fileName));
+
+                uint outputCount;
+                Marshal.ThrowExceptionForHR(m_pReader.GetOutputCount(out outputCount));
+                for (uint i = 0; i < outputCount; ++i)
+                {
+                    Marshal.ThrowExceptionForHR(m_pReader.GetOutputProps(i, out pProps));
+                    // The first call only reports the size of the media type plus its format block.
+                    uint size = 0;
+                    Marshal.ThrowExceptionForHR(pProps.GetMediaType(IntPtr.Zero, ref size));
+                    pType = Marshal.AllocHGlobal((int)size);
+                    Marshal.ThrowExceptionForHR(pProps.GetMediaType(pType, ref size));
+
+                    WM_MEDIA_TYPE* mt = (WM_MEDIA_TYPE*)pType;
+                    if (mt->majortype == Functions.WMMEDIATYPE_Video)
+                    {
+                        WMVIDEOINFOHEADER* vih = (WMVIDEOINFOHEADER*)mt->pbFormat;
+                        m_width = vih->bmiHeader.biWidth;
+                        m_height = Math.Abs(vih->bmiHeader.biHeight);
+
+                        // GetFrame copies 4 bytes per pixel, so ask for 32-bit RGB frames.
+                        mt->subtype = Functions.WMMEDIASUBTYPE_RGB32;
+                        vih->bmiHeader.biBitCount = 32;
+                        vih->bmiHeader.biSizeImage = mt->lSampleSize = (uint)(m_width * m_height * 4);
+                        Marshal.ThrowExceptionForHR(pProps.SetMediaType(pType));
+                        Marshal.ThrowExceptionForHR(m_pReader.SetOutputProps(i, pProps));
+
+                        m_vidStream = (UInt16)m_pReader.GetStreamNumberForOutput((int)i);
+                        return true;
+                    }
+                    Marshal.FreeHGlobal(pType);
+                    pType = IntPtr.Zero;
+                    System.Runtime.InteropServices.Marshal.ReleaseComObject(pProps);
+                    pProps = null;
+                }
+                InfoMsg = "The media file has no video stream";
+            }
+            catch (Exception e)
+            {
+                // A failing HRESULT arrives as the exception interop maps it to, not always a COMException.
+                InfoMsg = String.Format("Error in opening media file, hr=0x{0:X}", e.HResult);
+            }
+            finally
+            {
+                if (pType != IntPtr.Zero) Marshal.FreeHGlobal(pType);
+                if (pProps != null) System.Runtime.InteropServices.Marshal.ReleaseComObject(pProps);
+            }
+
+            // Nothing may use a reader that failed to open.
+            if (m_pReader != null)
+            {
+                System.Runtime.InteropServices.Marshal.ReleaseComObject(m_pReader);
+                m_pReader = null;
+            }
+            m_width = 0;
+            m_height = 0;
+            return false;
+        }
+
 
       /// <summary>
       ///  Determines duration of video file in milliseconds
