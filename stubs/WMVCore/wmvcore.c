@@ -4,6 +4,7 @@
  * work; the rest of each vtable returns E_NOTIMPL. Calls follow Mono's COM interop: a method
  * without [PreserveSig] returning a value gets a trailing out pointer for it, and
  * WMCreateSyncReader returns the interface itself (Mono ignores PreserveSig=false on DllImport). */
+#include <iconv.h>
 #include <spawn.h>
 #include <stddef.h>
 #include <stdint.h>
@@ -18,6 +19,7 @@ typedef int32_t HRESULT;
 #define E_NOTIMPL ((HRESULT)0x80004001)
 #define E_NOINTERFACE ((HRESULT)0x80004002)
 #define E_FAIL ((HRESULT)0x80004005)
+#define E_OUTOFMEMORY ((HRESULT)0x8007000E)
 #define E_INVALIDARG ((HRESULT)0x80070057)
 #define NS_E_NO_MORE_SAMPLES ((HRESULT)0xC00D0BCF)
 
@@ -174,21 +176,17 @@ static uint32_t ReaderRelease(Reader *r)
 /* IWMSyncReader */
 static HRESULT Open(Reader *r, const uint16_t *name, int32_t *ret)
 {
-	size_t n = 0, len;
+	size_t n = 0, len, left;
 	uint8_t *text;
+	char *in = (char *)name, *path, *line;
 	ASK(name && !r->path);
 	while (name[n]) n++;
-	char *path = r->path = malloc(n * 3 + 1), *line;
-	for (size_t i = 0; i < n; i++) { /* UTF-16 to UTF-8 */
-		uint32_t c = name[i];
-		if (c >= 0xD800 && c < 0xDC00 && name[i + 1] >= 0xDC00 && name[i + 1] < 0xE000)
-			c = 0x10000 + ((c - 0xD800) << 10) + (name[++i] - 0xDC00);
-		if (c < 0x80) *path++ = (char)c;
-		else if (c < 0x800) { *path++ = (char)(0xC0 | c >> 6); *path++ = (char)(0x80 | (c & 63)); }
-		else if (c < 0x10000) { *path++ = (char)(0xE0 | c >> 12); *path++ = (char)(0x80 | (c >> 6 & 63)); *path++ = (char)(0x80 | (c & 63)); }
-		else { *path++ = (char)(0xF0 | c >> 18); *path++ = (char)(0x80 | (c >> 12 & 63)); *path++ = (char)(0x80 | (c >> 6 & 63)); *path++ = (char)(0x80 | (c & 63)); }
-	}
-	*path = 0;
+	n *= 2; /* UTF-16 bytes; the UTF-8 name takes at most 3 bytes per 2 */
+	path = r->path = calloc(n * 3 / 2 + 1, 1);
+	iconv_t cd = iconv_open("UTF-8", "UTF-16LE");
+	left = n * 3 / 2;
+	iconv(cd, &in, &n, &path, &left);
+	iconv_close(cd);
 	char *argv[] = {"ffprobe", "-v", "error", "-select_streams", "v", "-show_entries",
 		"stream=width,height,avg_frame_rate:format=duration", "-of", "default=nw=1", r->path, NULL};
 	if (Run(argv, &text, &len) != 0) {
@@ -235,8 +233,9 @@ static HRESULT GetNextSample(Reader *r, uint16_t stream, Buffer **sample, int64_
 		"-f", "rawvideo", "-pix_fmt", o->bits == 32 ? "bgra" : "bgr24", "-", NULL};
 	int status = Run(argv, &pixels, &len);
 	size_t size = (size_t)o->width * o->height * o->bits / 8;
-	HRESULT hr = status == 0 && len == 0 ? NS_E_NO_MORE_SAMPLES : status != 0 || len != size ? E_FAIL : S_OK;
-	Buffer *b = hr == S_OK ? malloc(sizeof(Buffer) + size) : NULL;
+	HRESULT hr = status != 0 ? E_FAIL : len == 0 ? NS_E_NO_MORE_SAMPLES : len != size ? E_FAIL : S_OK;
+	Buffer *b = NULL;
+	if (hr == S_OK && !(b = malloc(sizeof(Buffer) + size))) hr = E_OUTOFMEMORY;
 	if (b) {
 		*b = (Buffer){BufferVt, 1, (uint32_t)size};
 		memcpy(b->data, pixels, size);
@@ -249,7 +248,7 @@ static HRESULT GetNextSample(Reader *r, uint16_t stream, Buffer **sample, int64_
 	}
 	free(pixels);
 	*sample = b;
-	return b || hr != S_OK ? hr : E_FAIL;
+	return hr;
 }
 static HRESULT GetOutputCount(Reader *r, uint32_t *count, int32_t *ret)
 {
