@@ -160,7 +160,7 @@ namespace TELSABEX.WindowsMedia
                     }
                     Marshal.FreeHGlobal(pType);
                     pType = IntPtr.Zero;
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(pProps);
+                    Marshal.ReleaseComObject(pProps);
                     pProps = null;
                 }
                 InfoMsg = "The media file has no video stream";
@@ -173,13 +173,13 @@ namespace TELSABEX.WindowsMedia
             finally
             {
                 if (pType != IntPtr.Zero) Marshal.FreeHGlobal(pType);
-                if (pProps != null) System.Runtime.InteropServices.Marshal.ReleaseComObject(pProps);
+                if (pProps != null) Marshal.ReleaseComObject(pProps);
             }
 
             // Nothing may use a reader that failed to open.
             if (m_pReader != null)
             {
-                System.Runtime.InteropServices.Marshal.ReleaseComObject(m_pReader);
+                Marshal.ReleaseComObject(m_pReader);
                 m_pReader = null;
             }
             m_width = 0;
