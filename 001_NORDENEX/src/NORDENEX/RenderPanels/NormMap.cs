@@ -43,8 +43,6 @@ technique Default { pass P0 { VertexShader = compile vs_2_0 VS(); PixelShader = 
 		public NormMap(BaseDevice device)
 		{
 			string errors;
-			// Every layout switch builds a new panel, so an effect left by an earlier one is dropped.
-			device.FreeEffect(EffectName);
 			if (device.CreateEffect(EffectName, EffectCode, out errors) != ReturnCode.Success)
 			{
 				throw new Exception("Could not create normal map effect: " + errors);
