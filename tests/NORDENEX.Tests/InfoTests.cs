@@ -10,7 +10,7 @@ namespace NORDENEX.Tests
 		[Theory]
 		[InlineData(0xFF808080, 1, "The entire image is grayscale.")]
 		[InlineData(0xFF818080, 0, "The entire image is NOT grayscale, but all pixels that are partially or fully selected are grayscale.")]
-		[InlineData(0xFF808180, 1, "The entire image is NOT grayscale, nor are selected pixels.\n1 out of the 2 pixels are not grayscale.")]
+		[InlineData(0xFF808081, 1, "The entire image is NOT grayscale, nor are selected pixels.\n1 out of the 2 pixels are not grayscale.")]
 		public void IsGrayscaleLooksAtImageAndSelection(uint second, byte selected, string message)
 		{
 			Document doc = NewDoc(2, 1);
@@ -23,17 +23,17 @@ namespace NORDENEX.Tests
 		[Fact]
 		public void WhiteRegionsAreCountedFourConnected()
 		{
-			const uint O = 0xFFFFFFFF, X = 0xFF000000;
-			Document doc = NewDoc(4, 3);
-			// Four regions: diagonal neighbours do not join, and alpha is ignored.
-			Add(doc, 4, 3,
-				O, O, X, 0x00FFFFFF,
-				X, X, O, X,
-				O, X, X, X);
+			const uint O = 0xFFFFFFFF, X = 0xFF000000, A = 0x00FFFFFF;
+			Document doc = NewDoc(5, 3);
+			// Two regions: diagonal neighbours do not join, and alpha is ignored.
+			Add(doc, 5, 3,
+				O, X, O, X, X,
+				O, O, O, X, A,
+				X, X, X, A, A);
 
 			ContigWhiteCount info = new ContigWhiteCount();
 			info.OnProgress = p => { };
-			Assert.Equal(new[] { "Contiguous Region Count\r\n\r\nThere are 4 contiguous regions of color RGB(255, 255, 255)." },
+			Assert.Equal(new[] { "Contiguous Region Count\r\n\r\nThere are 2 contiguous regions of color RGB(255, 255, 255)." },
 				MessagesOf(() => info.Execute(doc, null)));
 		}
 	}

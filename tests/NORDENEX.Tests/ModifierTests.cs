@@ -185,13 +185,13 @@ namespace NORDENEX.Tests
 		}
 
 		[Theory]
-		[InlineData(0, 2, 2, new uint[] { R, G, R, G })]
-		[InlineData(1, 3, 2, new uint[] { R, G, 0, 0, 0, 0 })]
-		[InlineData(2, 5, 1, new uint[] { R, G, R, G, R })]
+		[InlineData(0, 2, 1, new uint[] { 0xFF800080, 0xFF80FF80 })]
+		[InlineData(1, 3, 1, new uint[] { R, G, 0 })]
+		[InlineData(2, 3, 3, new uint[] { R, G, R, B, W, B, R, G, R })]
 		public void CustomResizeUsesTheDialogSizeAndMode(int mode, int w, int h, uint[] expected)
 		{
-			Document doc = NewDoc(2, 1);
-			Add(doc, 2, 1, R, G);
+			Document doc = NewDoc(2, 2);
+			Add(doc, 2, 2, R, G, B, W);
 			string[] modes = { "rbStretch", "rbCropPad", "rbTile" };
 
 			WithDialog<Forms.ResizeCustom>(Press("btnOK", "nudWidth", w, "nudHeight", h, modes[mode], true),
@@ -200,7 +200,7 @@ namespace NORDENEX.Tests
 			Assert.Equal(expected, Pixels(doc, 0));
 
 			doc.Undos.Execute(doc);
-			Assert.Equal(new uint[] { R, G }, Pixels(doc, 0));
+			Assert.Equal(new uint[] { R, G, B, W }, Pixels(doc, 0));
 		}
 
 		[Fact]

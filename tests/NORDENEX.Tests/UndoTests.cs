@@ -29,11 +29,11 @@ namespace NORDENEX.Tests
 		{
 			Document doc = NewDoc(3, 2);
 			Add(doc, 3, 2, R, G, B, B, G, R);
-			Step(doc, new ReplaceRectangle("Undo", 0, doc.Images.GetDataPointer(0), 3, 2, new Rectangle(1, 1, 5, 5)));
+			Step(doc, new ReplaceRectangle("Undo", 0, doc.Images.GetDataPointer(0), 3, 2, new Rectangle(1, 0, 5, 5)));
 			Fill(doc, 0, W);
 
 			doc.Undos.Execute(doc);
-			Assert.Equal(new[] { W, W, W, W, G, R }, Pixels(doc, 0));
+			Assert.Equal(new[] { W, G, B, W, G, R }, Pixels(doc, 0));
 		}
 
 		[Fact]
@@ -71,7 +71,8 @@ namespace NORDENEX.Tests
 			if (mask != null)
 				SetMask(doc, mask);
 			Step(doc, new RestoreSelection("Undo", doc));
-			SetMask(doc, 1, 1, 1, 1);
+			doc.Selection = new NORDENEXSelection(1, 1);
+			SetMask(doc, 1);
 
 			doc.Undos.Execute(doc);
 			Assert.Equal(mask == null, doc.Selection.IsEmpty);
