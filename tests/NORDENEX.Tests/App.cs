@@ -62,7 +62,7 @@ namespace NORDENEX.Tests
 					var output = p.StandardOutput.ReadToEndAsync();
 					if (!p.WaitForExit(60000)) {
 						p.Kill();
-						Assert.Fail("timed out");
+						Assert.Fail("timed out\n" + output.Result);
 					}
 					Assert.True(p.ExitCode == 0, output.Result);
 				}

@@ -1,4 +1,3 @@
-using System;
 using System.Drawing;
 using System.IO;
 using System.Linq;
@@ -26,6 +25,14 @@ namespace NORDENEX.Tests
 		static uint[] Fill(int count, uint color)
 		{
 			return Enumerable.Repeat(color, count).ToArray();
+		}
+
+		static unsafe byte[] Mask(Document doc)
+		{
+			byte[] a = new byte[doc.Selection.CanvasWidth * doc.Selection.CanvasHeight];
+			for (int i = 0; i < a.Length; i++)
+				a[i] = doc.Selection.Bytes[i];
+			return a;
 		}
 
 		[Fact]
@@ -103,14 +110,6 @@ namespace NORDENEX.Tests
 				Assert.Equal(Fill(12, Red), App.Pixels(back, 0));
 				Assert.Equal(Fill(12, Blue), App.Pixels(back, 1));
 			}, Image(4, 3, Color.Red), Image(4, 3, Color.Blue));
-		}
-
-		static unsafe byte[] Mask(Document doc)
-		{
-			byte[] a = new byte[doc.Selection.CanvasWidth * doc.Selection.CanvasHeight];
-			for (int i = 0; i < a.Length; i++)
-				a[i] = doc.Selection.Bytes[i];
-			return a;
 		}
 
 		[Fact]
