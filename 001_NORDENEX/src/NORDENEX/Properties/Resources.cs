@@ -4,7 +4,7 @@ using System.IO;
 namespace NORDENEX.Properties
 {
     /// <summary>
-    /// The program's strings, effect sources and images. The images are blank placeholders of
+    /// The program's strings, effect sources and images. The images are blank white placeholders of
     /// the size their name or use gives; each read returns a new copy.
     /// </summary>
     internal static class Resources
@@ -28,17 +28,17 @@ namespace NORDENEX.Properties
         internal static string HLSLMods { get { return ReadText("HLSLMods.fx"); } }
         internal static string ToolsShader { get { return ReadText("ToolsShader.fx"); } }
 
-        internal static Bitmap DefaultBackground { get { return new Bitmap(32, 32); } }
-        internal static Bitmap heart32 { get { return new Bitmap(32, 32); } }
-        internal static Bitmap pumpkin32 { get { return new Bitmap(32, 32); } }
-        internal static Bitmap xmasHat32 { get { return new Bitmap(32, 32); } }
-        internal static Bitmap cursor24 { get { return new Bitmap(24, 24); } }
-        internal static Bitmap none24 { get { return new Bitmap(24, 24); } }
-        internal static Bitmap star24_2 { get { return new Bitmap(24, 24); } }
-        internal static Bitmap plus { get { return new Bitmap(16, 16); } }
-        internal static Bitmap save16 { get { return new Bitmap(16, 16); } }
-        internal static Bitmap selectionObj16 { get { return new Bitmap(16, 16); } }
-        internal static Bitmap wheel { get { return new Bitmap(200, 200); } }
+        internal static Bitmap DefaultBackground { get { return Blank(32, 32); } }
+        internal static Bitmap heart32 { get { return Blank(32, 32); } }
+        internal static Bitmap pumpkin32 { get { return Blank(32, 32); } }
+        internal static Bitmap xmasHat32 { get { return Blank(32, 32); } }
+        internal static Bitmap cursor24 { get { return Blank(24, 24); } }
+        internal static Bitmap none24 { get { return Blank(24, 24); } }
+        internal static Bitmap star24_2 { get { return Blank(24, 24); } }
+        internal static Bitmap plus { get { return Blank(16, 16); } }
+        internal static Bitmap save16 { get { return Blank(16, 16); } }
+        internal static Bitmap selectionObj16 { get { return Blank(16, 16); } }
+        internal static Bitmap wheel { get { return Blank(200, 200); } }
 
         /// <summary>
         /// Reads an effect source embedded under its file name (see NORDENEX.csproj).
@@ -49,6 +49,19 @@ namespace NORDENEX.Properties
             {
                 return reader.ReadToEnd();
             }
+        }
+
+        /// <summary>
+        /// A plain white image, so that a tool button showing it can still be seen.
+        /// </summary>
+        static Bitmap Blank(int width, int height)
+        {
+            Bitmap bm = new Bitmap(width, height);
+            using (Graphics g = Graphics.FromImage(bm))
+            {
+                g.Clear(Color.White);
+            }
+            return bm;
         }
     }
 }
