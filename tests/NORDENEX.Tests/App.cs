@@ -87,6 +87,8 @@ namespace NORDENEX.Tests
 						App app = new App(form);
 						app.Wait();
 						scenario.Invoke(scenario.IsStatic ? null : Activator.CreateInstance(scenario.DeclaringType, true), new object[] { app });
+						// Controls left undisposed are finalized at exit, where Mono's combo boxes can crash.
+						form.Dispose();
 						Exit(null);
 					} catch (TargetInvocationException e) {
 						Exit(e.InnerException);

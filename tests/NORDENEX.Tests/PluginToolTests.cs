@@ -58,6 +58,11 @@ namespace NORDENEX.Tests
 			return rects.SelectMany(r => Enumerable.Range(r.Y, r.Height).SelectMany(y => Enumerable.Range(y * w + r.X, r.Width))).OrderBy(i => i).ToArray();
 		}
 
+		static int[] Indices(uint[] pixels, uint color)
+		{
+			return Enumerable.Range(0, pixels.Length).Where(i => pixels[i] == color).ToArray();
+		}
+
 		static unsafe int[] Selected(Document doc)
 		{
 			List<int> a = new List<int>();
@@ -138,6 +143,159 @@ namespace NORDENEX.Tests
 				Undo(app);
 				Assert.Equal(197, Count(app, White));
 				Assert.Equal(40 * 30 - 305, Count(app, Gray));
+			}, Image(40, 30, (x, y) => Gray));
+		}
+		[Fact]
+		public void EraserClearsADiscAndFadesItsRim()
+		{
+			App.Run(app => {
+				Pick(app, "Eraser");
+				Stroke(app, MouseButtons.Left, new Point(20, 15));
+				uint[] px = Pixels(app);
+				Assert.Equal(197, px.Count(p => p == 0));
+				// One pixel into the 2 pixel rim keeps half the alpha.
+				Assert.Equal(Gray & 0x7FFFFFFF, px[15 * 40 + 29]);
+				Assert.Equal(40 * 30 - 305, px.Count(p => p == Gray));
+
+				Undo(app);
+				Assert.Equal(40 * 30, Count(app, Gray));
+			}, Image(40, 30, (x, y) => Gray));
+		}
+
+		[Fact]
+		public void SquareBrushBlendsEachPixelOnceAStrokeAndSetsInSetMode()
+		{
+			App.Run(app => {
+				ToolStrip options = Pick(app, "SquareBrush");
+				// Size 20, opaque, blending: the square from (10,5) to (30,25).
+				Stroke(app, MouseButtons.Left, new Point(20, 15));
+				Assert.Equal(Indices(40, new Rectangle(10, 5, 20, 20)), Indices(Pixels(app), White));
+				Undo(app);
+				Assert.Equal(40 * 30, Count(app, Gray));
+
+				Option<ToolStripComboBox>(options, 0).SelectedIndex = 3;
+				Option<ToolStripComboBox>(options, 1).SelectedIndex = 128;
+				Stroke(app, MouseButtons.Left, new Point(10, 10), new Point(11, 10), new Point(12, 10));
+				uint[] px = Pixels(app);
+				int[] painted = Indices(40, new Rectangle(8, 8, 6, 4));
+				Assert.Equal(painted, Enumerable.Range(0, px.Length).Where(i => px[i] != Gray));
+				Assert.Single(painted.Select(i => px[i]).Distinct());
+				Assert.NotEqual(White, px[painted[0]]);
+
+				Option<ToolStripComboBox>(options, 2).SelectedIndex = 1;
+				Stroke(app, MouseButtons.Left, new Point(30, 20));
+				Assert.Equal(Indices(40, new Rectangle(28, 18, 4, 4)), Indices(Pixels(app), White & 0x80FFFFFF));
+			}, Image(40, 30, (x, y) => Gray));
+		}
+
+		[Fact]
+		public void HueBrushDesaturatesWithGrayAndTakesTheHueOfAColourInItsRadius()
+		{
+			App.Run(app => {
+				uint blue = Argb(255, 40, 80, 200);
+				Option<ToolStripComboBox>(Pick(app, "HueBrush")).Text = "5";
+				Stroke(app, MouseButtons.Left, new Point(10, 10));
+				Stroke(app, MouseButtons.XButton1, new Point(30, 20));
+				Assert.Equal(69, Count(app, Argb(255, 106, 106, 106)));
+				Assert.Equal(69, Count(app, Argb(255, 200, 39, 39)));
+				Assert.Equal(40 * 30 - 138, Count(app, blue));
+
+				Undo(app);
+				Assert.Equal(69, Count(app, Argb(255, 106, 106, 106)));
+				Assert.Equal(40 * 30 - 69, Count(app, blue));
+			}, Image(40, 30, (x, y) => Argb(255, 40, 80, 200)));
+		}
+
+		[Fact]
+		public void PaintBucketFillsTheConnectedRegionOrEveryMatchingPixel()
+		{
+			App.Run(app => {
+				uint[] before = Pixels(app);
+				ToolStrip options = Pick(app, "PaintBucket");
+				// 10% tolerance: the pixel 30 away joins the fill, the far one does not.
+				Stroke(app, MouseButtons.Left, new Point(5, 5));
+				int[] left = Indices(30, new Rectangle(0, 0, 10, 10)).Where(i => i != 93).ToArray();
+				Assert.Equal(left, Indices(Pixels(app), White));
+				Undo(app);
+				Assert.Equal(before, Pixels(app));
+
+				options.Items.OfType<ToolStripButton>().First(b => b.Text == "Continuous").PerformClick();
+				Stroke(app, MouseButtons.Right, new Point(25, 5));
+				Assert.Equal(Indices(30, new Rectangle(0, 0, 10, 10), new Rectangle(20, 0, 10, 10)).Where(i => i != 93), Indices(Pixels(app), Black));
+			}, Stripes());
+		}
+
+		[Fact]
+		public void RectSelectSelectsTheDraggedRectangleOrSquareAndUndoRestoresTheSelection()
+		{
+			App.Run(app => {
+				Pick(app, "RectSelect");
+				Stroke(app, MouseButtons.Left, new Point(5, 4), new Point(15, 10));
+				int[] rect = Indices(40, new Rectangle(5, 4, 10, 6));
+				Assert.Equal(rect, Selected(app.Doc));
+
+				// The right button drags a square anchored at the press point.
+				Stroke(app, MouseButtons.Right, new Point(30, 20), new Point(24, 18));
+				Assert.Equal(Indices(40, new Rectangle(24, 14, 6, 6)), Selected(app.Doc));
+
+				Undo(app);
+				Assert.Equal(rect, Selected(app.Doc));
+			}, Image(40, 30, (x, y) => Gray));
+		}
+
+		[Fact]
+		public void FloodSelectSelectsTheConnectedSimilarPixels()
+		{
+			App.Run(app => {
+				ToolStrip options = Pick(app, "FloodSelect");
+				// 20% of the RGB difference takes the near pixel and leaves the far one.
+				Stroke(app, MouseButtons.Left, new Point(5, 5));
+				int[] left = Indices(30, new Rectangle(0, 0, 10, 10)).Where(i => i != 93).ToArray();
+				Assert.Equal(left, Selected(app.Doc));
+
+				// Comparing alpha only, every pixel matches.
+				Option<ToolStripComboBox>(options, 1).SelectedIndex = 2;
+				Stroke(app, MouseButtons.Left, new Point(5, 5));
+				Assert.Equal(300, Selected(app.Doc).Length);
+
+				Undo(app);
+				Assert.Equal(left, Selected(app.Doc));
+			}, Stripes());
+		}
+
+		[Fact]
+		public void RectangleToolDrawsTheLastDraggedRectangleFilledAndFramed()
+		{
+			App.Run(app => {
+				ToolStrip options = Pick(app, "RectangleTool");
+				// The fill takes colour 0 and the frame colour 1; moving back shrinks the rectangle.
+				Stroke(app, MouseButtons.Left, new Point(5, 5), new Point(20, 20), new Point(15, 12));
+				Assert.Equal(Indices(40, new Rectangle(6, 6, 8, 5)), Indices(Pixels(app), White));
+				int[] frame = Indices(40, new Rectangle(5, 5, 10, 1), new Rectangle(5, 11, 10, 1), new Rectangle(5, 6, 1, 5), new Rectangle(14, 6, 1, 5));
+				Assert.Equal(frame, Indices(Pixels(app), Black));
+				Assert.Equal(40 * 30 - 70, Count(app, Gray));
+				Undo(app);
+				Assert.Equal(40 * 30, Count(app, Gray));
+
+				Option<ToolStripComboBox>(options).SelectedIndex = 0;
+				Stroke(app, MouseButtons.Left, new Point(5, 5), new Point(15, 12));
+				Assert.Equal(frame, Indices(Pixels(app), White));
+				Assert.Equal(40 * 30 - 30, Count(app, Gray));
+			}, Image(40, 30, (x, y) => Gray));
+		}
+
+		[Fact]
+		public void EllipseToolRunsOnTheRendererAndLeavesOneUndoStep()
+		{
+			App.Run(app => {
+				uint[] before = Pixels(app);
+				string opening = app.Doc.Undos.GetUndoText();
+				Pick(app, "EllipseTool");
+				Stroke(app, MouseButtons.Left, new Point(5, 5), new Point(15, 12));
+				Assert.Equal("Undo Ellipse Tool (BETA)", app.Doc.Undos.GetUndoText());
+				Undo(app);
+				Assert.Equal(opening, app.Doc.Undos.GetUndoText());
+				Assert.Equal(before, Pixels(app));
 			}, Image(40, 30, (x, y) => Gray));
 		}
 	}
