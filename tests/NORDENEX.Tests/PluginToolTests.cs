@@ -298,5 +298,82 @@ namespace NORDENEX.Tests
 				Assert.Equal(before, Pixels(app));
 			}, Image(40, 30, (x, y) => Gray));
 		}
+
+		/// <summary>
+		/// The text of a message box (Mono's MessageBoxForm draws it itself).
+		/// </summary>
+		static string Said(Form box)
+		{
+			return (string)box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(box);
+		}
+
+		[Fact]
+		public void AlphaCountReportsTheUniqueAlphaValues()
+		{
+			App.Run(app => {
+				string said = null;
+				App.Answer(box => {
+					said = Said(box);
+					box.Close();
+				});
+				Run(app, "miInformation", "AlphaCount");
+				Assert.Equal("Alpha Count\n\nThere are 4 unique alpha values in this image.", said);
+			}, Image(4, 3, (x, y) => Argb(new[] { 255, 200, 100, 0 }[x], 10, 20, 30)));
+		}
+
+		[Fact]
+		public void CountAColorCountsTheToolColourAndRecountsForTheChosenAlpha()
+		{
+			App.Run(app => {
+				string[] counts = new string[2];
+				App.Answer(dlg => {
+					Label count = App.Find<Label>(dlg, l => l.Name == "lblCount");
+					counts[0] = count.Text;
+					App.Find<NumericUpDown>(dlg, n => true).Value = 128;
+					counts[1] = count.Text;
+					App.Find<Button>(dlg, b => b.Text == "Close").PerformClick();
+				});
+				Run(app, "miInformation", "CountAColor");
+				Assert.Equal(new[] { "Pixels of this color in the image: 6", "Pixels of this color in the image: 3" }, counts);
+			}, Image(4, 3, (x, y) => x < 2 ? White : x == 2 ? White & 0x80FFFFFF : Gray));
+		}
+
+		[Fact]
+		public void ShaderModifiersEachRunOnTheRendererAndLeaveOneUndoStep()
+		{
+			App.Run(app => {
+				uint[] before = Pixels(app);
+				string opening = app.Doc.Undos.GetUndoText();
+				List<string> boxes = new List<string>();
+				// Takes the defaults of every options dialog; a message box means a failure.
+				Timer answer = new Timer();
+				answer.Interval = 50;
+				answer.Tick += delegate {
+					foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToArray()) {
+						if (f.GetType().Name == "MessageBoxForm") {
+							boxes.Add(Said(f));
+							f.Close();
+						} else {
+							f.AcceptButton.PerformClick();
+						}
+					}
+				};
+				answer.Start();
+
+				ToolStripMenuItem[] mods = Items(app.Get<ToolStripMenuItem>("tsmiModifiers"))
+					.Where(i => i.Tag is Base.HLSLModifier && i.Tag.GetType().Assembly.GetName().Name == "MainPlugin").ToArray();
+				Assert.Equal(36, mods.Length);
+				foreach (ToolStripMenuItem mod in mods) {
+					mod.PerformClick();
+					app.Wait();
+					Assert.Empty(boxes);
+					Assert.Equal("Undo \"" + ((Base.Modifier)mod.Tag).Title + "\"", app.Doc.Undos.GetUndoText());
+					Undo(app);
+					Assert.Equal(opening, app.Doc.Undos.GetUndoText());
+					Assert.Equal(before, Pixels(app));
+				}
+				answer.Dispose();
+			}, Image(8, 6, (x, y) => Argb(255, 30 * x, 40 * y, 200)));
+		}
 	}
 }
