@@ -86,9 +86,9 @@ namespace NORDENEX.Tests
 			return app.Get<ToolStrip>("ToolToolStrip");
 		}
 
-		static T Option<T>(ToolStrip options, int n = 0) where T : ToolStripItem
+		static ToolStripComboBox Combo(ToolStrip options, int n = 0)
 		{
-			return options.Items.OfType<T>().ElementAt(n);
+			return options.Items.OfType<ToolStripComboBox>().ElementAt(n);
 		}
 
 		/// <summary>
@@ -121,12 +121,21 @@ namespace NORDENEX.Tests
 			app.Wait();
 		}
 
+		/// <summary>
+		/// The text of a message box (Mono's MessageBoxForm draws it itself).
+		/// </summary>
+		static string Said(Form box)
+		{
+			return (string)box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(box);
+		}
+
 		[Fact]
 		public void BrushPaintsASoftEdgedDiscAndItsOptionsSetRadiusAndSoftening()
 		{
 			App.Run(app => {
 				ToolStrip options = Pick(app, "Brush");
-				// Radius 10 with a 2 pixel soft rim: solid up to 8 from the centre, then blended.
+				// Radius 10 with a 2 pixel soft rim: the 197 pixels up to 8 from the centre are set,
+				// the rest of the 305 pixels closer than 10 blended.
 				Stroke(app, MouseButtons.Left, new Point(20, 15));
 				uint[] px = Pixels(app);
 				Assert.Equal(197, px.Count(p => p == White));
@@ -134,8 +143,9 @@ namespace NORDENEX.Tests
 				uint rim = px[15 * 40 + 29];
 				Assert.True((rim & 0xFF) > 128 && (rim & 0xFF) < 255 && rim >> 24 == 255, rim.ToString("X8"));
 
-				Option<ToolStripComboBox>(options, 0).Text = "4";
-				Option<ToolStripComboBox>(options, 1).Text = "0";
+				// Radius 4 without softening: the 45 pixels closer than 4 are set.
+				Combo(options, 0).Text = "4";
+				Combo(options, 1).Text = "0";
 				Stroke(app, MouseButtons.Left, new Point(5, 5));
 				Assert.Equal(197 + 45, Count(app, White));
 				Assert.Equal(40 * 30 - 305 - 45, Count(app, Gray));
@@ -145,6 +155,7 @@ namespace NORDENEX.Tests
 				Assert.Equal(40 * 30 - 305, Count(app, Gray));
 			}, Image(40, 30, (x, y) => Gray));
 		}
+
 		[Fact]
 		public void EraserClearsADiscAndFadesItsRim()
 		{
@@ -153,7 +164,7 @@ namespace NORDENEX.Tests
 				Stroke(app, MouseButtons.Left, new Point(20, 15));
 				uint[] px = Pixels(app);
 				Assert.Equal(197, px.Count(p => p == 0));
-				// One pixel into the 2 pixel rim keeps half the alpha.
+				// As the brush: 197 pixels cleared, and one pixel into the 2 pixel rim keeps half the alpha.
 				Assert.Equal(Gray & 0x7FFFFFFF, px[15 * 40 + 29]);
 				Assert.Equal(40 * 30 - 305, px.Count(p => p == Gray));
 
@@ -173,8 +184,9 @@ namespace NORDENEX.Tests
 				Undo(app);
 				Assert.Equal(40 * 30, Count(app, Gray));
 
-				Option<ToolStripComboBox>(options, 0).SelectedIndex = 3;
-				Option<ToolStripComboBox>(options, 1).SelectedIndex = 128;
+				// Size 4, alpha 128: overlapping dabs of one stroke blend a pixel only once.
+				Combo(options, 0).SelectedIndex = 3;
+				Combo(options, 1).SelectedIndex = 128;
 				Stroke(app, MouseButtons.Left, new Point(10, 10), new Point(11, 10), new Point(12, 10));
 				uint[] px = Pixels(app);
 				int[] painted = Indices(40, new Rectangle(8, 8, 6, 4));
@@ -182,7 +194,8 @@ namespace NORDENEX.Tests
 				Assert.Single(painted.Select(i => px[i]).Distinct());
 				Assert.NotEqual(White, px[painted[0]]);
 
-				Option<ToolStripComboBox>(options, 2).SelectedIndex = 1;
+				// "Set" mode writes the colour with the brush's alpha.
+				Combo(options, 2).SelectedIndex = 1;
 				Stroke(app, MouseButtons.Left, new Point(30, 20));
 				Assert.Equal(Indices(40, new Rectangle(28, 18, 4, 4)), Indices(Pixels(app), White & 0x80FFFFFF));
 			}, Image(40, 30, (x, y) => Gray));
@@ -193,7 +206,9 @@ namespace NORDENEX.Tests
 		{
 			App.Run(app => {
 				uint blue = Argb(255, 40, 80, 200);
-				Option<ToolStripComboBox>(Pick(app, "HueBrush")).Text = "5";
+				// Radius 5 (69 pixels). White keeps the mean; red keeps saturation and value, whose
+				// product truncates to 39.
+				Combo(Pick(app, "HueBrush")).Text = "5";
 				Stroke(app, MouseButtons.Left, new Point(10, 10));
 				Stroke(app, MouseButtons.XButton1, new Point(30, 20));
 				Assert.Equal(69, Count(app, Argb(255, 106, 106, 106)));
@@ -219,6 +234,7 @@ namespace NORDENEX.Tests
 				Undo(app);
 				Assert.Equal(before, Pixels(app));
 
+				// Not continuous: every pixel near the clicked colour, connected or not.
 				options.Items.OfType<ToolStripButton>().First(b => b.Text == "Continuous").PerformClick();
 				Stroke(app, MouseButtons.Right, new Point(25, 5));
 				Assert.Equal(Indices(30, new Rectangle(0, 0, 10, 10), new Rectangle(20, 0, 10, 10)).Where(i => i != 93), Indices(Pixels(app), Black));
@@ -254,7 +270,7 @@ namespace NORDENEX.Tests
 				Assert.Equal(left, Selected(app.Doc));
 
 				// Comparing alpha only, every pixel matches.
-				Option<ToolStripComboBox>(options, 1).SelectedIndex = 2;
+				Combo(options, 1).SelectedIndex = 2;
 				Stroke(app, MouseButtons.Left, new Point(5, 5));
 				Assert.Equal(300, Selected(app.Doc).Length);
 
@@ -277,7 +293,8 @@ namespace NORDENEX.Tests
 				Undo(app);
 				Assert.Equal(40 * 30, Count(app, Gray));
 
-				Option<ToolStripComboBox>(options).SelectedIndex = 0;
+				// "Frame only" frames in the colour of the button.
+				Combo(options).SelectedIndex = 0;
 				Stroke(app, MouseButtons.Left, new Point(5, 5), new Point(15, 12));
 				Assert.Equal(frame, Indices(Pixels(app), White));
 				Assert.Equal(40 * 30 - 30, Count(app, Gray));
@@ -297,14 +314,6 @@ namespace NORDENEX.Tests
 				Assert.Equal(opening, app.Doc.Undos.GetUndoText());
 				Assert.Equal(before, Pixels(app));
 			}, Image(40, 30, (x, y) => Gray));
-		}
-
-		/// <summary>
-		/// The text of a message box (Mono's MessageBoxForm draws it itself).
-		/// </summary>
-		static string Said(Form box)
-		{
-			return (string)box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(box);
 		}
 
 		[Fact]
