@@ -112,20 +112,16 @@ namespace NORDENEX.Tests
 
 		static void Answer(Func<Form, bool> match, Action<Form> answer, Action action)
 		{
-			EventHandler idle = (s, e) =>
+			using (Timer timer = new Timer { Interval = 20 })
 			{
-				Form f = Application.OpenForms.Cast<Form>().FirstOrDefault(x => match(x) && x.Visible && x.DialogResult == DialogResult.None);
-				if (f != null)
-					answer(f);
-			};
-			Application.Idle += idle;
-			try
-			{
+				timer.Tick += (s, e) =>
+				{
+					Form f = Application.OpenForms.Cast<Form>().FirstOrDefault(x => match(x) && x.Visible && x.DialogResult == DialogResult.None);
+					if (f != null)
+						answer(f);
+				};
+				timer.Start();
 				action();
-			}
-			finally
-			{
-				Application.Idle -= idle;
 			}
 		}
 
