@@ -9,9 +9,9 @@ using Xunit;
 namespace NORDENEX.Tests
 {
 	/// <summary>
-	/// Tests that open modal dialogs share one collection, so no two run at once.
+	/// Tests that open modal dialogs share one collection, run apart from every other test.
 	/// </summary>
-	[CollectionDefinition("Dialogs")]
+	[CollectionDefinition("Dialogs", DisableParallelization = true)]
 	public class DialogsCollection { }
 
 	/// <summary>
@@ -112,12 +112,13 @@ namespace NORDENEX.Tests
 
 		static void Answer(Func<Form, bool> match, Action<Form> answer, Action action)
 		{
+			var answered = new System.Collections.Generic.HashSet<Form>();
 			using (Timer timer = new Timer { Interval = 20 })
 			{
 				timer.Tick += (s, e) =>
 				{
-					Form f = Application.OpenForms.Cast<Form>().FirstOrDefault(x => match(x) && x.Visible && x.DialogResult == DialogResult.None);
-					if (f != null)
+					Form f = Application.OpenForms.Cast<Form>().FirstOrDefault(x => x.Modal && match(x) && !answered.Contains(x));
+					if (f != null && answered.Add(f))
 						answer(f);
 				};
 				timer.Start();
