@@ -57,6 +57,7 @@ namespace NORDENEX.Tests
 				psi.RedirectStandardOutput = true;
 				psi.EnvironmentVariables["MONO_PATH"] = outDir;
 				psi.EnvironmentVariables["XDG_DATA_HOME"] = dir; // where the preferences file goes
+				psi.EnvironmentVariables["HOME"] = dir; // Mono's file dialog keeps its last folder in ~/.mono
 				psi.EnvironmentVariables[ScenarioVar] = scenario.Method.DeclaringType.FullName + ":" + scenario.Method.Name;
 				using (Process p = Process.Start(psi)) {
 					var output = p.StandardOutput.ReadToEndAsync();
