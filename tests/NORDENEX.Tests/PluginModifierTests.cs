@@ -255,9 +255,9 @@ namespace NORDENEX.Tests
 				Assert.Equal(Px(app, 0), Px(app, 1));
 
 				// 24 bits, uncompressed, bottom row first.
-				File.WriteAllBytes(InApp("b.tga"), new byte[] { 0, 0, 2, 0, 0, 0, 0, 0, 0, 0, 0, 0, 2, 0, 1, 0, 24, 0, 1, 2, 3, 4, 5, 6 });
+				File.WriteAllBytes(InApp("b.tga"), new byte[] { 0, 0, 2, 0, 0, 0, 0, 0, 0, 0, 0, 0, 1, 0, 2, 0, 24, 0, 1, 2, 3, 4, 5, 6 });
 				Open(app, InApp("b.tga"));
-				Assert.Equal(new uint[] { 0xFF030201, 0xFF060504 }, Px(app, 2));
+				Assert.Equal(new uint[] { 0xFF060504, 0xFF030201 }, Px(app, 2));
 
 				Refused(app, "bad.tga", new byte[] { 0, 0, 1, 0, 0, 0, 0, 0, 0, 0, 0, 0, 1, 0, 1, 0, 8, 0, 0 });
 			}, Bmp(4, 0x80030201, 0x80030201, 0xFF060504, 0xFF090807, 0xFFFF0000, 0xFFFF0000, 0xFFFF0000, 0xFFFF0000));
