@@ -57,6 +57,7 @@ namespace NORDENEX.Tests
 				psi.RedirectStandardOutput = true;
 				psi.EnvironmentVariables["MONO_PATH"] = outDir;
 				psi.EnvironmentVariables["XDG_DATA_HOME"] = dir; // where the preferences file goes
+				psi.EnvironmentVariables["HOME"] = dir; // Mono keeps the file dialogs' last folder and names in ~/.mono
 				psi.EnvironmentVariables[ScenarioVar] = scenario.Method.DeclaringType.FullName + ":" + scenario.Method.Name;
 				using (Process p = Process.Start(psi)) {
 					var output = p.StandardOutput.ReadToEndAsync();
