@@ -57,7 +57,7 @@ namespace NORDENEX.Tests
 				psi.RedirectStandardOutput = true;
 				psi.EnvironmentVariables["MONO_PATH"] = outDir;
 				psi.EnvironmentVariables["XDG_DATA_HOME"] = dir; // where the preferences file goes
-				psi.EnvironmentVariables["HOME"] = dir; // Mono's file dialog keeps its last folder in ~/.mono
+				psi.EnvironmentVariables["HOME"] = dir; // Mono keeps the file dialogs' last folder and names in ~/.mono
 				psi.EnvironmentVariables[ScenarioVar] = scenario.Method.DeclaringType.FullName + ":" + scenario.Method.Name;
 				using (Process p = Process.Start(psi)) {
 					var output = p.StandardOutput.ReadToEndAsync();
@@ -88,6 +88,8 @@ namespace NORDENEX.Tests
 						App app = new App(form);
 						app.Wait();
 						scenario.Invoke(scenario.IsStatic ? null : Activator.CreateInstance(scenario.DeclaringType, true), new object[] { app });
+						// Controls left undisposed are finalized at exit, where Mono's combo boxes can crash.
+						form.Dispose();
 						Exit(null);
 					} catch (TargetInvocationException e) {
 						Exit(e.InnerException);
