@@ -89,6 +89,25 @@ namespace NORDENEX.Tests
 		}
 
 		[Fact]
+		public unsafe void PalettedBitmapKeepsItsColours()
+		{
+			using (Bitmap bmp = new Bitmap(2, 1, PixelFormat.Format8bppIndexed))
+			{
+				ColorPalette pal = bmp.Palette;
+				pal.Entries[0] = Color.FromArgb(255, 255, 0, 0);
+				pal.Entries[1] = Color.FromArgb(255, 0, 0, 255);
+				bmp.Palette = pal;
+				BitmapData data = bmp.LockBits(new Rectangle(0, 0, 2, 1), ImageLockMode.WriteOnly, PixelFormat.Format8bppIndexed);
+				((byte*)data.Scan0)[1] = 1;
+				bmp.UnlockBits(data);
+
+				Document doc = NewDoc(2, 1);
+				Assert.Equal(NORDENEXReturnCode.Success, doc.Images.AddBitmap(bmp, "pal.png"));
+				Assert.Equal(new uint[] { 0xFFFF0000, 0xFF0000FF }, Pixels(doc, 0));
+			}
+		}
+
+		[Fact]
 		public void BadInputIsReported()
 		{
 			// A chunk that claims more bytes than the file holds.

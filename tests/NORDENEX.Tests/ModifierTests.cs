@@ -175,9 +175,9 @@ namespace NORDENEX.Tests
 			Assert.Equal(new byte[] { 0x80, 0x00, 0xFF }, Mask(doc));
 
 			NORDENEXReturnCode rc = NORDENEXReturnCode.GenericFailure;
-			WithDialog<MakeSelectionForm>(Press("btnOK", "cbChannel", (int)Channel.Green), () => rc = new SelectionFromChannel().Execute(doc, None));
+			WithDialog<MakeSelectionForm>(Press("btnOK", "cbChannel", (int)Channel.Red), () => rc = new SelectionFromChannel().Execute(doc, None));
 			Assert.Equal(NORDENEXReturnCode.Success, rc);
-			Assert.Equal(new byte[] { 0x00, 0x34, 0xFF }, Mask(doc));
+			Assert.Equal(new byte[] { 0xFF, 0x12, 0x00 }, Mask(doc));
 
 			doc.Undos.Execute(doc);
 			doc.Undos.Execute(doc);

@@ -138,11 +138,8 @@ namespace NORDENEX
                 // out-of-range indices map to transparent black.
                 for (int i = 0; i < imax; i++)
                 {
+                    // Color.ToArgb gives 0xAARRGGBB, the order of the stored pixels.
                     palette[i] = (uint)clrs[i].ToArgb();
-                    // Color.ToArgb gives 0xAARRGGBB; swapping the red and blue bytes gives the
-                    // byte order used by the stored pixels. For example 0xFF112233 becomes
-                    // 0xFF332211.
-                    palette[i] = (palette[i] & 0xFF00FF00) | ((palette[i] & 0x00FF0000) >> 16) | ((palette[i] & 0X000000FF) << 16);
                 }
 
                 data = bmp.LockBits(rect, ImageLockMode.ReadWrite, PixelFormat.Format8bppIndexed);
@@ -565,7 +562,7 @@ namespace NORDENEX
                 {
                     if (channel == Channel.Blue)
                     {
-                        outChannel[i] = (byte)((*img & 0x00FF0000) >> 16);
+                        outChannel[i] = (byte)(*img & 0x000000FF);
                     }
                     else if (channel == Channel.Green)
                     {
@@ -573,7 +570,7 @@ namespace NORDENEX
                     }
                     else if (channel == Channel.Red)
                     {
-                        outChannel[i] = (byte)(*img & 0x000000FF);
+                        outChannel[i] = (byte)((*img & 0x00FF0000) >> 16);
                     }
                 }
 
