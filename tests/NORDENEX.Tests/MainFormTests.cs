@@ -68,15 +68,23 @@ namespace NORDENEX.Tests
 			}, Image(4, 3, Color.FromArgb(100, 10, 20, 30)));
 		}
 
+		/// <summary>
+		/// Picks Layers in the working mode box, as the user does.
+		/// </summary>
+		static void Layers(App app)
+		{
+			ComboBox mode = app.Get<ToolStripComboBox>("tscbWorkingMode").ComboBox;
+			mode.SelectedIndex = 1;
+			mode.DroppedDown = true;
+			mode.DroppedDown = false;
+			Application.DoEvents();
+		}
+
 		[Fact]
 		public void SwitchingToLayersPadsTheImagesToTheLargest()
 		{
 			App.Run(app => {
-				ComboBox mode = app.Get<ToolStripComboBox>("tscbWorkingMode").ComboBox;
-				mode.SelectedIndex = 1;
-				mode.DroppedDown = true;
-				mode.DroppedDown = false;
-				Application.DoEvents();
+				Layers(app);
 
 				Document doc = app.Doc;
 				Assert.Equal(Document.eWorkingMode.Layers, doc.WorkingMode);
@@ -89,6 +97,29 @@ namespace NORDENEX.Tests
 				app.Click("tsmiEdit", "tsmiUndo");
 				Assert.Equal(Document.eWorkingMode.Frames, doc.WorkingMode);
 				Assert.Equal(Fill(6, Red), App.Pixels(doc.Images, 0));
+			}, Image(3, 2, Color.Red), Image(5, 4, Color.Blue));
+		}
+
+		[Fact]
+		public void AddNewLayerInsertsABlankLayerOnTopThatUndoRemoves()
+		{
+			App.Run(app => {
+				Layers(app);
+
+				// The Images window's Add button shows "Add new layer" in Layers mode.
+				ToolStripDropDownItem tsbAdd = (ToolStripDropDownItem)App.Find<ToolStrip>(app.Get<Form>("m_lf"), t => true).Items["tsbAdd"];
+				tsbAdd.ShowDropDown();
+				ToolStripItem add = tsbAdd.DropDownItems["tsmiAddLayer"];
+				Assert.True(add.Available);
+				add.PerformClick();
+				Document doc = app.Doc;
+				Assert.Equal(3, doc.Images.Count);
+				Assert.Equal(Fill(20, 0), App.Pixels(doc.Images, 0));
+
+				app.Click("tsmiEdit", "tsmiUndo");
+				Assert.Equal(2, doc.Images.Count);
+				Assert.Equal(Red, App.Pixels(doc.Images, 0)[0]);
+				Assert.Equal(Fill(20, Blue), App.Pixels(doc.Images, 1));
 			}, Image(3, 2, Color.Red), Image(5, 4, Color.Blue));
 		}
 

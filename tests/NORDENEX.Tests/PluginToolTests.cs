@@ -384,5 +384,27 @@ namespace NORDENEX.Tests
 				answer.Dispose();
 			}, Image(8, 6, (x, y) => Argb(255, 30 * x, 40 * y, 200)));
 		}
+
+		[Fact]
+		public void ShaderModifierAsksOnceForAllSelectedFrames()
+		{
+			App.Run(app => {
+				app.Doc.SelectedImageIndices.Add(1);
+				app.Doc.SelectedImageIndices.Add(2);
+				int dialogs = 0;
+				Timer answer = new Timer();
+				answer.Interval = 50;
+				answer.Tick += delegate {
+					foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToArray()) {
+						dialogs++;
+						f.AcceptButton.PerformClick();
+					}
+				};
+				answer.Start();
+				Run(app, "tsmiModifiers", "SimpleBlur");
+				answer.Dispose();
+				Assert.Equal(1, dialogs);
+			}, Stripes(), Stripes(), Stripes());
+		}
 	}
 }

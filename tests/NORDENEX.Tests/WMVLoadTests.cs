@@ -99,6 +99,25 @@ namespace NORDENEX.Tests
 		}
 
 		[Fact]
+		public void FromAfterToKeepsTheDialogOpenAndAddsNothing()
+		{
+			bool open = false;
+			NORDENEXReturnCode rc = Load(m_clip, dlg =>
+			{
+				((NumericUpDown)dlg.Controls["nudFrom"]).Value = 50;
+				((NumericUpDown)dlg.Controls["nudTo"]).Value = 10;
+				Click(dlg, "btnOK");
+				// Still up on a later tick of the dialog's loop, so the user can mend the range.
+				Timer later = new Timer { Interval = 50 };
+				later.Tick += (s, e) => { later.Dispose(); open = dlg.Visible; Click(dlg, "btnCancel"); };
+				later.Start();
+			});
+			Assert.True(open);
+			Assert.Equal(NORDENEXReturnCode.ActionCanceled, rc);
+			Assert.Equal(0, m_doc.Images.Count);
+		}
+
+		[Fact]
 		public void CancellingAddsNothing()
 		{
 			Assert.Equal(NORDENEXReturnCode.ActionCanceled, Load(m_clip, dlg => Click(dlg, "btnCancel")));

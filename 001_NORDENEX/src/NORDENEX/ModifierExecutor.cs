@@ -255,8 +255,8 @@ namespace NORDENEX
 		}
 
 		/// <summary>
-		/// Always returns Success. Only the last processed layer's result decides whether the whole
-		/// group is undone.
+		/// Always returns Success. The first layer whose result isn't Success (the user cancelled)
+		/// stops the loop, and the whole group is undone.
 		/// </summary>
 		public static unsafe NORDENEXReturnCode ExecRenderingMod(Base.RenderingModifier mod, Document doc, RenderingSystem rs, Form appForm)
 		{
@@ -309,12 +309,13 @@ namespace NORDENEX
 				rs.State = RenderingSystem.eState.Normal;
 				rs.RenderForRM(rs.Device, mod);
 
-				// On failure the layer memory is left as it was and the rendered texture is
-				// discarded.
+				// On failure the layer memory is left as it was, the rendered texture is
+				// discarded and no later layer is rendered.
 				if(result == NORDENEXReturnCode.Success) {
 					//Update pic!
 					rs.Device.GetTextureData(RenderingSystem.PrimaryTextureName, mainBackup);
-				}
+				} else
+					break;
 			}
 
 			doc.EndUndoAdd();

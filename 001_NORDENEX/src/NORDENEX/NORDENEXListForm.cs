@@ -14,7 +14,7 @@ toolStrip1.LayoutStyle=ToolStripLayoutStyle.Flow;toolStrip1.Location=new Point(0
 // tsbAdd
 tsbAdd.DisplayStyle=ToolStripItemDisplayStyle.Image;
 tsbAdd.DropDownItems.AddRange(new ToolStripItem[]{tsmiAddLayer,tsmiAddNewImage,tsmiAddText});
-tsbAdd.Image=(Image)resources.GetObject("tsbAdd.Image");tsbAdd.ImageTransparentColor=Color.Magenta;tsbAdd.Name="tsbAdd";tsbAdd.Size=new Size(29,20);tsbAdd.Text="Add new image...";
+tsbAdd.Image=(Image)resources.GetObject("tsbAdd.Image");tsbAdd.ImageTransparentColor=Color.Magenta;tsbAdd.Name="tsbAdd";tsbAdd.Size=new Size(29,20);tsbAdd.Text="Add new image...";tsbAdd.DropDownOpening+=new EventHandler(tsbAdd_DropDownOpening);
 // tsmiAddLayer
 tsmiAddLayer.Name="tsmiAddLayer";tsmiAddLayer.Size=new Size(229,22);tsmiAddLayer.Text="Add new layer";tsmiAddLayer.Visible=false;tsmiAddLayer.Click+=new EventHandler(tsmiAddLayer_Click);
 // tsmiAddNewImage
@@ -38,7 +38,7 @@ tsmiSelectAll.Name="tsmiSelectAll";tsmiSelectAll.Size=new Size(161,22);tsmiSelec
 // tsmiInvertSelection
 tsmiInvertSelection.Name="tsmiInvertSelection";tsmiInvertSelection.Size=new Size(161,22);tsmiInvertSelection.Text="Invert Selection";tsmiInvertSelection.Click+=new EventHandler(tsmiInvertSelection_Click);
 // tabControl1
-tabControl1.Controls.Add(tpImgList);tabControl1.Controls.Add(tabPage2);tabControl1.Dock=DockStyle.Fill;tabControl1.ImageList=imageListTabs;tabControl1.Location=new Point(0,0);tabControl1.Name="tabControl1";tabControl1.SelectedIndex=0;tabControl1.Size=new Size(254,343);tabControl1.TabIndex=17;tabControl1.MouseEnter+=new EventHandler(ListForm_MouseEnter);
+tabControl1.Controls.Add(tpImgList);tabControl1.Controls.Add(tabPage2);tabControl1.Dock=DockStyle.Fill;tabControl1.ImageList=imageListTabs;tabControl1.Location=new Point(0,0);tabControl1.Name="tabControl1";tabControl1.SelectedIndex=0;tabControl1.Size=new Size(254,343);tabControl1.TabIndex=17;tabControl1.SelectedIndexChanged+=new EventHandler(tabControl1_SelectedIndexChanged);tabControl1.MouseEnter+=new EventHandler(ListForm_MouseEnter);
 // tpImgList
 tpImgList.Controls.Add(lbImages);tpImgList.Location=new Point(4,23);tpImgList.Name="tpImgList";tpImgList.Padding=new Padding(3);tpImgList.Size=new Size(246,316);tpImgList.TabIndex=0;tpImgList.Text="Frames (0)";tpImgList.UseVisualStyleBackColor=true;
 // lbImages
@@ -106,7 +106,7 @@ void tsbAdd_DropDownOpening(object sender,EventArgs e){tsmiAddLayer.Visible=m_do
 /// and the main form told once; otherwise the main form is told only if the selection changed.
 /// </summary>
 void tsiModifierClick(object sender,EventArgs e){if(m_doc==null)return;ToolStripItem tsi=(ToolStripItem)sender;DocumentModifier mod=(DocumentModifier)tsi.Tag;bool idonthaveit=false;int images=m_doc.Images.Count;EOUniqueIntegerList oldsel=(EOUniqueIntegerList)m_doc.SelectedImageIndices.Clone();mod.Execute(m_doc,Modifier.ExecuteFlags.None);if(images==m_doc.Images.Count)Refresh();else{FullUpdate();SelectionIndicesUpdated(true);idonthaveit=true;}if(!((object)oldsel).Equals(m_doc.SelectedImageIndices)&&!idonthaveit)SelectionIndicesUpdated(true);}
-void tsmiAddLayer_Click(object sender,EventArgs e){m_doc.Images.Insert(0,m_doc.Images.LargestImageDimensions,0u,string.Empty);m_doc.BeginUndoAdd();m_doc.Undos.Add(new NORDENEX.Undos.DeleteImageRange("Undo new layer",m_doc.Images.Count-1,m_doc.Images.Count-1));m_doc.EndUndoAdd();mainfrm.FullUpdate();}
+void tsmiAddLayer_Click(object sender,EventArgs e){m_doc.Images.Insert(0,m_doc.Images.LargestImageDimensions,0u,string.Empty);m_doc.BeginUndoAdd();m_doc.Undos.Add(new NORDENEX.Undos.DeleteImageRange("Undo new layer",0,0));m_doc.EndUndoAdd();mainfrm.FullUpdate();}
 void tsmiAddText_Click(object sender,EventArgs e){using(NORDENEX.Forms.AddText dlg=new NORDENEX.Forms.AddText()){if(dlg.ShowDialog()==DialogResult.OK){Bitmap bmp=dlg.Bitmap;m_doc.Images.AddBitmap(bmp,string.Empty);bmp.Dispose();m_doc.BeginUndoAdd();m_doc.Undos.Add(new NORDENEX.Undos.DeleteImageRange("Undo text image creation",m_doc.Images.Count-1,m_doc.Images.Count-1));m_doc.EndUndoAdd();mainfrm.FullUpdate();}}}
 void tsmiInvertSelection_Click(object sender,EventArgs e){EOUniqueIntegerList oldsel=(EOUniqueIntegerList)m_doc.SelectedImageIndices.Clone();m_doc.SelectedImageIndices.Clear();for(int i=0;i<m_doc.Images.Count;i++)if(!oldsel.Contains(i))m_doc.SelectedImageIndices.Add(i);Refresh();SelectionIndicesUpdated(true);}
 /// <summary>

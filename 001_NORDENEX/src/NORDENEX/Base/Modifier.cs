@@ -39,7 +39,7 @@ namespace NORDENEX.Base
             /// exceptions. Just preview without invailidating.
             /// </summary>
             IsPreview = 2,
-            Preview = IsPreview, Silent = NoPrompt, SilentMode = NoPrompt, NoAdjustNoDialog = NoPrompt, DoNotShowInterface = NoPrompt, QueryRepeat = NoPrompt, RunInBatch = NoPrompt, IsRepeated = NoPrompt,
+            Preview = NoPrompt, Silent = NoPrompt, SilentMode = NoPrompt, NoAdjustNoDialog = NoPrompt, DoNotShowInterface = NoPrompt, QueryRepeat = NoPrompt, RunInBatch = NoPrompt, IsRepeated = NoPrompt,
         }
         
 

@@ -78,11 +78,16 @@ namespace NORDENEX.Forms
             ShowFrame((int)((NumericUpDown)sender).Value);
         }
 
+        /// <summary>
+        /// Adds the picked frames and answers OK. When none is added (no frames, From after To) the
+        /// dialog stays open, because the caller counts OK as a loaded file.
+        /// </summary>
         private void btnOK_Click(object sender, EventArgs e)
         {
             if (m_reader.FrameCount == 0)
                 return;
 
+            int count = m_doc.Images.Count;
             for (int i = (int)nudFrom.Value; i <= (int)nudTo.Value; i += (int)nudStep.Value)
             {
                 Bitmap bmp = ReadFrame(i);
@@ -92,6 +97,8 @@ namespace NORDENEX.Forms
                     bmp.Dispose();
                 }
             }
+            if (m_doc.Images.Count > count)
+                DialogResult = DialogResult.OK;
         }
 
         private void InitializeComponent()
@@ -184,7 +191,6 @@ namespace NORDENEX.Forms
             // 
             // btnOK
             // 
-            this.btnOK.DialogResult = System.Windows.Forms.DialogResult.OK;
             this.btnOK.Location = new System.Drawing.Point(176, 368);
             this.btnOK.Name = "btnOK";
             this.btnOK.Size = new System.Drawing.Size(75, 23);
