@@ -347,6 +347,21 @@ namespace NORDENEX.Tests
 			}, Image(4, 3, (x, y) => x < 2 ? White : x == 2 ? White & 0x80FFFFFF : Gray));
 		}
 
+		/// <summary>
+		/// Gives every modal form that is open to answer, every 50 ms, until the timer is disposed.
+		/// </summary>
+		static Timer Answering(Action<Form> answer)
+		{
+			Timer timer = new Timer();
+			timer.Interval = 50;
+			timer.Tick += delegate {
+				foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToArray())
+					answer(f);
+			};
+			timer.Start();
+			return timer;
+		}
+
 		[Fact]
 		public void ShaderModifiersEachRunOnTheRendererAndLeaveOneUndoStep()
 		{
@@ -355,19 +370,14 @@ namespace NORDENEX.Tests
 				string opening = app.Doc.Undos.GetUndoText();
 				List<string> boxes = new List<string>();
 				// Takes the defaults of every options dialog; a message box means a failure.
-				Timer answer = new Timer();
-				answer.Interval = 50;
-				answer.Tick += delegate {
-					foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToArray()) {
-						if (f.GetType().Name == "MessageBoxForm") {
-							boxes.Add(Said(f));
-							f.Close();
-						} else {
-							f.AcceptButton.PerformClick();
-						}
+				Timer answer = Answering(f => {
+					if (f.GetType().Name == "MessageBoxForm") {
+						boxes.Add(Said(f));
+						f.Close();
+					} else {
+						f.AcceptButton.PerformClick();
 					}
-				};
-				answer.Start();
+				});
 
 				ToolStripMenuItem[] mods = Items(app.Get<ToolStripMenuItem>("tsmiModifiers"))
 					.Where(i => i.Tag is Base.HLSLModifier && i.Tag.GetType().Assembly.GetName().Name == "MainPlugin").ToArray();
@@ -392,15 +402,10 @@ namespace NORDENEX.Tests
 				app.Doc.SelectedImageIndices.Add(1);
 				app.Doc.SelectedImageIndices.Add(2);
 				int dialogs = 0;
-				Timer answer = new Timer();
-				answer.Interval = 50;
-				answer.Tick += delegate {
-					foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToArray()) {
-						dialogs++;
-						f.AcceptButton.PerformClick();
-					}
-				};
-				answer.Start();
+				Timer answer = Answering(f => {
+					dialogs++;
+					f.AcceptButton.PerformClick();
+				});
 				Run(app, "tsmiModifiers", "SimpleBlur");
 				answer.Dispose();
 				Assert.Equal(1, dialogs);
