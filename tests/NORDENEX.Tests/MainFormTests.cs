@@ -181,5 +181,21 @@ namespace NORDENEX.Tests
 				Assert.Equal(40 * 30 - 21, px.Count(p => p == gray));
 			}, Image(40, 30, Color.Gray));
 		}
+
+		[Fact]
+		public void CancelledRenderingModifierLeavesEverySelectedFrame()
+		{
+			App.Run(app => {
+				Document doc = app.Doc;
+				doc.SelectedImageIndices.Add(1);
+				doc.SelectedImageIndices.Add(2);
+				string opening = doc.Undos.GetUndoText();
+				App.Answer(f => f.CancelButton.PerformClick());
+				app.Click("tsmi3DGraph");
+				Assert.Equal(opening, doc.Undos.GetUndoText());
+				for (int i = 0; i < 3; i++)
+					Assert.Equal(Fill(6, Red), App.Pixels(doc.Images, i));
+			}, Image(3, 2, Color.Red), Image(3, 2, Color.Red), Image(3, 2, Color.Red));
+		}
 	}
 }

@@ -146,8 +146,8 @@ namespace NORDENEX
 				return NORDENEXReturnCode.GenericFailure;
 			}
 
-			// The effect's image size is set once from the first selected layer, although the loop
-			// later reads each layer's own size.
+			// The effect's image size starts as the first selected layer's; the loop sets each
+			// layer's own size.
 			int width = doc.Images.GetWidth(doc.FirstSelectedIndex);
 			int height = doc.Images.GetHeight(doc.FirstSelectedIndex);
 
@@ -206,6 +206,8 @@ namespace NORDENEX
 			Rectangle selRectangle;
 			foreach(int index in doc.SelectedImageIndices) {
 				p = doc.Images.GetDataPointer(index, out width, out height); //Grab the data that we're going to modify.
+				ec.SetFloat("g_ImgWidth", width);
+				ec.SetFloat("g_ImgHeight", height);
 
 				rs.Device.CreateTexture(RenderingSystem.TertiaryTextureName, width, height, DorvoTor.TextureType.Color, p);
 				rs.Device.CreateRenderTarget(RenderingSystem.PrimaryTextureName, width, height, false); //This is our primary render target.

@@ -251,7 +251,7 @@ namespace NORDENEX
                 if (Math.Abs(deltaX) >= (int)_ro.Zoom)
                 {
                     //	Only pan if the horizontal scroll bar is capable of it
-                    if (_ro.HScroll + deltaX <= _mf.HorizontalScrollBar.Maximum && _ro.HScroll + deltaX >= _mf.HorizontalScrollBar.Minimum)
+                    if (_ro.HScroll + (int)(deltaX / _ro.Zoom) <= _mf.HorizontalScrollBar.Maximum && _ro.HScroll + (int)(deltaX / _ro.Zoom) >= _mf.HorizontalScrollBar.Minimum)
                     {
                         // The scroll changes by delta / zoom image pixels. Example: at zoom 4, a
                         // 10-pixel drag scrolls by 2.
@@ -263,7 +263,7 @@ namespace NORDENEX
                 if (Math.Abs(deltaY) >= (int)_ro.Zoom)
                 {
                     //	Only pan if the vertical scroll bar is capable of it
-                    if (_ro.VScroll + deltaY <= _mf.VerticalScrollBar.Maximum && _ro.VScroll + deltaY >= _mf.VerticalScrollBar.Minimum)
+                    if (_ro.VScroll + (int)(deltaY / _ro.Zoom) <= _mf.VerticalScrollBar.Maximum && _ro.VScroll + (int)(deltaY / _ro.Zoom) >= _mf.VerticalScrollBar.Minimum)
                     {
                         _ro.VScroll += (int)(deltaY / _ro.Zoom);
                         _downPt.Y = e.Location.Y;
@@ -412,7 +412,10 @@ namespace NORDENEX
             }
 
             if (null == _tool)
+            {
+                _mouseDown = false;
                 return;
+            }
 
             float imgx = 0, imgy = 0;
             GetImageCoordinates(e.X, e.Y, out imgx, out imgy, workingArea, _tool.DesiredCoordinateType);

@@ -162,6 +162,10 @@ namespace NORDENEX
             // the view underneath.
             device.EnableAlphaBlending();
 
+            // The back buffer is not cleared here, so the primary view stays under the shadow and
+            // the panel.
+            device.BeginScene(false, false, false, Color.Black);
+
             // Render the shadow for the panel
             RectangleF shadowRect = this.m_panelRect;
             // The shadow is the panel rectangle moved 5 pixels right and down. For a panel at
@@ -173,9 +177,6 @@ namespace NORDENEX
           
             // Display the panel
             ctrl.SetTexture("g_ImgTexture", m_rtName);
-            // The back buffer is not cleared here, so the primary view and the shadow stay under
-            // the panel.
-            device.BeginScene(false, false, false, Color.Black);
                 ctrl.SetTechnique("Default");
                 device.Device2D.DrawTexture(m_rtName, m_panelRect.X, m_panelRect.Y, 1.0f);
                 ctrl.SetTechnique("SolidRGBA");

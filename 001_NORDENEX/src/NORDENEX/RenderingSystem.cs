@@ -99,9 +99,10 @@ namespace NORDENEX {
 		public bool InitState( NORDENEX.Base.Tool activeTool, Document doc ) {
 			// make the main image texture a render target (I don't think it has to be)
 			if( activeTool is SelectionTool || activeTool == null )  {
-				// Selection tools and no tool only need the selected layer as a plain texture.
-				// True is returned whatever MakeTexture reports.
-				MakeTexture( doc, doc.FirstSelectedIndex, m_primaryTexName );
+				// Selection tools and no tool only need the selected layer as a plain texture; with
+				// no selected layer it stays freed. True is returned whatever MakeTexture reports.
+				if( doc.FirstSelectedIndex < 0 ) m_device.FreeTexture( m_primaryTexName );
+				else MakeTexture( doc, doc.FirstSelectedIndex, m_primaryTexName );
 				return true;
 			}
 			// if it's a drawing tool, then lock the image, and unlock the downsample

@@ -39,11 +39,6 @@ namespace NORDENEX
             // use the same name.
             ReturnCode result = dev.CreateEffect(m_efctName, CodeTextBox.Text, out errors);
 
-            EffectController ec = dev.GetEffectController(m_efctName);
-            // The technique and texture names must match the declarations in the shader text.
-            ec.SetTechnique("MainTechnique");
-            ec.SetTexture("g_MeshTexture", "MainImage");
-
             // If compilation error occured we'll display the errors
             if (result != ReturnCode.Ok)
             {
@@ -55,6 +50,11 @@ namespace NORDENEX
 
                 return;
             }
+
+            EffectController ec = dev.GetEffectController(m_efctName);
+            // The technique and texture names must match the declarations in the shader text.
+            ec.SetTechnique("MainTechnique");
+            ec.SetTexture("g_MeshTexture", "MainImage");
 
             // Code compiled and used, so we change state.
             rs.State = RenderingSystem.eState.ModifierHLSL;
@@ -248,8 +248,8 @@ PixelToFrame PixelShaderFunction(VertexToPixel PSIn)
     float endAngle = CalculateRayAngle(float2f(x2, y2));
 	
 	// Convert the angles to degrees
-	startAngle = endAngle / (PI * 2) * 360;
-	endAngle = startAngle / (PI * 2) * 360;
+	startAngle = startAngle / (PI * 2) * 360;
+	endAngle = endAngle / (PI * 2) * 360;
 
 	// If starting angle is less than the endig angle we'll highlight pixels
 	// with respective hue, having hue between lower and higher angle
@@ -264,7 +264,7 @@ PixelToFrame PixelShaderFunction(VertexToPixel PSIn)
 	{
 		//if ((H + minHue) < startAngle)  glow = 1;
 		
-		if (H < endAngle && H > startAngle)// || (H + minHue) < endAngle)
+		if (H < endAngle || H > startAngle)// || (H + minHue) < endAngle)
 		glow = 1;
 	}
 

@@ -21,13 +21,6 @@ namespace NORDENEX.Modifiers
             if(doc.SelectedImageIndices.Count == 0)
                 doc.SelectedImageIndices.Add(0);
 
-            // Add an undo action to restore the original selection.
-            doc.BeginUndoAdd();
-            // The undo entry is recorded before the dialog opens, so it stays on the stack even if
-            // the user cancels.
-            doc.Undos.Add(new RestoreSelection("Undo selection creation from image channel", doc, true));
-            doc.EndUndoAdd();
-
             // What channel should we take
             Channel ch = Channel.Alpha;
 
@@ -43,6 +36,11 @@ namespace NORDENEX.Modifiers
                     ch = frm.Channel;
                 }
             }
+
+            // Add an undo action to restore the original selection.
+            doc.BeginUndoAdd();
+            doc.Undos.Add(new RestoreSelection("Undo selection creation from image channel", doc, true));
+            doc.EndUndoAdd();
             
             // Each pass replaces the document selection, so with several selected images only the
             // last one's channel is kept as the selection.

@@ -29,11 +29,14 @@ namespace NORDENEX.RenderingModifiers
             // kept from the previous run is registered again as it is.
             if ((flags & ExecuteFlags.NoPrompt) == 0)
             {
-                Forms.Graph3D g3D = new Forms.Graph3D(device, m_mdl, m_eye);
-                g3D.Equation = m_eq;
-                if (g3D.ShowDialog(appForm) != System.Windows.Forms.DialogResult.OK)
+                using (Forms.Graph3D g3D = new Forms.Graph3D(device, m_mdl, m_eye))
                 {
-                    return NORDENEXReturnCode.ActionCanceled;
+                    g3D.Equation = m_eq;
+                    if (g3D.ShowDialog(appForm) != System.Windows.Forms.DialogResult.OK)
+                    {
+                        return NORDENEXReturnCode.ActionCanceled;
+                    }
+                    m_eq = g3D.Equation;
                 }
             }
 
