@@ -123,5 +123,13 @@ namespace NORDENEX.Tests
 			Assert.Equal(NORDENEXReturnCode.ActionCanceled, Load(m_clip, dlg => Click(dlg, "btnCancel")));
 			Assert.Equal(0, m_doc.Images.Count);
 		}
+
+		[Fact]
+		public void CancellingDisposesTheDialog()
+		{
+			ExtractFrames shown = null;
+			Load(m_clip, dlg => { shown = dlg; Click(dlg, "btnCancel"); });
+			Assert.True(shown.IsDisposed);
+		}
 	}
 }

@@ -28,6 +28,8 @@ namespace WMVLoad
             ExtractFrames extract = new ExtractFrames(document, new WMVFrameReader(reader));
             if (DialogResult.OK != extract.DoPrompt(appForm))
             {
+                extract.Dispose();
+                reader.Dispose();
                 return NORDENEXReturnCode.UserCancelled;
             }
 

@@ -103,7 +103,7 @@ namespace TELSABEX.WindowsMedia
         int GetAttributeByIndex
            ([In] UInt16 wIndex,
             [In, Out] ref UInt16 pwStreamNum,
-            [Out] out String pwszName,
+            [Out, MarshalAs(UnmanagedType.LPWStr)] StringBuilder pwszName,
             [In, Out] ref UInt16 pcchNameLen,
             IntPtr pType,
             IntPtr pValue,
@@ -132,7 +132,7 @@ namespace TELSABEX.WindowsMedia
         /// <summary> Gets information about a marker. </summary>
         int GetMarker
             (UInt16 wIndex,
-            [Out, MarshalAs(UnmanagedType.LPWStr)] out StringBuilder pwszMarkerName,
+            [Out, MarshalAs(UnmanagedType.LPWStr)] StringBuilder pwszMarkerName,
             [In, Out] ref UInt16 pcchMarkerNameLen,
             out Int64 pcnsMarkerTime);
 
@@ -154,10 +154,10 @@ namespace TELSABEX.WindowsMedia
         int GetScript
             ([In] UInt16 wIndex,
             [Out, MarshalAs(UnmanagedType.LPWStr)]
-             out StringBuilder pwszType,
+             StringBuilder pwszType,
             ref UInt16 pcchTypeLen,
             [Out, MarshalAs(UnmanagedType.LPWStr)]
-             out StringBuilder pwszCommand,
+             StringBuilder pwszCommand,
             ref UInt16 pcchCommandLen,
             out Int64 pcnsScriptTime);
 

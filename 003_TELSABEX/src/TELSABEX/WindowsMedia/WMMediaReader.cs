@@ -219,7 +219,6 @@ namespace TELSABEX.WindowsMedia
                 //Duration field exists?
                 if (res != 0)
                 {
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(pHeader);
                     InfoMsg = String.Format("Error in getting Duration attribute for media, hr=0x{0:X}", res);
                     return -1;
                 }
@@ -229,7 +228,6 @@ namespace TELSABEX.WindowsMedia
                 res = pHeader.GetAttributeByName(ref iStreamNum, "Duration", out type, new IntPtr(&playTime), ref pSize);
                 if (res != 0)
                 {
-                    System.Runtime.InteropServices.Marshal.ReleaseComObject(pHeader);
                     InfoMsg = String.Format("Error in getting Duration attribute for media, hr=0x{0:X}", res); 
                     return -1;
                 }
