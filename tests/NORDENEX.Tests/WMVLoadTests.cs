@@ -118,17 +118,11 @@ namespace NORDENEX.Tests
 		}
 
 		[Fact]
-		public void CancellingAddsNothing()
-		{
-			Assert.Equal(NORDENEXReturnCode.ActionCanceled, Load(m_clip, dlg => Click(dlg, "btnCancel")));
-			Assert.Equal(0, m_doc.Images.Count);
-		}
-
-		[Fact]
-		public void CancellingDisposesTheDialog()
+		public void CancellingAddsNothingAndDisposesTheDialog()
 		{
 			ExtractFrames shown = null;
-			Load(m_clip, dlg => { shown = dlg; Click(dlg, "btnCancel"); });
+			Assert.Equal(NORDENEXReturnCode.ActionCanceled, Load(m_clip, dlg => { shown = dlg; Click(dlg, "btnCancel"); }));
+			Assert.Equal(0, m_doc.Images.Count);
 			Assert.True(shown.IsDisposed);
 		}
 	}
