@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
+using System.Text;
 using Xunit;
 using static NORDENEX.Tests.DocTest;
 
@@ -108,6 +109,21 @@ namespace NORDENEX.Tests
 		}
 
 		[Fact]
+		public void MaximumSizeScalesDownOrIsNoLimit()
+		{
+			ImageList wide = new ImageList(new Size(100, 10));
+			using (Bitmap bmp = new Bitmap(150, 20))
+				Assert.Equal(NORDENEXReturnCode.Success, wide.AddBitmap(bmp, null));
+			Assert.Equal(new Size(75, 10), wide.GetSize(0));
+
+			ImageList any = new ImageList(Size.Empty);
+			Assert.Equal(NORDENEXReturnCode.Success, any.AddNewImage(3, 2, null, null));
+			Assert.Equal(NORDENEXReturnCode.Success, any.InsertNewImage(0, 3, 2, null));
+			Assert.Equal(NORDENEXReturnCode.Success, any.Insert(0, new Size(3, 2), 0, null));
+			Assert.Equal(3, any.Count);
+		}
+
+		[Fact]
 		public void BadInputIsReported()
 		{
 			// A chunk that claims more bytes than the file holds.
@@ -115,6 +131,12 @@ namespace NORDENEX.Tests
 			File.WriteAllBytes(bad, new byte[] { (byte)'E', (byte)'D', (byte)'A', (byte)'T', 0xFF, 0xFF, 0, 0, 0, 0, 0, 0 });
 			Document doc = NewDoc(1, 1);
 			Assert.Equal(NORDENEXReturnCode.BadFile, doc.Images.LoadFromFile(bad));
+			// A chunk whose size is zero, an image chunk that holds no image, an empty name value.
+			foreach (string chunk in new[] { "\0\0\0\0_IMGINFO", "\x10\0\0\0PNGIMAGEjunk", "\x18\0\0\0_IMGINFO\x04\0\0\0Name\0\0\0\0" })
+			{
+				File.WriteAllBytes(bad, Encoding.ASCII.GetBytes("EDAT" + chunk));
+				Assert.Equal(NORDENEXReturnCode.BadFile, doc.Images.LoadFromFile(bad));
+			}
 			Assert.Equal(0, doc.Images.Count);
 
 			Assert.Equal(NORDENEXReturnCode.NoImages, doc.Images.SaveAniGIF(FilePath("none.gif")));

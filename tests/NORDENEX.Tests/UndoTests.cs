@@ -94,6 +94,13 @@ namespace NORDENEX.Tests
 			doc.Undos.Execute(doc);
 			Assert.Equal(R, Pixels(doc, 0)[15]);
 			Assert.False(doc.Undos.HasItems);
+
+			// A step larger than the limit on its own is kept.
+			doc.Undos.MaxMemUsage = 10;
+			Step(doc, new ReplaceImage("Undo 3", doc, 0, false));
+			Fill(doc, 0, B);
+			doc.Undos.Execute(doc);
+			Assert.Equal(R, Pixels(doc, 0)[15]);
 		}
 	}
 }

@@ -20,7 +20,7 @@ namespace NORDENEX
             Stream p_stream = null;
             try
             {
-                p_stream = new FileStream(FileName, FileMode.Open, FileAccess.ReadWrite);
+                p_stream = new FileStream(FileName, FileMode.Open, FileAccess.Read);
             }
             catch(IOException)
             {
@@ -30,6 +30,7 @@ namespace NORDENEX
 			// Files over 1 MiB are rejected with an exception instead of being parsed.
 			if( p_stream.Length > 1048576 )
             {
+                p_stream.Dispose();
                 //Too large to be a preferences file - might be virus
                 throw new InvalidCastException(String.Format(
                     "Preferences file is too large and has most likely " +
@@ -123,6 +124,10 @@ namespace NORDENEX
             catch(IOException)
             {
                 return false; //File isn't accessible, ignore request. Same as Read in constructor.
+            }
+            catch(UnauthorizedAccessException)
+            {
+                return false; //Read-only file or no write rights.
             }
 
             foreach(KeyValuePair<string, string> p_pr in m_prefs)

@@ -197,9 +197,8 @@ namespace NORDENEX
 
         public unsafe NORDENEXReturnCode AddNewImage(int width, int height, string imageName, string fileName)
         {
-            // Unlike the Add methods, this compares against the maximum size even when it is
-            // empty, so an empty maximum rejects every nonzero size.
-            if (width > m_maxSize.Width || height > m_maxSize.Height)
+            // As in the Add methods, an empty maximum size means no limit.
+            if (!m_maxSize.IsEmpty && (width > m_maxSize.Width || height > m_maxSize.Height))
                 return NORDENEXReturnCode.ImageTooLarge;
 
             NORDENEXImage newimg = null;
@@ -339,11 +338,11 @@ namespace NORDENEX
             int targetWidth = img.Width;
             int targetHeight = img.Height;
 
-            int WidthGoal = img.Width - m_maxSize.Width;
-            int HeightGoal = img.Height - m_maxSize.Height;
+            long WidthGoal = (long)img.Width * m_maxSize.Height;
+            long HeightGoal = (long)img.Height * m_maxSize.Width;
 
-            // The side that exceeds the limit by more is fixed to the limit. For example 2000x1000
-            // with a 1000x1000 limit gives 1000x500.
+            // The side that exceeds the limit by the larger ratio is fixed to the limit. For
+            // example 1500x200 with a 1000x100 limit gives 750x100.
             if (WidthGoal > HeightGoal)
             {
                 targetWidth = m_maxSize.Width;
@@ -734,7 +733,7 @@ namespace NORDENEX
         /// </summary>
         public unsafe NORDENEXReturnCode Insert(int index, Size size, uint color, string name)
         {
-            if (size.Width > m_maxSize.Width || size.Height > m_maxSize.Height)
+            if (!m_maxSize.IsEmpty && (size.Width > m_maxSize.Width || size.Height > m_maxSize.Height))
                 return NORDENEXReturnCode.ImageTooLarge;
 
             // Equal to Count is allowed, which appends at the end.
@@ -782,7 +781,7 @@ namespace NORDENEX
 
         public NORDENEXReturnCode InsertNewImage(int index, int width, int height, string imageName)
         {
-            if (width > m_maxSize.Width || height > m_maxSize.Height)
+            if (!m_maxSize.IsEmpty && (width > m_maxSize.Width || height > m_maxSize.Height))
                 return NORDENEXReturnCode.ImageTooLarge;
 
             // The pixels are not filled here, unlike AddNewImage and Insert.
@@ -847,9 +846,8 @@ namespace NORDENEX
                 partHdrPos = stream.Position;
                 partHdrSize = (int)EOStreamUtility.ReadInt(stream);
 
-                // A zero size is accepted but would make the reader seek back to the same chunk
-                // forever.
-                if (partHdrSize < 0 || partHdrSize > stream.Length)
+                // A size smaller than the 12-byte header would seek back into the same chunk.
+                if (partHdrSize < 12 || partHdrSize > stream.Length)
                     return NORDENEXReturnCode.BadFile;
 
                 stream.Read(szChunkType, 0, 8);
@@ -864,6 +862,7 @@ namespace NORDENEX
                         EOOffsetStream oStream = new EOOffsetStream(stream);
                         Bitmap bmp = new Bitmap(oStream);
                         this.AddBitmap(bmp, imgFileName);
+                        bmp.Dispose();
 
                         // An _IMGINFO chunk comes before its image, so the pending name is applied
                         // to the image just added and then cleared.
@@ -877,6 +876,10 @@ namespace NORDENEX
                     catch (IOException)
                     {
                         return NORDENEXReturnCode.GenericFailure;
+                    }
+                    catch (ArgumentException)
+                    {
+                        return NORDENEXReturnCode.BadFile; // not an image GDI+ can read
                     }
                 }
                 else if (Encoding.ASCII.GetString(szChunkType) == "_IMGINFO")
@@ -897,11 +900,9 @@ namespace NORDENEX
                         stream.Read(key, 0, keyLength);
 
                         int valLength = EOStreamUtility.ReadInt(stream);
-                        // This case throws instead of returning BadFile, so callers must be ready
-                        // for an exception as well.
                         if (valLength <= 0)
                         {
-                            throw new InvalidDataException("NORDENEX image key-value attribute pair has an invalid length: " + Convert.ToString(valLength));
+                            return NORDENEXReturnCode.BadFile;
                         }
 
                         if (valLength > stream.Length - stream.Position)
@@ -942,10 +943,10 @@ namespace NORDENEX
 
         private NORDENEXReturnCode LoadNORDENEX(string FileName)
         {
-            FileStream fs = new FileStream(FileName, FileMode.Open, FileAccess.Read, FileShare.Read);
-            NORDENEXReturnCode ret = LoadNORDENEX(fs, FileName);
-            fs.Close();
-            return ret;
+            using (FileStream fs = new FileStream(FileName, FileMode.Open, FileAccess.Read, FileShare.Read))
+            {
+                return LoadNORDENEX(fs, FileName);
+            }
         }
 
         public NORDENEXReturnCode LoadFromFile(string FileName)
@@ -972,6 +973,7 @@ namespace NORDENEX
             {
                 Bitmap bitMap = new Bitmap(FileName);
                 NORDENEXReturnCode addCode = AddBitmap(bitMap, FileName);
+                bitMap.Dispose();
 
                 if (addCode != NORDENEXReturnCode.Success)
                     return addCode;
@@ -1599,7 +1601,6 @@ namespace NORDENEX
                 format = ImageFormat.Tiff;
             }
 
-            // This bitmap is not disposed after saving.
             Bitmap bmp = this.GetBitmapCopy(ImageIndex, true);
 
             try
@@ -1609,6 +1610,10 @@ namespace NORDENEX
             catch (Exception)
             {
                 return NORDENEXReturnCode.GenericFailure;
+            }
+            finally
+            {
+                bmp.Dispose();
             }
 
             return NORDENEXReturnCode.Success;

@@ -24,7 +24,8 @@ namespace NORDENEX
 
 		/// <summary>
 		/// Must be called between BeginAdd and EndAdd. The item joins the current group, and with a
-		/// memory limit set, whole oldest groups are dropped until usage falls below the limit.
+		/// memory limit set, whole oldest groups are dropped until usage falls below the limit or
+		/// only the current group is left.
 		/// </summary>
 		public void Add(Base.UndoItem item)
 		{
@@ -36,7 +37,7 @@ namespace NORDENEX
 
 			//Remove undos from the bottom if we have a memory limit.
 			if(m_maxMemUsage != 0) {
-				while(GetMemUsage() >= m_maxMemUsage && m_Items.Count > 0) {
+				while(GetMemUsage() >= m_maxMemUsage && m_Items.Count > 1) {
 					RemoveBottom();
 				}
 			}

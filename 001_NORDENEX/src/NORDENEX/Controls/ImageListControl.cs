@@ -25,7 +25,7 @@ namespace NORDENEX.Controls
 
 		private void ImageListControl_KeyDown( object sender, KeyEventArgs e )
 		{
-			if( m_doc == null )
+			if( m_doc == null || m_doc.Images.Count == 0 )
 				return;
 
 			#region Arrow Down
@@ -33,10 +33,12 @@ namespace NORDENEX.Controls
 			{
 				if( m_doc.SelectedImageIndices.Count == 0 )
 				{
-					// When nothing is selected, the first press only selects item 0 and raises no
-					// SelectedIndicesChanged.
+					// When nothing is selected, the first press only selects item 0.
 					m_doc.SelectedImageIndices.Add( 0 );
 					Refresh();
+
+					if( SelectedIndicesChanged != null )
+						SelectedIndicesChanged();
 					return;
 				}
 
@@ -61,6 +63,9 @@ namespace NORDENEX.Controls
 				{
 					m_doc.SelectedImageIndices.Add( 0 );
 					Refresh();
+
+					if( SelectedIndicesChanged != null )
+						SelectedIndicesChanged();
 					return;
 				}
 

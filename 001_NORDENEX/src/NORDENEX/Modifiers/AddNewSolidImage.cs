@@ -65,8 +65,11 @@ namespace NORDENEX.Modifiers
                     NORDENEXReturnCode rc;
                     if (ai.TopOfList)
                     {
-                        // The insert's result is not checked here, unlike AddNewImage below.
-                        doc.Images.InsertNewImage(0, width, height, ai.InputName);
+                        rc = doc.Images.InsertNewImage(0, width, height, ai.InputName);
+
+                        if (NORDENEXReturnCode.Success != rc)
+                            return rc;
+
                         imgData = doc.Images.GetDataPointer(0);
                     }
                     else
