@@ -3,6 +3,7 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
 using System.Text;
+using System.Windows.Forms;
 using Xunit;
 using static NORDENEX.Tests.DocTest;
 
@@ -121,6 +122,25 @@ namespace NORDENEX.Tests
 			Assert.Equal(NORDENEXReturnCode.Success, any.InsertNewImage(0, 3, 2, null));
 			Assert.Equal(NORDENEXReturnCode.Success, any.Insert(0, new Size(3, 2), 0, null));
 			Assert.Equal(3, any.Count);
+		}
+
+		[Fact]
+		public void ArrowKeyInTheImageListSelectsTheFirstImageAndTellsListeners()
+		{
+			Document doc = NewDoc(1, 1);
+			using (Controls.ImageListControl list = new Controls.ImageListControl())
+			{
+				int changed = 0;
+				list.SelectedIndicesChanged += () => changed++;
+				list.SetActiveDocument(doc, false);
+				App.Call(list, "OnKeyDown", new KeyEventArgs(Keys.Down));
+				Assert.Empty(doc.SelectedImageIndices);
+
+				Add(doc, 1, 1, 0);
+				App.Call(list, "OnKeyDown", new KeyEventArgs(Keys.Up));
+				Assert.Equal(new[] { 0 }, doc.SelectedImageIndices);
+				Assert.Equal(1, changed);
+			}
 		}
 
 		[Fact]

@@ -36,25 +36,6 @@ namespace NORDENEX.Tests
 		}
 
 		[Fact]
-		public void ArrowKeyInTheImageListSelectsTheFirstImageAndTellsListeners()
-		{
-			Document doc = DocTest.NewDoc(1, 1);
-			using (Controls.ImageListControl list = new Controls.ImageListControl())
-			{
-				int changed = 0;
-				list.SelectedIndicesChanged += () => changed++;
-				list.SetActiveDocument(doc, false);
-				App.Call(list, "OnKeyDown", new KeyEventArgs(Keys.Down));
-				Assert.Empty(doc.SelectedImageIndices);
-
-				DocTest.Add(doc, 1, 1, 0);
-				App.Call(list, "OnKeyDown", new KeyEventArgs(Keys.Up));
-				Assert.Equal(new[] { 0 }, doc.SelectedImageIndices);
-				Assert.Equal(1, changed);
-			}
-		}
-
-		[Fact]
 		public void FilesGivenAsArgumentsFillTheImageList()
 		{
 			App.Run(app => {
