@@ -319,6 +319,25 @@ namespace NORDENEX.Tests
 		}
 
 		/// <summary>
+		/// The plug-in as the program holds it: a cancelled options dialog is reported and writes
+		/// nothing, and a silent load refuses an icon chunk that holds no icon without a message.
+		/// </summary>
+		[Fact]
+		public void AniReportsACancelledSaveAndLoadsSilently()
+		{
+			App.Run(app => {
+				Base.FileType ani = (Base.FileType)App.Call(app.Form, "FindPluginThatSaves", ".ani");
+				App.Answer(opts => App.Find<Button>(opts, b => b.Text == "Cancel").PerformClick());
+				Assert.Equal(NORDENEXReturnCode.Cancelled, ani.SaveToFile(InApp("a.ani"), app.Doc, app.Form, Base.FileType.LoadSaveFlags.None, -1));
+				Assert.False(File.Exists(InApp("a.ani")));
+
+				File.WriteAllBytes(InApp("bad.ani"), System.Text.Encoding.ASCII.GetBytes("RIFF\x12\0\0\0ACONicon\x06\0\0\0\x01\0\x01\0\0\0"));
+				Assert.Empty(DocTest.MessagesOf(() => ani.LoadFromFile(InApp("bad.ani"), app.Doc, app.Form, Base.FileType.LoadSaveFlags.SilentMode)));
+				Assert.Equal(1, app.Doc.Images.Count);
+			}, Halves(0xFFFF0000, 0x800000FF));
+		}
+
+		/// <summary>
 		/// 16x16, the top half one colour and the bottom half another.
 		/// </summary>
 		static Bitmap Halves(uint top, uint bottom)

@@ -129,6 +129,17 @@ namespace NORDENEX.Tests
 			return (string)box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(box);
 		}
 
+		/// <summary>
+		/// Holds or releases Alt as Control.ModifierKeys reads it: Mono keeps the key states in
+		/// its X11 keyboard.
+		/// </summary>
+		static void Alt(bool down)
+		{
+			BindingFlags any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Instance;
+			object keyboard = typeof(Form).Assembly.GetType("System.Windows.Forms.XplatUIX11").GetField("Keyboard", any).GetValue(null);
+			((byte[])keyboard.GetType().GetField("key_state_table", any).GetValue(keyboard))[(int)Keys.Menu] = (byte)(down ? 0x80 : 0);
+		}
+
 		[Fact]
 		public void BrushPaintsASoftEdgedDiscAndItsOptionsSetRadiusAndSoftening()
 		{
@@ -194,10 +205,12 @@ namespace NORDENEX.Tests
 				Assert.Single(painted.Select(i => px[i]).Distinct());
 				Assert.NotEqual(White, px[painted[0]]);
 
-				// "Set" mode writes the colour with the brush's alpha.
+				// "Set" mode writes the colour with the brush's alpha; at the corner only the part
+				// of the square on the canvas.
 				Combo(options, 2).SelectedIndex = 1;
 				Stroke(app, MouseButtons.Left, new Point(30, 20));
-				Assert.Equal(Indices(40, new Rectangle(28, 18, 4, 4)), Indices(Pixels(app), White & 0x80FFFFFF));
+				Stroke(app, MouseButtons.Left, new Point(1, 1));
+				Assert.Equal(Indices(40, new Rectangle(0, 0, 3, 3), new Rectangle(28, 18, 4, 4)), Indices(Pixels(app), White & 0x80FFFFFF));
 			}, Image(40, 30, (x, y) => Gray));
 		}
 
@@ -256,6 +269,26 @@ namespace NORDENEX.Tests
 
 				Undo(app);
 				Assert.Equal(rect, Selected(app.Doc));
+
+				// With Alt held (subtract), a click without a drag takes nothing away.
+				Alt(true);
+				Stroke(app, MouseButtons.Left, new Point(8, 6));
+				Alt(false);
+				Assert.Equal(rect, Selected(app.Doc));
+			}, Image(40, 30, (x, y) => Gray));
+		}
+
+		[Fact]
+		public void PencilStrokePressedOffTheCanvasIsUndoneWhole()
+		{
+			App.Run(app => {
+				Pick(app, "Pencil");
+				// Pressed left of the canvas, the line comes in from the edge.
+				Stroke(app, MouseButtons.Left, new Point(-5, 5), new Point(10, 5));
+				Assert.Equal(Indices(40, new Rectangle(0, 5, 11, 1)), Indices(Pixels(app), White));
+				Assert.Equal("Undo 1-Pixel pencil tool", app.Doc.Undos.GetUndoText());
+				Undo(app);
+				Assert.Equal(40 * 30, Count(app, Gray));
 			}, Image(40, 30, (x, y) => Gray));
 		}
 
@@ -393,6 +426,42 @@ namespace NORDENEX.Tests
 				}
 				answer.Dispose();
 			}, Image(8, 6, (x, y) => Argb(255, 30 * x, 40 * y, 200)));
+		}
+
+		[Fact]
+		public void ColorfadeKeepsItsColourWhenCancelledAndHsvStartsWithNoHueShift()
+		{
+			App.Run(app => {
+				// A colour picked in a cancelled Colorfade dialog is not kept for the next run.
+				App.Answer(dlg => {
+					ColorDialog colours = (ColorDialog)dlg.GetType().GetField("colorDialog", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(dlg);
+					Timer pick = Answering(f => {
+						if (f != dlg) {
+							colours.Color = Color.Red;
+							App.Find<Button>(f, b => b.Text == "OK").PerformClick();
+						}
+					});
+					App.Find<Button>(dlg, b => b.Name == "btnColor1").PerformClick();
+					pick.Dispose();
+					dlg.CancelButton.PerformClick();
+				});
+				Run(app, "tsmiModifiers", "Colorfade");
+				Color shown = Color.Empty;
+				App.Answer(dlg => {
+					shown = App.Find<Button>(dlg, b => b.Name == "btnColor1").BackColor;
+					dlg.CancelButton.PerformClick();
+				});
+				Run(app, "tsmiModifiers", "Colorfade");
+				Assert.Equal(Black, (uint)shown.ToArgb());
+
+				decimal hue = -1;
+				App.Answer(dlg => {
+					hue = App.Find<NumericUpDown>(dlg, n => n.Name == "nudHue").Value;
+					dlg.AcceptButton.PerformClick();
+				});
+				Run(app, "tsmiModifiers", "HSV");
+				Assert.Equal(0, hue);
+			}, Image(8, 6, (x, y) => Gray));
 		}
 
 		[Fact]

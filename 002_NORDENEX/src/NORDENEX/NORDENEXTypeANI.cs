@@ -107,17 +107,26 @@ namespace NORDENEX
             int icoImageCount = icoLoader.CountImages();
             if (icoImageCount == -2)
             {
-                MessageBox.Show(AppForm, "Icon/Cursor data is invalid and cannot be loaded");
+                if ((Flags & LoadSaveFlags.SilentMode) != LoadSaveFlags.SilentMode)
+                {
+                    MessageBox.Show(AppForm, "Icon/Cursor data is invalid and cannot be loaded");
+                }
                 return NORDENEXReturnCode.Cancelled;
             }
             else if (icoImageCount == -1)
             {
-                MessageBox.Show(AppForm, "An error occured while trying to load the icon/cursor data.");
+                if ((Flags & LoadSaveFlags.SilentMode) != LoadSaveFlags.SilentMode)
+                {
+                    MessageBox.Show(AppForm, "An error occured while trying to load the icon/cursor data.");
+                }
                 return NORDENEXReturnCode.Cancelled;
             }
             else if (icoImageCount == 0)
             {
-                MessageBox.Show(AppForm, "No valid icons or cursors could be found in the specified file.");
+                if ((Flags & LoadSaveFlags.SilentMode) != LoadSaveFlags.SilentMode)
+                {
+                    MessageBox.Show(AppForm, "No valid icons or cursors could be found in the specified file.");
+                }
                 return NORDENEXReturnCode.Cancelled;
             }
             else
@@ -171,8 +180,8 @@ namespace NORDENEX
             }
             else
             {
-                // Without a seq chunk, the icon chunks are added in file order and no frame delay
-                // is set.
+                // Without a seq chunk, the icon chunks are added in file order and the rates, if
+                // any, follow that order.
                 foreach (ObnozoRIFFFormat.Chunk iconResource in icoChunks)
                 {
 
@@ -181,6 +190,9 @@ namespace NORDENEX
                     Bitmap tmp = icoLoader.GetImage(0);
                     tmp.RotateFlip(RotateFlipType.Rotate180FlipX);
                     imList.AddBitmap(tmp, FileName);
+                    int k = icoChunks.IndexOf(iconResource);
+                    if (rateData != null && k < rateData.Length)
+                        imList.SetFrameDelayMS(imList.Count - 1, (int)(rateData[k] * 1000) / 60);
                 }
             }
 
@@ -222,7 +234,7 @@ namespace NORDENEX
                 {
                     if (dialog.ShowDialog() != DialogResult.OK)
                     {
-                        return NORDENEXReturnCode.OK;
+                        return NORDENEXReturnCode.Cancelled;
                     }
                     // Average delay in milliseconds converted to jiffies. For example, 100 ms
                     // gives 60 * 100 / 1000 = 6.

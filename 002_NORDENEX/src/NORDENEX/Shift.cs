@@ -41,11 +41,16 @@ namespace NORDENEX
                 if ((flags & ExecuteFlags.SilentMode) != ExecuteFlags.SilentMode)
                 {
                     // The callbacks change the offset and redraw the preview while the dialog is
-                    // still open.
-                    Forms.Shift hueDialog = new Forms.Shift(x, y, new ParameterAdjustment(XChange), new ParameterAdjustment(YChange));
-                    if (hueDialog.ShowDialog() != System.Windows.Forms.DialogResult.OK)
+                    // still open; a cancel puts the earlier offsets back.
+                    float x0 = x, y0 = y;
+                    using (Forms.Shift hueDialog = new Forms.Shift(x, y, new ParameterAdjustment(XChange), new ParameterAdjustment(YChange)))
                     {
-                        return NORDENEXReturnCode.Cancelled;
+                        if (hueDialog.ShowDialog() != System.Windows.Forms.DialogResult.OK)
+                        {
+                            x = x0;
+                            y = y0;
+                            return NORDENEXReturnCode.Cancelled;
+                        }
                     }
                 }
                 return NORDENEXReturnCode.OK;

@@ -91,15 +91,11 @@ namespace NORDENEX.Modifiers
                 return;
             }
 
-            clr1 = m_cff.Color1;
-            clr2 = m_cff.Color2;
-            dir = m_cff.Direction;
-            m_multiply = m_cff.MultiplyMode;
-
-            this.EffectController.SetFloat4("clr1", DorvoTor.float4.FromColor(clr1));
-            this.EffectController.SetFloat4("clr2", DorvoTor.float4.FromColor(clr2));
-            this.EffectController.SetBoolean("Horizontal", dir == Direction.Horizontal);
-            // The multiply flag comes from the dialog here, not from m_multiply.
+            // The values come from the dialog here, not from the stored settings, which Execute
+            // copies back only on OK.
+            this.EffectController.SetFloat4("clr1", DorvoTor.float4.FromColor(m_cff.Color1));
+            this.EffectController.SetFloat4("clr2", DorvoTor.float4.FromColor(m_cff.Color2));
+            this.EffectController.SetBoolean("Horizontal", m_cff.Direction == Direction.Horizontal);
             this.EffectController.SetBoolean("g_multiply", m_cff.MultiplyMode);
             if (m_update != null)
             {

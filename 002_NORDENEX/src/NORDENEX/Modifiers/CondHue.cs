@@ -49,6 +49,7 @@ namespace NORDENEX.Modifiers
                 ConditionalHue ch = new ConditionalHue(LowerAngleChange, UpperAngleChange, HueChange, m_l, m_u, m_h);
 
                 DialogResult dr = ch.ShowDialog();
+                ch.Dispose();
 
                 if (dr != DialogResult.OK)
                 {

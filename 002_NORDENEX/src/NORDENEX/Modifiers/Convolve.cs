@@ -46,10 +46,12 @@ namespace NORDENEX.Modifiers
 
 			if ((flags & ExecuteFlags.NoAdjustNoDialog) == 0)
 			{
-				ConvolutionMatrix cr = new ConvolutionMatrix(m_Matrix, new NORDENEXNotifyEvent(MatrixChange));
-				if (cr.ShowDialog() != DialogResult.OK)
+				using (ConvolutionMatrix cr = new ConvolutionMatrix(m_Matrix, new NORDENEXNotifyEvent(MatrixChange)))
 				{
-					return NORDENEXReturnCode.FilterCancelled;
+					if (cr.ShowDialog() != DialogResult.OK)
+					{
+						return NORDENEXReturnCode.FilterCancelled;
+					}
 				}
 			}
 			return NORDENEXReturnCode.NoError;

@@ -17,7 +17,7 @@ namespace NORDENEX.Modifiers
         {
             // Hue offset in degrees; the shader wraps the shifted hue back into [0, 360) once, so
             // offsets within ±360 stay in range.
-            m_h = 90f;
+            m_h = 0f;
             m_s = 0f;
             m_v = 0f;
             m_update = null;

@@ -42,10 +42,12 @@ namespace NORDENEX.Modifiers
 
 			if ((flags & ExecuteFlags.NoAdjustNoDialog) == 0)
 			{
-				CroppedRotation cr = new CroppedRotation(m_angle, m_tile, new ParameterAdjustment(AngleChanged), new BooleanChange(TileBooleanChange));
-				if (cr.ShowDialog() != DialogResult.OK)
+				using (CroppedRotation cr = new CroppedRotation(m_angle, m_tile, new ParameterAdjustment(AngleChanged), new BooleanChange(TileBooleanChange)))
 				{
-					return NORDENEXReturnCode.FilterCancelled;
+					if (cr.ShowDialog() != DialogResult.OK)
+					{
+						return NORDENEXReturnCode.FilterCancelled;
+					}
 				}
 			}
 			return NORDENEXReturnCode.NoError;

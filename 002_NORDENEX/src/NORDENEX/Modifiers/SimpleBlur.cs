@@ -26,13 +26,11 @@ namespace NORDENEX.Modifiers
 
             // The dialog is shown only for a real run, not for a preview.
             if ((int)(flags & ExecuteFlags.Preview) == 0) {
-                NORDENEX.Forms.SimpleBlur f = new NORDENEX.Forms.SimpleBlur(OnPassCountChange, m_passCount);
-
-                // A cancelled dialog returns before Dispose is reached.
-                if (f.ShowDialog() != System.Windows.Forms.DialogResult.OK)
-                    return NORDENEXReturnCode.CancelPreview;
-
-                f.Dispose();
+                // The dialog is disposed whichever way it closes.
+                using (NORDENEX.Forms.SimpleBlur f = new NORDENEX.Forms.SimpleBlur(OnPassCountChange, m_passCount)) {
+                    if (f.ShowDialog() != System.Windows.Forms.DialogResult.OK)
+                        return NORDENEXReturnCode.CancelPreview;
+                }
             }
 
             return NORDENEXReturnCode.OK;

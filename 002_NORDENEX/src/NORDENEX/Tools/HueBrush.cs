@@ -100,7 +100,7 @@ namespace NORDENEX.Tools
 		public override unsafe void MouseDown(MouseEventArgs e, uint clr, uint* bits, float x, float y, int w, int h, byte* sel, List<Rectangle> urects)
 		{
 			// The square around the brush circle, clamped to the image below. Pixel indices come
-			// from these float bounds.
+			// from these float bounds, taken in ints, as a float loses whole numbers past 2^24.
 			float actingRegionX1 = (float)Math.Floor(x - Radius);
 			float actingRegionY1 = (float)Math.Floor(y - Radius);
 			float actingRegionX2 = (float)Math.Ceiling(x + Radius);
@@ -138,7 +138,7 @@ namespace NORDENEX.Tools
 				// It's a grayscale color, so we can just desaturate the resulting pixel (because the hue is undefined).
 				for (float j = actingRegionY1; j < actingRegionY2; ++j)
 				{
-					p = bits + ((int)(j * wf + actingRegionX1));
+					p = bits + ((int)j * w + (int)actingRegionX1);
 					for (float i = actingRegionX1; i < actingRegionX2; ++i)
 					{
 						double xComponent = (i - x) * (i - x);
@@ -151,7 +151,7 @@ namespace NORDENEX.Tools
 							}
 							else
 							{
-								ImageUtility.SelectionWeigh(p, Desaturate(*p), sel[(int)(j * wf + i)]);
+								ImageUtility.SelectionWeigh(p, Desaturate(*p), sel[(int)j * w + (int)i]);
 							}
 						}
 
@@ -165,7 +165,7 @@ namespace NORDENEX.Tools
 
 				for (float j = actingRegionY1; j < actingRegionY2; ++j)
 				{
-					p = bits + ((int)(j * wf + actingRegionX1));
+					p = bits + ((int)j * w + (int)actingRegionX1);
 					for (float i = actingRegionX1; i < actingRegionX2; ++i)
 					{
 						double xComponent = (i - x) * (i - x);
@@ -189,7 +189,7 @@ namespace NORDENEX.Tools
 							}
 							else
 							{
-								ImageUtility.SelectionWeigh(p, EOColorspaceConverter.HSVtoRGB(h2, S_, V_, aa), sel[(int)(j * wf + i)]);
+								ImageUtility.SelectionWeigh(p, EOColorspaceConverter.HSVtoRGB(h2, S_, V_, aa), sel[(int)j * w + (int)i]);
 							}
 						}
 
@@ -213,8 +213,8 @@ namespace NORDENEX.Tools
 		{
 			// Width and height are computed from truncated ints, so with bounds 2.0 to 10.0 the
 			// rectangle is 2 wide... at x=2 with width 8. If no dab landed in the image, MinX
-			// stays at float.MaxValue, so the result comes from casting extreme floats.
-			ModifiedRect = new Rectangle((int)MinX, (int)MinY, (int)MaxX - (int)MinX, (int)MaxY - (int)MinY);
+			// stays at float.MaxValue and the rectangle is empty.
+			ModifiedRect = MinX > MaxX ? Rectangle.Empty : new Rectangle((int)MinX, (int)MinY, (int)MaxX - (int)MinX, (int)MaxY - (int)MinY);
 
 			MinX = float.MaxValue;
 			MinY = float.MaxValue;

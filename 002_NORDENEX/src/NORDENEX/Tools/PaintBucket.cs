@@ -152,15 +152,15 @@ namespace NORDENEX.Tools
 			}
 			else
 			{
-				// Non-continuous mode recolours every matching pixel in the image. Here alpha is
-				// never part of the comparison, whatever the button says.
+				// Non-continuous mode recolours every matching pixel in the image, comparing alpha
+				// when the button says so, as the tolerance does.
 				uint* p;
 				for (int i = 0; i < h; ++i)
 				{
 					p = bits + (i * w);
 					for (int j = 0; j < w; ++j)
 					{
-						if (PxlDistance(*p, pxl, false) <= m_tolerance)
+						if (PxlDistance(*p, pxl, m_alphaSensitive) <= m_tolerance)
 						{
 							if (sel == null)
 							{

@@ -171,14 +171,14 @@ namespace NORDENEX.Tools
             int _x = (int)Math.Floor(x);
             int _y = (int)Math.Floor(y);
             m_downPt = new Point(_x, _y);
-            // The start point is stored even off-canvas, so a line drawn back in starts from where
-            // the press actually was.
-            if (x >= w || y >= h || x < 0 || y < 0)
-                return;
+            // The start point and the bounds take the press even off-canvas, so a line drawn back
+            // in starts from where the press actually was and its undo covers it.
             if (_x < m_xmin) m_xmin = _x;
             if (_x > m_maxx) m_maxx = _x;
             if (_y < m_miny) m_miny = _y;
             if (_y > m_maxy) m_maxy = _y;
+            if (x >= w || y >= h || x < 0 || y < 0)
+                return;
             if (null == sel)
                 bits[_y * w + _x] = clr;
             else

@@ -91,11 +91,11 @@ namespace NORDENEX.Tools
                 return;
             }
 
-            // A drag with zero width or height selects nothing. Add mode drops only the pending
-            // shape; otherwise the selection is cleared.
+            // A drag with zero width or height selects nothing. Add and subtract modes drop only the
+            // pending shape; otherwise the selection is cleared.
             if (m_down.X == (int)x || m_down.Y == (int)y)
             {
-                if (m_add)
+                if (m_add || m_sub)
                     ActiveDocument.Selection.PendingRegion = null;
                 else
                     ActiveDocument.Selection.Clear();

@@ -133,16 +133,16 @@ namespace NORDENEX.Tools
                 for (float yy = ya; yy < yb; ++yy)
                 {
                     // Every coordinate here is a whole number, either from Floor or clamped to 0,
-                    // w or h. The float index therefore lands on row yy, column xa.
-                    ptr = &bits[(int)(yy * ww + xa)];
+                    // w or h. The index is taken in ints, as a float loses whole numbers past 2^24.
+                    ptr = &bits[(int)yy * w + (int)xa];
                     for (float xx = xa; xx < xb; ++xx)
                     {
                         // m_bpxls uses the same row-major indexing as bits. The flag is set after
                         // blending so later dabs in this stroke skip the pixel.
-                        if (!m_bpxls[ (int)(yy*ww + xx) ])
+                        if (!m_bpxls[(int)yy * w + (int)xx])
                         {
                             blender.Blend(clr, ptr);
-                            m_bpxls[(int)(yy * ww + xx)] = true; // Remember the fact that we've blended this pixel
+                            m_bpxls[(int)yy * w + (int)xx] = true; // Remember the fact that we've blended this pixel
                         }
                         ptr = (uint*)((byte*)ptr + 4);
                     }
@@ -152,15 +152,15 @@ namespace NORDENEX.Tools
                 // Proper method of drawing the bitmap
                 for (float yy = ya; yy < yb; ++yy)
                 {
-                    ptr = &bits[(int)(yy * ww + xa)];
+                    ptr = &bits[(int)yy * w + (int)xa];
                     for (float xx = xa; xx < xb; ++xx)
                     {
-                        if (!m_bpxls[(int)(yy * ww + xx)])
+                        if (!m_bpxls[(int)yy * w + (int)xx])
                         {
                             // The pixel's selection value is passed to Blend along with the
                             // colour.
-                            blender.Blend(clr, ptr, selection[(int)(yy * ww + xx)]);
-                            m_bpxls[(int)(yy * ww + xx)] = true; // Remember the fact that we've blended this pixel
+                            blender.Blend(clr, ptr, selection[(int)yy * w + (int)xx]);
+                            m_bpxls[(int)yy * w + (int)xx] = true; // Remember the fact that we've blended this pixel
                         }
                         ptr = (uint*)((byte*)ptr + 4);
                     }
@@ -169,7 +169,7 @@ namespace NORDENEX.Tools
             {
                 // Set mode writes the colour directly and ignores m_bpxls, so repeated dabs just
                 // rewrite the same value.
-                ImageUtility.FillRectangle(new Rectangle((int)xa, (int)ya, m_size, m_size), bits, clr, w, h, selection);
+                ImageUtility.FillRectangle(new Rectangle((int)xa, (int)ya, (int)xb - (int)xa, (int)yb - (int)ya), bits, clr, w, h, selection);
             }
 
             // Adds one update rectangle per dab, using the clipped bounds.
@@ -232,8 +232,8 @@ namespace NORDENEX.Tools
         public override unsafe void MouseUp(System.Windows.Forms.MouseEventArgs e, uint ToolClr, uint* bits, float x, float y, int w, int h,
                                      byte* sel, ref Rectangle Vur, ref Rectangle ModifiedRect)
         {
-            // Calculate full bounding box within which to update the image
-            ModifiedRect = new Rectangle((int)this.MinX, (int)this.MinY, (int)this.MaxX - (int)this.MinX, (int)this.MaxY - (int)this.MinY);
+            // Calculate full bounding box within which to update the image; none if no dab landed
+            ModifiedRect = MinX > MaxX ? Rectangle.Empty : new Rectangle((int)this.MinX, (int)this.MinY, (int)this.MaxX - (int)this.MinX, (int)this.MaxY - (int)this.MinY);
 
             // Be safe... reset our drawing extents
             MinX = float.MaxValue;
