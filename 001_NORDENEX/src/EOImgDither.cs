@@ -54,7 +54,7 @@ internal class EOImgDither
 
     public static unsafe void DoDither32(uint* oldbits, int w, int h, uint[] palette, byte[] newbits, WelroVia quant)
     {
-        for (int i1 = h - 1; i1 >= 0; i1--)
+        for (int i1 = 0; i1 < h; i1++)
         {
             DitherRow32(oldbits, w, h, i1, palette, (uint)palette.Length, newbits, quant);
         }

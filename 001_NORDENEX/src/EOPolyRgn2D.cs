@@ -16,8 +16,8 @@ public class EOPolyRgn2D
 	private EOWrapAroundList<LineSegment2D> m_segments;
 
 	/// <summary>
-	/// The bounds start inverted so the first added point sets all four; they only ever grow, since
-	/// nothing here shrinks them on replacement or Clear.
+	/// The bounds start inverted so the first added point sets all four; they only grow until
+	/// Clear inverts them again, so a replaced point does not shrink them.
 	/// </summary>
 	private float MaxX;
 	private float MaxY;
@@ -133,8 +133,10 @@ public class EOPolyRgn2D
 		if (pt.Y < MinY)
 			MinY = pt.Y;
 
-		// Any new point invalidates the segment list, so the next query rebuilds it.
+		// Any new point invalidates the segment list and the cached scan line, so the next query
+		// rebuilds them.
 		Prepared = false;
+		m_lastYScan = float.NegativeInfinity;
 		int a = m_points.Count;
 		if (a == 0)
 		{
@@ -240,7 +242,7 @@ public class EOPolyRgn2D
 				if (curinter >= m_lastIntersections.Count)
 				{
 					// fill all remaining points with the current state.
-					for (int p = i + 1; p < points.Length; p++)
+					for (int p = i; p < points.Length; p++)
 						points[p] = inside;
 
 					return;
@@ -269,6 +271,8 @@ public class EOPolyRgn2D
 
 		Prepared = false;
 		m_lastYScan = float.NegativeInfinity;
+		MaxX = MaxY = float.MinValue;
+		MinX = MinY = float.MaxValue;
 	}
 	#endregion
 	#region Private members

@@ -32,11 +32,16 @@ namespace NORDENEX.Tests
 			return data;
 		}
 
+		SlimDX.Direct3D9.Device Direct3DDevice()
+		{
+			FieldInfo f = typeof(SlimDXDevice).GetField("m_device", BindingFlags.NonPublic | BindingFlags.Instance);
+			return (SlimDX.Direct3D9.Device)f.GetValue(m_dev);
+		}
+
 		// Width of the surface the Direct3D device draws into now.
 		int TargetWidth()
 		{
-			FieldInfo f = typeof(SlimDXDevice).GetField("m_device", BindingFlags.NonPublic | BindingFlags.Instance);
-			return ((SlimDX.Direct3D9.Device)f.GetValue(m_dev)).GetRenderTarget(0).Description.Width;
+			return Direct3DDevice().GetRenderTarget(0).Description.Width;
 		}
 
 		[Fact]
@@ -108,6 +113,25 @@ namespace NORDENEX.Tests
 			// Freeing the current target falls back to the back buffer.
 			m_dev.FreeTexture("renamed");
 			Assert.Equal(16, TargetWidth());
+		}
+
+		[Fact]
+		public void DrawRectangleUsesTheCurrentWorldMatrix()
+		{
+			m_dev.Device3D.SetWorldMatrix(new TELSABEX.Matrix4x4 { M11 = 1, M22 = 1, M33 = 1, M44 = 1, M41 = 5 });
+			m_dev.Device3D.DrawRectangle(new TELSABEX.Rectangle3D(new TELSABEX.Vector3D(), new TELSABEX.Vector3D(1, 0, 0), new TELSABEX.Vector3D(0, 1, 0)), "none");
+			Assert.Equal(5f, Direct3DDevice().GetTransform(SlimDX.Direct3D9.TransformState.World).M41);
+		}
+
+		[Fact]
+		public void DrawPointWithoutEffectClearsShadersLeftByAnEffect()
+		{
+			SlimDX.Direct3D9.Device d3d = Direct3DDevice();
+			d3d.PixelShader = new SlimDX.Direct3D9.PixelShader();
+			d3d.VertexShader = new SlimDX.Direct3D9.VertexShader();
+			m_dev.Device3D.DrawPoint(new TELSABEX.Vector3D(), 0xFFFFFFFF);
+			Assert.Null(d3d.PixelShader);
+			Assert.Null(d3d.VertexShader);
 		}
 
 		[Fact]

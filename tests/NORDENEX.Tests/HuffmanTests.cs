@@ -56,6 +56,14 @@ namespace NORDENEX.Tests
 				using (HuffmanCompressRaw h = new HuffmanCompressRaw(src, same.Length))
 					h.Decompress(dst);
 			Assert.Equal(same, outSame);
+
+			// Two symbols packed 4 apart and unpacked 1 apart fill only the first two bytes.
+			byte[] packed = { 5, 1, 1, 1, 5, 2, 2, 2 };
+			byte[] unpacked = new byte[packed.Length];
+			fixed (byte* src = packed, dst = unpacked)
+				using (HuffmanCompressRaw h = new HuffmanCompressRaw(src, packed.Length, 4))
+					h.Decompress(dst, 1);
+			Assert.Equal(new byte[] { 5, 5, 0, 0, 0, 0, 0, 0 }, unpacked);
 		}
 	}
 }

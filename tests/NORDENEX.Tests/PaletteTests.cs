@@ -28,5 +28,21 @@ namespace NORDENEX.Tests
 			Assert.InRange(pal.Length, 2, 4);
 			Assert.Throws<ArgumentException>(() => new WelroVia(1));
 		}
+
+		[Fact]
+		public unsafe void DitherCarriesTheErrorDownToTheNextRow()
+		{
+			uint black = 0xFF000000, white = 0xFFFFFFFF;
+			WelroVia quant = new WelroVia(2);
+			uint[] pal;
+			fixed (uint* p = new[] { black, white })
+				pal = quant.GeneratePalette(p, 2);
+			// Mid-grey in 2x2 comes out as a checkerboard, the second row offset from the first.
+			uint[] grey = Enumerable.Repeat(0xFF808080u, 4).ToArray();
+			byte[] indices = new byte[4];
+			fixed (uint* p = grey)
+				EOImgDither.DoDither32(p, 2, 2, pal, indices, quant);
+			Assert.Equal(new[] { white, black, black, white }, indices.Select(i => pal[i]));
+		}
 	}
 }

@@ -1,4 +1,5 @@
 using System.Drawing;
+using System.Linq;
 using Xunit;
 
 namespace NORDENEX.Tests
@@ -29,6 +30,20 @@ namespace NORDENEX.Tests
 
 			rgn.ArePointsIn(25, row);
 			Assert.DoesNotContain(true, row);
+		}
+
+		[Fact]
+		public void ScanLineFollowsNewPointsAndOverwritesTheWholeRow()
+		{
+			EOPolyRgn2D rgn = Polygon(0, 0, 10, 0, 10, 10);
+			bool[] row = Enumerable.Repeat(true, 12).ToArray();
+			rgn.ArePointsIn(5, row);
+			// Crossings at 5 and 10: pixels 5 to 9 are in, the one at the last crossing is out.
+			Assert.Equal(Enumerable.Range(0, 12).Select(x => x >= 5 && x < 10), row);
+
+			rgn.AddPoint(new PointF(0, 10));
+			rgn.ArePointsIn(5, row);
+			Assert.True(row[2]);
 		}
 
 		[Fact]

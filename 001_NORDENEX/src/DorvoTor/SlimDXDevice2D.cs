@@ -194,10 +194,10 @@ namespace DorvoTor {
 			vertices[1].Color = clr2;
 			// 2
 			vertices[2].Position = new Vector3D(x4, y4, m_ConstDepth);
-			vertices[2].Color = clr3;
+			vertices[2].Color = clr4;
 			// 3
 			vertices[3].Position = new Vector3D(x3, y3, m_ConstDepth);
-			vertices[3].Color = clr4;
+			vertices[3].Color = clr3;
         
 			m_D3DDevice.VertexFormat = VertexFormat.Position| VertexFormat.Diffuse;
 			m_D3DDevice.SetTexture(0, null);
@@ -511,8 +511,10 @@ namespace DorvoTor {
 				return ReturnCode.NameNotFound;
 			}
 			// Covers the current render target 0, which can differ from m_BBWidth and m_BBHeight.
-			SurfaceDescription desc =
-				m_D3DDevice.GetRenderTarget(0).Description;
+			SurfaceDescription desc;
+			using (Surface target = m_D3DDevice.GetRenderTarget(0)) {
+				desc = target.Description;
+			}
 			float width = desc.Width;
 			float height = desc.Height;
 			DrawQuad(m_Textures[texName], 0, 0, width, 0, width, height,
@@ -764,7 +766,7 @@ namespace DorvoTor {
 			if (!string.IsNullOrEmpty(m_ActiveEffect.WorldViewProjectionVarName)) {
 				// Every draw method overwrites this matrix through its Setup call before drawing,
 				// so this value is only seen by code that uses the effect directly.
-				Matrix m = Matrix.OrthoLH(m_BBWidth, m_BBHeight, 0.0f, 0.0f);
+				Matrix m = Matrix.OrthoLH(m_BBWidth, m_BBHeight, 0.0f, 1.0f);
 				m_ActiveEffect.Effect.SetValue<Matrix>(
 					m_ActiveEffect.WorldViewProjectionVarName, m);
 			}

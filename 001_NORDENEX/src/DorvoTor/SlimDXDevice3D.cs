@@ -110,6 +110,7 @@ namespace DorvoTor
             // example 800x600 gives about 1.333.
             Surface bkBuff = device.GetBackBuffer(0, 0);
             m_aspect = (float)bkBuff.Description.Width / (float)bkBuff.Description.Height;
+            bkBuff.Dispose();
 
             m_dev = device;
             // The caller's dictionaries are stored by reference, so textures and effects added to
@@ -171,8 +172,8 @@ namespace DorvoTor
         protected virtual void Dispose(bool disposing)
         {
             // During finalization the vertex buffers may already have been finalized, so managed
-            // resources are only released on the disposing path.
-            if (disposing)
+            // resources are only released on the disposing path, and only once.
+            if (disposing && m_objs != null)
             {
                 FreeAllObjects();
                 m_efct = null;
@@ -242,7 +243,12 @@ namespace DorvoTor
             SetupMatrices();
             m_dev.VertexFormat = VertexFormat.Position | VertexFormat.Diffuse;
 
-            if (m_efct != null)
+            if (m_efct == null)
+            {
+                m_dev.PixelShader = null;
+                m_dev.VertexShader = null;
+            }
+            else
             {
                 m_efct.Effect.Begin(FX.DoNotSaveState);
                 m_efct.Effect.BeginPass(0);
@@ -280,24 +286,30 @@ namespace DorvoTor
             rectangle.GetCornerPoints(pts, 0);
             
             PT1Vertex[] verts = new PT1Vertex[4];
-            // Texture coordinates follow corner indices, so the strip triangles are (0,1,2) and
-            // (1,2,3).
+            // The corners go round the rectangle, so the last two swap places in the strip: its
+            // triangles are corners (0,1,3) and (1,3,2). Texture coordinates follow the corners.
             verts[0].Position = pts[0];
             verts[0].Tu = 0; verts[0].Tv = 0; 
 
             verts[1].Position = pts[1];
             verts[1].Tu = 1; verts[1].Tv = 0; 
 
-            verts[3].Position = pts[3];
-            verts[3].Tu = 0; verts[3].Tv = 1;
+            verts[2].Position = pts[3];
+            verts[2].Tu = 0; verts[2].Tv = 1;
 
-            verts[2].Position = pts[2];
-            verts[2].Tu = 1; verts[2].Tv = 1;
+            verts[3].Position = pts[2];
+            verts[3].Tu = 1; verts[3].Tv = 1;
 
             
+            SetupMatrices();
             m_dev.VertexFormat = VertexFormat.Position | VertexFormat.Texture1;
 
-            if (m_efct != null)
+            if (m_efct == null)
+            {
+                m_dev.PixelShader = null;
+                m_dev.VertexShader = null;
+            }
+            else
             {
                 m_efct.Effect.Begin(FX.DoNotSaveState);
                 m_efct.Effect.BeginPass(0);
@@ -620,7 +632,12 @@ namespace DorvoTor
             // Three vertices per triangle in a triangle list. Any remainder vertices are not
             // counted.
             Obj3D obj = new Obj3D(vb, count / 3);
-            // An existing entry with the same name is replaced.
+            // An existing entry with the same name is replaced, and its vertex buffer released.
+            Obj3D old;
+            if (m_objs.TryGetValue(objName, out old) && old.vb != null)
+            {
+                old.vb.Dispose();
+            }
             m_objs[objName] = obj;
             
 

@@ -148,13 +148,14 @@ namespace TELSABEX
     /// </summary>
     public unsafe void Decompress(byte* output, Int32 stride)
     {
-      // A tree of one symbol stores no usable bits, so that symbol fills every stride-th slot.
+      // A tree of one symbol stores one bit per symbol, so that symbol fills that many
+      // stride-th slots.
       if (-1 != m_root.Symbol)
       {
         Int32 i;
-        for (i=0;i<m_originalSize;i+=stride)
+        for (i=0;i<m_compBitSize;i++)
         {
-          output[i] = (byte)m_root.Symbol;
+          output[i * stride] = (byte)m_root.Symbol;
         }
       }
       else

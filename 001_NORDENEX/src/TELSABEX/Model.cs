@@ -476,10 +476,10 @@ namespace TELSABEX
                          Vector3D n1, Vector3D n2, Vector3D n3, Vector2D t1, Vector2D t2,
                          Vector2D t3, uint clr1, uint clr2, uint clr3)
             {
-                // Doubling is tried first to keep repeated adds cheap; exact growth is the
-                // fallback. If the buffer is empty, doubling gives 0, so the exact growth is what
-                // then takes effect.
-                if ((m_vcount + 3 > m_verts.Length) && (false == Resize(m_verts.Length * 2)) &&
+                // Doubling is tried first to keep repeated adds cheap, but never to less than the
+                // room needed; exact growth is the fallback. A buffer of length 0, 1 or 2 (an
+                // exactly sized copy) doubles to too little, so the needed size then takes effect.
+                if ((m_vcount + 3 > m_verts.Length) && (false == Resize(Math.Max(m_verts.Length * 2, m_vcount + 3))) &&
                     (false == Resize(m_vcount + 3)))
                 {
                     return false;
@@ -518,7 +518,7 @@ namespace TELSABEX
             /// error occurred.</returns>
             public bool AddTriangle(Vertex v1, Vertex v2, Vertex v3)
             {
-                if ((m_vcount + 3 > m_verts.Length) && (false == Resize(m_verts.Length * 2)) &&
+                if ((m_vcount + 3 > m_verts.Length) && (false == Resize(Math.Max(m_verts.Length * 2, m_vcount + 3))) &&
                     (false == Resize(m_vcount + 3)))
                 {
                     return false;
@@ -564,7 +564,7 @@ namespace TELSABEX
                          Vector3D n1, Vector3D n2, Vector3D n3, Vector3D n4, uint clr)
             {
                 // Six vertices are needed because the quad is stored as two unindexed triangles.
-                if ((m_vcount + 6 > m_verts.Length) && (false == Resize(m_verts.Length * 2)) && (false == Resize(m_vcount + 6)))
+                if ((m_vcount + 6 > m_verts.Length) && (false == Resize(Math.Max(m_verts.Length * 2, m_vcount + 6))) && (false == Resize(m_vcount + 6)))
                 {
                     return false;
                 }
@@ -642,7 +642,7 @@ namespace TELSABEX
                          Vector3D n1, Vector3D n2, Vector3D n3, Vector3D n4, Vector2D t1,
                          Vector2D t2, Vector2D t3, Vector2D t4, uint clr)
             {
-                if ((m_vcount + 6 > m_verts.Length) && (false == Resize(m_verts.Length * 2)) &&
+                if ((m_vcount + 6 > m_verts.Length) && (false == Resize(Math.Max(m_verts.Length * 2, m_vcount + 6))) &&
                     (false == Resize(m_vcount + 6)))
                 {
                     return false;
@@ -695,8 +695,7 @@ namespace TELSABEX
             {
                 get
                 {
-                    // The cached sphere is returned until BoundingSphereValid is cleared; the
-                    // setter does not set that flag.
+                    // The cached or set sphere is returned until BoundingSphereValid is cleared.
                     if (BoundingSphereValid)
                         return m_bound;
 
@@ -736,6 +735,7 @@ namespace TELSABEX
                 set
                 {
                     m_bound = value;
+                    BoundingSphereValid = true;
                 }
             }
 
@@ -1553,9 +1553,9 @@ namespace TELSABEX
             const int VERTLIST = 0x4110;
             const int FACELIST = 0x4120;
             const int LIGHT = 0x4600;
-            // startPos is just after the 6-byte object header, but Size includes that header, so
-            // the inner loop's limit runs 6 bytes past the object's end.
-            long startPos = br.BaseStream.Position;
+            // Size includes the 6-byte object header already read, so startPos goes back over it
+            // and the inner loop stops at the object's end.
+            long startPos = br.BaseStream.Position - sizeof(ushort) - sizeof(int);
             StringBuilder name = new StringBuilder();
 
             //next is the object name
@@ -1612,7 +1612,7 @@ namespace TELSABEX
                                         // per face holds at most 196605 entries.
                                         indices = new ushort[nFaces * 3];
                                         //read each of the faces in turn
-                                        for (short i = 0; i < nFaces; i++)
+                                        for (int i = 0; i < nFaces; i++)
                                         {
                                             indices[i * 3] = br.ReadUInt16();
                                             indices[i * 3 + 1] = br.ReadUInt16();

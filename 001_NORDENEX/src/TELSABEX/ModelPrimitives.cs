@@ -150,8 +150,8 @@ namespace TELSABEX
                 spherical/=2;
                 spherical.Normalize();
 
-                destGroup.AddTriangle(p1, p2, peak, n1, n2, spherical, new Vector2D(tu1, tv1), new Vector2D(0.5f, 0.5f),
-                                      new Vector2D(tu2, tv2), color, color, color);
+                destGroup.AddTriangle(p1, p2, peak, n1, n2, spherical, new Vector2D(tu1, tv1), new Vector2D(tu2, tv2),
+                                      new Vector2D(0.5f, 0.5f), color, color, color);
                 theta1 = theta2;
             }
 
