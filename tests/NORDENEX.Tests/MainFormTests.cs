@@ -144,6 +144,24 @@ namespace NORDENEX.Tests
 		}
 
 		[Fact]
+		public void CancelledSaveKeepsTheDocumentModified()
+		{
+			App.Run(app => {
+				string path = Path.Combine(Application.StartupPath, "saved.ani");
+				App.Answer(dlg => {
+					App.Find<ComboBox>(dlg, c => c.DropDownStyle != ComboBoxStyle.DropDownList).Text = path;
+					App.Answer(options => options.CancelButton.PerformClick());
+					App.Find<Button>(dlg, b => b.Text == "Save").PerformClick();
+				});
+				app.Doc.Modified = true;
+				app.Click("fileToolStripMenuItem", "tsmiSaveAs");
+
+				Assert.False(File.Exists(path));
+				Assert.True(app.Doc.Modified);
+			}, Image(4, 3, Color.Red));
+		}
+
+		[Fact]
 		public void SelectorsFromTheSelectionMenuChangeTheSelection()
 		{
 			App.Run(app => {

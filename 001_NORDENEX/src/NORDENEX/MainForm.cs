@@ -1195,15 +1195,16 @@ namespace NORDENEX {
             }
 
             int index = docs[m_docIndex].FirstSelectedIndex;
+            NORDENEXReturnCode rc;
             //Is the save type NORDENEX?...
             if (ext.Equals(".nordenex")) {
-                docs[m_docIndex].Images.SaveNORDENEX(SaveDlg.FileName);
+                rc = docs[m_docIndex].Images.SaveNORDENEX(SaveDlg.FileName);
             } else if (ext.Equals(".gif")) {
                 //Is the save type gif?
                 if (docs[m_docIndex].WorkingMode == Document.eWorkingMode.Frames) {
-                    docs[m_docIndex].Images.SaveAniGIF(fileName);
+                    rc = docs[m_docIndex].Images.SaveAniGIF(fileName);
                 } else {
-                    docs[m_docIndex].Images.SaveMergedImage(fileName);
+                    rc = docs[m_docIndex].Images.SaveMergedImage(fileName);
                 }
             } else {
                 //Check plugins
@@ -1214,17 +1215,19 @@ namespace NORDENEX {
                     //Save to disk, render mode auto-selects current visible image, layer mode selects merged image
                     if (docs[m_docIndex].WorkingMode == Document.eWorkingMode.Layers) {
                         //Assume the image is a merged image because the image format doesn't support image layers
-                        docs[m_docIndex].Images.SaveMergedImage(SaveDlg.FileName);
+                        rc = docs[m_docIndex].Images.SaveMergedImage(SaveDlg.FileName);
                     } else {
                         //Assume frames mode, save current, active image
-                        docs[m_docIndex].Images.SaveImageDefault(docs[m_docIndex].FirstSelectedIndex, SaveDlg.FileName);
+                        rc = docs[m_docIndex].Images.SaveImageDefault(docs[m_docIndex].FirstSelectedIndex, SaveDlg.FileName);
                     }
                 } else {//..or is save type via a Plugin FileType?
-                    FT.SaveToFile(SaveDlg.FileName, docs[m_docIndex], this, FileType.LoadSaveFlags.None, -1);
+                    rc = FT.SaveToFile(SaveDlg.FileName, docs[m_docIndex], this, FileType.LoadSaveFlags.None, -1);
                 }
             }
 
-            docs[m_docIndex].Modified = false;
+            // A failed or cancelled save keeps the document marked as modified.
+            if (rc == NORDENEXReturnCode.OK)
+                docs[m_docIndex].Modified = false;
             // Unlock(false): saving changes no image data, so no FullUpdate is needed.
             object[] obj = new object[] { false };
             this.Invoke(this.UnlockDelegate, obj);
