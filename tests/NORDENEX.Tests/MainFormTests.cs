@@ -1,3 +1,4 @@
+using System;
 using System.Drawing;
 using System.IO;
 using System.Linq;
@@ -124,16 +125,27 @@ namespace NORDENEX.Tests
 		}
 
 		[Fact]
-		public void SaveAsWritesAGifThatLoadsBack()
+		public void SaveAsWritesAGifThatLoadsBackAndACancelledSaveKeepsTheDocumentModified()
 		{
 			App.Run(app => {
-				string path = Path.Combine(Application.StartupPath, "saved.gif");
-				App.Answer(dlg => {
-					App.Find<ComboBox>(dlg, c => c.DropDownStyle != ComboBoxStyle.DropDownList).Text = path;
-					App.Find<Button>(dlg, b => b.Text == "Save").PerformClick();
-				});
-				app.Click("fileToolStripMenuItem", "tsmiSaveAs");
+				Action<string, Action<Form>> saveAs = (file, options) => {
+					App.Answer(dlg => {
+						App.Find<ComboBox>(dlg, c => c.DropDownStyle != ComboBoxStyle.DropDownList).Text = file;
+						if (options != null)
+							App.Answer(options);
+						App.Find<Button>(dlg, b => b.Text == "Save").PerformClick();
+					});
+					app.Click("fileToolStripMenuItem", "tsmiSaveAs");
+				};
+				// Cancelling the ANI options writes nothing and leaves the changes unsaved.
+				string ani = Path.Combine(Application.StartupPath, "saved.ani");
+				app.Doc.Modified = true;
+				saveAs(ani, options => options.CancelButton.PerformClick());
+				Assert.False(File.Exists(ani));
+				Assert.True(app.Doc.Modified);
 
+				string path = Path.Combine(Application.StartupPath, "saved.gif");
+				saveAs(path, null);
 				Assert.False(app.Doc.Modified);
 				ImageList back = new ImageList(new Size(1024, 1024));
 				Assert.Equal(NORDENEXReturnCode.Success, back.LoadFromFile(path));
@@ -141,24 +153,6 @@ namespace NORDENEX.Tests
 				Assert.Equal(Fill(12, Red), App.Pixels(back, 0));
 				Assert.Equal(Fill(12, Blue), App.Pixels(back, 1));
 			}, Image(4, 3, Color.Red), Image(4, 3, Color.Blue));
-		}
-
-		[Fact]
-		public void CancelledSaveKeepsTheDocumentModified()
-		{
-			App.Run(app => {
-				string path = Path.Combine(Application.StartupPath, "saved.ani");
-				App.Answer(dlg => {
-					App.Find<ComboBox>(dlg, c => c.DropDownStyle != ComboBoxStyle.DropDownList).Text = path;
-					App.Answer(options => options.CancelButton.PerformClick());
-					App.Find<Button>(dlg, b => b.Text == "Save").PerformClick();
-				});
-				app.Doc.Modified = true;
-				app.Click("fileToolStripMenuItem", "tsmiSaveAs");
-
-				Assert.False(File.Exists(path));
-				Assert.True(app.Doc.Modified);
-			}, Image(4, 3, Color.Red));
 		}
 
 		[Fact]
