@@ -429,11 +429,8 @@ namespace NORDENEX {
 
             for (int i = 0; i < Plugins.Count; i++) {
                 for (int j = 0; j < Plugins[i].TypeItems.Count; j++) {
-                    if (Plugins[i].TypeItems[j].SupportsExtensionOpen(Ext)) {
-                        eRC = Plugins[i].TypeItems[j].LoadFromFile(FileName, docs[m_docIndex], this, flags);
-                        Control.CheckForIllegalCrossThreadCalls = true;
-                        return eRC;
-                    }
+                    if (Plugins[i].TypeItems[j].SupportsExtensionOpen(Ext))
+                        return Plugins[i].TypeItems[j].LoadFromFile(FileName, docs[m_docIndex], this, flags);
                 }
             }
 
