@@ -146,10 +146,8 @@ namespace NORDENEX
 				return NORDENEXReturnCode.GenericFailure;
 			}
 
-			// The effect's image size starts as the first selected layer's; the loop sets each
-			// layer's own size.
-			int width = doc.Images.GetWidth(doc.FirstSelectedIndex);
-			int height = doc.Images.GetHeight(doc.FirstSelectedIndex);
+			// The loop sets the effect's image size to each layer's own.
+			int width, height;
 
 			if(!emptySel) {
 				NORDENEXReturnCode result = rs.MakeSelectionImage(doc, doc.FirstSelectedIndex);
@@ -183,8 +181,6 @@ namespace NORDENEX
 			ec = rs.Device.GetEffectController(effectName);
 
 			ec.SetTechnique("FinalTechnique");
-			ec.SetFloat("g_ImgWidth", width);
-			ec.SetFloat("g_ImgHeight", height);
 			ec.SetTexture("g_SelTexture", "Selection");
 			ec.SetTexture("g_ImgTexture", "MainImage");
 			rs.Device.SetEffectWVPMatrixName(effectName, "g_mWorldViewProjection");

@@ -250,22 +250,24 @@ namespace NORDENEX
                 // events.
                 if (Math.Abs(deltaX) >= (int)_ro.Zoom)
                 {
+                    // The scroll changes by delta / zoom image pixels. Example: at zoom 4, a
+                    // 10-pixel drag scrolls by 2.
+                    int stepX = (int)(deltaX / _ro.Zoom);
                     //	Only pan if the horizontal scroll bar is capable of it
-                    if (_ro.HScroll + (int)(deltaX / _ro.Zoom) <= _mf.HorizontalScrollBar.Maximum && _ro.HScroll + (int)(deltaX / _ro.Zoom) >= _mf.HorizontalScrollBar.Minimum)
+                    if (_ro.HScroll + stepX <= _mf.HorizontalScrollBar.Maximum && _ro.HScroll + stepX >= _mf.HorizontalScrollBar.Minimum)
                     {
-                        // The scroll changes by delta / zoom image pixels. Example: at zoom 4, a
-                        // 10-pixel drag scrolls by 2.
-                        _ro.HScroll += (int)(deltaX / _ro.Zoom);
+                        _ro.HScroll += stepX;
                         _downPt.X = e.Location.X;
                     }
                 }
 
                 if (Math.Abs(deltaY) >= (int)_ro.Zoom)
                 {
+                    int stepY = (int)(deltaY / _ro.Zoom);
                     //	Only pan if the vertical scroll bar is capable of it
-                    if (_ro.VScroll + (int)(deltaY / _ro.Zoom) <= _mf.VerticalScrollBar.Maximum && _ro.VScroll + (int)(deltaY / _ro.Zoom) >= _mf.VerticalScrollBar.Minimum)
+                    if (_ro.VScroll + stepY <= _mf.VerticalScrollBar.Maximum && _ro.VScroll + stepY >= _mf.VerticalScrollBar.Minimum)
                     {
-                        _ro.VScroll += (int)(deltaY / _ro.Zoom);
+                        _ro.VScroll += stepY;
                         _downPt.Y = e.Location.Y;
                     }
                 }
