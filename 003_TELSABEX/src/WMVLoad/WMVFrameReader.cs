@@ -8,11 +8,11 @@ namespace WMVLoad
     /// </summary>
     class WMVFrameReader : VideoFrameReader
     {
-        private WMMediaReader m_r;
+        private WMMediaReader m_reader;
 
         public WMVFrameReader(WMMediaReader reader)
         {
-            m_r = reader;
+            m_reader = reader;
         }
 
         public int BitsPerPixel
@@ -22,31 +22,31 @@ namespace WMVLoad
 
         public void Close()
         {
-            m_r = null;
+            m_reader = null;
         }
 
         public int FrameCount
         {
             // Converts the duration in milliseconds to whole frames at 30 fps, truncating. 10,000
             // ms gives 300 frames, and a -1 duration gives 0.
-            get { return (int)(m_r.GetDurationMS() * 30 / 1000); }
+            get { return (int)(m_reader.GetDurationMS() * 30 / 1000); }
         }
 
         public unsafe bool GetFrame(int frameNum, byte* output)
         {
             // Converts a frame number to milliseconds, so frame 45 is 1,500 ms. The 1000L keeps
             // the product in long.
-            return m_r.GetFrame(frameNum * 1000L / 30, (uint*)output);
+            return m_reader.GetFrame(frameNum * 1000L / 30, (uint*)output);
         }
 
         public int Height
         {
-            get { return m_r.Height; }
+            get { return m_reader.Height; }
         }
 
         public int Width
         {
-            get { return m_r.Width; }
+            get { return m_reader.Width; }
         }
     }
 }

@@ -255,7 +255,7 @@ namespace TELSABEX.WindowsMedia
 
             //Initialize
             IntPtr pBuffer;
-            INSSBuffer ns = null;
+            INSSBuffer sample = null;
             long dummy1 = 0;
             uint vidOutputNum, iFlags;
             UInt16 wStrNum;
@@ -273,16 +273,16 @@ namespace TELSABEX.WindowsMedia
             // GetNextSample keeps PreserveSig, so a failure, including running out of samples,
             // arrives as a nonzero value in res. The time, duration and output outputs are not
             // needed here.
-            res = m_pReader.GetNextSample(m_vidStream, out ns, out dummy1, out dummy1, out iFlags, out vidOutputNum, out wStrNum);
+            res = m_pReader.GetNextSample(m_vidStream, out sample, out dummy1, out dummy1, out iFlags, out vidOutputNum, out wStrNum);
             if (res != 0)
             {
                 InfoMsg = "Failed to get multimedia sample";
                 return false;
             }
             
-            ns.GetBuffer(out pBuffer);
+            sample.GetBuffer(out pBuffer);
             uint bufferLen = 0;
-            ns.GetLength(out bufferLen);
+            sample.GetLength(out bufferLen);
             // Converts the byte count to a pixel count at 4 bytes per RGB32 pixel. For example,
             // 8,294,400 bytes is 2,073,600 pixels, a 1920x1080 frame.
             bufferLen >>= 2;
@@ -304,11 +304,11 @@ namespace TELSABEX.WindowsMedia
             //Loop through pixels
             for (uint i = 0; i < bufferLen; ++i)
             {
-                *output++ = (*scan0++ | (uint)(0xFF000000));
+                *output++ = (*scan0++ | 0xFF000000);
             }
 
             //free buffer
-            System.Runtime.InteropServices.Marshal.ReleaseComObject(ns);
+            System.Runtime.InteropServices.Marshal.ReleaseComObject(sample);
             
             return true;
         }
