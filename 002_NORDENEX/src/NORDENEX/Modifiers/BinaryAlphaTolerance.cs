@@ -12,26 +12,26 @@ namespace NORDENEX.Modifiers
     /// </summary>
     class BinaryAlphaTolerance : NORDENEX.Base.HLSLModifier1
     {
-        float m_f;
+        float m_tolerance;
         Delegates.Basic m_update;
 
         public BinaryAlphaTolerance() {
-            m_f = 0.5f;
+            m_tolerance = 0.5f;
             m_update = null;
         }
 
         public override NORDENEXReturnCode Execute(Document doc, int imageIndex, ExecuteFlags flags, Delegates.Basic updateFunc)
         {
             // The tolerance reaches the shader before the first preview is drawn.
-            EffectController.SetFloat("g_tol", m_f);
+            EffectController.SetFloat("g_tol", m_tolerance);
 
             m_update = updateFunc;
             m_update.Invoke();
 
             // Only non-preview runs show the dialog; the using block disposes it on both the OK
             // and the cancel paths.
-            if ((int)(flags & ExecuteFlags.Preview) != (int)ExecuteFlags.Preview) {
-                using (Forms.AlphaTolerance f = new Forms.AlphaTolerance(ToleranceChange, m_f))
+            if ((flags & ExecuteFlags.Preview) != ExecuteFlags.Preview) {
+                using (Forms.AlphaTolerance f = new Forms.AlphaTolerance(ToleranceChange, m_tolerance))
                 {
                     if (f.ShowDialog() != System.Windows.Forms.DialogResult.OK)
                         return NORDENEXReturnCode.CancelPreview;
@@ -66,8 +66,8 @@ namespace NORDENEX.Modifiers
         /// </summary>
         public void ToleranceChange(float newTol)
         {
-            m_f = newTol;
-            EffectController.SetFloat("g_tol", m_f);
+            m_tolerance = newTol;
+            EffectController.SetFloat("g_tol", m_tolerance);
 
             m_update.Invoke();
         }
