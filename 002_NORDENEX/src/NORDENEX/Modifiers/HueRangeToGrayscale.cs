@@ -35,7 +35,7 @@ namespace NORDENEX.Modifiers
             m_update = updateFunc;
             m_update.Invoke();
 
-            if ((int)(flags & ExecuteFlags.Preview) == 0) {
+            if ((flags & ExecuteFlags.Preview) == 0) {
                 Forms.HueToGS d = new Forms.HueToGS(LowerAngleChange, UpperAngleChange, m_lower, m_upper);
 
                 if (d.ShowDialog() != System.Windows.Forms.DialogResult.OK)

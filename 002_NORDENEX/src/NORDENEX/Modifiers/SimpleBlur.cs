@@ -25,7 +25,7 @@ namespace NORDENEX.Modifiers
             m_update.Invoke();
 
             // The dialog is shown only for a real run, not for a preview.
-            if ((int)(flags & ExecuteFlags.Preview) == 0) {
+            if ((flags & ExecuteFlags.Preview) == 0) {
                 // The dialog is disposed whichever way it closes.
                 using (NORDENEX.Forms.SimpleBlur f = new NORDENEX.Forms.SimpleBlur(OnPassCountChange, m_passCount)) {
                     if (f.ShowDialog() != System.Windows.Forms.DialogResult.OK)
