@@ -37,8 +37,8 @@ namespace NORDENEX.Modifiers
 			int height = doc.Images.GetHeight(imageIndex);
 			// One texel in UV units. For a width of 200, dx is 0.005, which the shader uses to
 			// step to neighbouring pixels.
-			EffectController.SetFloat("dx", (float)(1.0f / (float)width));
-			EffectController.SetFloat("dy", (float)(1.0f / (float)height));
+			EffectController.SetFloat("dx", 1.0f / width);
+			EffectController.SetFloat("dy", 1.0f / height);
 			EffectController.SetFloats("g_M", m_Matrix);
 
 			m_update = updateFunc;
@@ -46,9 +46,9 @@ namespace NORDENEX.Modifiers
 
 			if ((flags & ExecuteFlags.NoAdjustNoDialog) == 0)
 			{
-				using (ConvolutionMatrix cr = new ConvolutionMatrix(m_Matrix, new NORDENEXNotifyEvent(MatrixChange)))
+				using (ConvolutionMatrix dlg = new ConvolutionMatrix(m_Matrix, new NORDENEXNotifyEvent(MatrixChange)))
 				{
-					if (cr.ShowDialog() != DialogResult.OK)
+					if (dlg.ShowDialog() != DialogResult.OK)
 					{
 						return NORDENEXReturnCode.FilterCancelled;
 					}
