@@ -50,42 +50,42 @@ namespace NORDENEX.Modifiers
                         pt = ImageUtility.GetPixel(imgData, (x - 1 + imgWidth) % imgWidth, (y + 1) % imgHeight, imgWidth, imgHeight);
                         // h_0 is a Sobel vertical gradient. Row y-1 is weighted +1,+2,+1 and row
                         // y+1 is weighted -1,-2,-1, so the range is -4 to 4.
-                        h_0 = ((float)(pt & 0xFF) / 255.0f) * -1;
+                        h_0 = ((pt & 0xFF) / 255.0f) * -1;
 
                         pt = ImageUtility.GetPixel(imgData, x % imgWidth, (y + 1) % imgHeight, imgWidth, imgHeight);
-                        h_0 += ((float)(pt & 0xFF) / 255.0f) * -2;
+                        h_0 += ((pt & 0xFF) / 255.0f) * -2;
 
                         pt = ImageUtility.GetPixel(imgData, (x + 1) % imgWidth, (y + 1) % imgHeight, imgWidth, imgHeight);
-                        h_0 += ((float)(pt & 0xFF) / 255.0f) * -1;
+                        h_0 += ((pt & 0xFF) / 255.0f) * -1;
 
                         pt = ImageUtility.GetPixel(imgData, (x - 1 + imgWidth) % imgWidth, (y - 1 + imgHeight) % imgHeight, imgWidth, imgHeight);
-                        h_0 += ((float)(pt & 0xFF) / 255.0f) * 1;
+                        h_0 += ((pt & 0xFF) / 255.0f) * 1;
 
                         pt = ImageUtility.GetPixel(imgData, x % imgWidth, (y - 1 + imgHeight) % imgHeight, imgWidth, imgHeight);
-                        h_0 += ((float)(pt & 0xFF) / 255.0f) * 2;
+                        h_0 += ((pt & 0xFF) / 255.0f) * 2;
 
                         pt = ImageUtility.GetPixel(imgData, (x + 1) % imgWidth, (y - 1 + imgHeight) % imgHeight, imgWidth, imgHeight);
-                        h_0 += ((float)(pt & 0xFF) / 255.0f) * 1;
+                        h_0 += ((pt & 0xFF) / 255.0f) * 1;
 
                         // h_1 is the horizontal counterpart, with column x+1 positive and column
                         // x-1 negative.
                         pt = ImageUtility.GetPixel(imgData, (x - 1 + imgWidth) % imgWidth, (y - 1 + imgHeight) % imgHeight, imgWidth, imgHeight);
-                        h_1 = ((float)(pt & 0xFF) / 255.0f) * -1;
+                        h_1 = ((pt & 0xFF) / 255.0f) * -1;
 
                         pt = ImageUtility.GetPixel(imgData, (x - 1 + imgWidth) % imgWidth, y % imgHeight, imgWidth, imgHeight);
-                        h_1 += ((float)(pt & 0xFF) / 255.0f) * -2;
+                        h_1 += ((pt & 0xFF) / 255.0f) * -2;
 
                         pt = ImageUtility.GetPixel(imgData, (x - 1 + imgWidth) % imgWidth, (y + 1) % imgHeight, imgWidth, imgHeight);
-                        h_1 += ((float)(pt & 0xFF) / 255.0f) * -1;
+                        h_1 += ((pt & 0xFF) / 255.0f) * -1;
 
                         pt = ImageUtility.GetPixel(imgData, (x + 1) % imgWidth, (y - 1 + imgHeight) % imgHeight, imgWidth, imgHeight);
-                        h_1 += ((float)(pt & 0xFF) / 255.0f) * 1;
+                        h_1 += ((pt & 0xFF) / 255.0f) * 1;
 
                         pt = ImageUtility.GetPixel(imgData, (x + 1) % imgWidth, y % imgHeight, imgWidth, imgHeight);
-                        h_1 += ((float)(pt & 0xFF) / 255.0f) * 2;
+                        h_1 += ((pt & 0xFF) / 255.0f) * 2;
 
                         pt = ImageUtility.GetPixel(imgData, (x + 1) % imgWidth, (y + 1) % imgHeight, imgWidth, imgHeight);
-                        h_1 += ((float)(pt & 0xFF) / 255.0f) * 1;
+                        h_1 += ((pt & 0xFF) / 255.0f) * 1;
 
                         // With nZ fixed at 1 the length is at least 1, so the reciprocal below
                         // never divides by zero. A flat area (h_0 = h_1 = 0) gives (0,0,1).
@@ -108,14 +108,14 @@ namespace NORDENEX.Modifiers
                         // Keep pixels outside the mask unchanged
                         *(temp) = imgData[y * imgWidth + x];
                     }
-                    temp = (uint*)((byte*)temp + 4);
+                    temp++;
                 }
             }
 
             // The result is copied back only after the whole pass. The early return above leaves
             // imgData untouched.
-            NORDENEXMemory.Copy((void*)tempBuffer, (void*)imgData, imgWidth * imgHeight * 4);
-            NORDENEXMemory.Free((void*)tempBuffer);
+            NORDENEXMemory.Copy(tempBuffer, imgData, imgWidth * imgHeight * 4);
+            NORDENEXMemory.Free(tempBuffer);
 
             return NORDENEXReturnCode.OK;
         }
@@ -124,14 +124,12 @@ namespace NORDENEX.Modifiers
         {
             // Maps -1..1 to 0..255, truncating. Flat (0,0,1) packs to 0xFF7F7FFF. Because nZ is at
             // least 1/sqrt(33), about 0.174, the low byte never drops below 149.
-            uint x = (uint)((((float)nX + 1.0f) / 2.0f) * 255.0f);
-            uint y = (uint)((((float)nY + 1.0f) / 2.0f) * 255.0f);
-            uint z = (uint)((((float)nZ + 1.0f) / 2.0f) * 255.0f);
+            uint x = (uint)(((nX + 1.0f) / 2.0f) * 255.0f);
+            uint y = (uint)(((nY + 1.0f) / 2.0f) * 255.0f);
+            uint z = (uint)(((nZ + 1.0f) / 2.0f) * 255.0f);
 
             // x goes in bits 16-23, y in 8-15 and z in the low byte. Alpha is forced opaque.
-            uint pt = 0xFF000000 | (x << 16) | (y << 8) | z;
-
-            return pt;
+            return 0xFF000000 | (x << 16) | (y << 8) | z;
         }
 
         public override string Title
