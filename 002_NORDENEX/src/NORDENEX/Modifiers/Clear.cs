@@ -13,8 +13,8 @@ namespace NORDENEX.Modifiers
     {
         public override NORDENEXReturnCode Execute(Document doc, int imageIndex, ExecuteFlags flags, Delegates.Basic updateFunc)
         {
-            // Updates once and returns zero, with no dialog.
-            updateFunc(); return 0;
+            // Updates once and returns Success, with no dialog.
+            updateFunc(); return NORDENEXReturnCode.Success;
         }
 
         public override String HLSLMainCodeSlice
