@@ -4,7 +4,7 @@ internal class EOImgDither
     /// Quantizes one row into bits8 and pushes each pixel's colour error onto neighbours that are
     /// not yet indexed. Both buffers must hold w*h entries.
     /// </summary>
-    private static unsafe void DitherRow32(uint* bits32, int w, int h, int RowNum, uint[] pal, uint maxPaletteSearchCount, byte[] bits8, WelroVia quant)
+    private static unsafe void DitherRow32(uint* bits32, int w, int h, int RowNum, uint[] pal, uint maxPaletteSearchCount, byte[] bits8, OctreeQuantizer quant)
     {
         uint* CurPtr = &bits32[RowNum * w];
         uint* EndPtr = &bits32[((RowNum + 1) * w) - 1];
@@ -52,7 +52,7 @@ internal class EOImgDither
         ErrorizePixel(NxtPtr + 1, a, 5);
     }
 
-    public static unsafe void DoDither32(uint* oldbits, int w, int h, uint[] palette, byte[] newbits, WelroVia quant)
+    public static unsafe void DoDither32(uint* oldbits, int w, int h, uint[] palette, byte[] newbits, OctreeQuantizer quant)
     {
         for (int i1 = 0; i1 < h; i1++)
         {

@@ -9,7 +9,7 @@ namespace NORDENEX.Tests
 		static unsafe uint[] Palette(uint maxColors, uint[] pixels)
 		{
 			fixed (uint* p = pixels)
-				return new WelroVia(maxColors).GeneratePalette(p, pixels.Length);
+				return new OctreeQuantizer(maxColors).GeneratePalette(p, pixels.Length);
 		}
 
 		[Fact]
@@ -26,14 +26,14 @@ namespace NORDENEX.Tests
 			uint[] pixels = Enumerable.Range(0, 256).Select(i => 0xFF000000u | (uint)(i * 0x010101)).ToArray();
 			uint[] pal = Palette(4, pixels);
 			Assert.InRange(pal.Length, 2, 4);
-			Assert.Throws<ArgumentException>(() => new WelroVia(1));
+			Assert.Throws<ArgumentException>(() => new OctreeQuantizer(1));
 		}
 
 		[Fact]
 		public unsafe void DitherCarriesTheErrorDownToTheNextRow()
 		{
 			uint black = 0xFF000000, white = 0xFFFFFFFF;
-			WelroVia quant = new WelroVia(2);
+			OctreeQuantizer quant = new OctreeQuantizer(2);
 			uint[] pal;
 			fixed (uint* p = new[] { black, white })
 				pal = quant.GeneratePalette(p, 2);

@@ -413,7 +413,7 @@ namespace NORDENEX
             uint* pImgdat = (uint*)NORDENEXMemory.Alloc(width * height * 4);
             NORDENEXMemory.Copy(pixPtr, pImgdat, (width * height) * 4);
 
-            WelroVia quanter = new WelroVia((uint)numColors);
+            OctreeQuantizer quanter = new OctreeQuantizer((uint)numColors);
             out_Palette = quanter.GeneratePalette(pImgdat, width * height);
             byte[] ditheredBytes = new byte[width * height];
             EOImgDither.DoDither32(pImgdat, width, height, out_Palette, ditheredBytes, quanter);

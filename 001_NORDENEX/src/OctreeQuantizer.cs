@@ -2,7 +2,7 @@
 /// Octree colour quantizer: reduces the colours of an image to at most the given count of palette
 /// entries, then maps colours onto that palette.
 /// </summary>
-class WelroVia
+class OctreeQuantizer
 {
 	private class Node
 	{
@@ -60,7 +60,7 @@ class WelroVia
 	/// <summary>
 	/// Fewer than two colours is rejected with an ArgumentException.
 	/// </summary>
-	public WelroVia(uint maxColors)
+	public OctreeQuantizer(uint maxColors)
 	{
 		if(maxColors < 2)
 			throw new System.ArgumentException("Maximum color count for octree quantizer must be at least two.");
@@ -78,7 +78,7 @@ class WelroVia
 		m_leafCount = 0;
 	}
 
-	~WelroVia()
+	~OctreeQuantizer()
 	{
 		for(int s=0; s<m_trimmable.Length; s++)
 			m_trimmable[s].Clear();
@@ -243,7 +243,7 @@ class WelroVia
 			RecurseAdd(n, palette, ref index);
 
 		if(index < palette.Length)
-			throw new System.Exception("WelroVia: Not all palette entries were filled");
+			throw new System.Exception("OctreeQuantizer: Not all palette entries were filled");
 
 		return palette;
 	}
