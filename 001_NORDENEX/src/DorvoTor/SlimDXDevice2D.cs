@@ -107,8 +107,6 @@ namespace DorvoTor {
 		//-----------------------------------------------------------------------
 		public override ReturnCode DrawLine(
 			float X1, float Y1, float X2, float Y2, uint color) {
-			float depth = m_ConstDepth;
-
 			// SetUpMatrices uses a projection centred on the screen with y up, so the pixel
 			// coordinates are shifted here instead of going through ConvertPoint. With an 800x600
 			// target, (0,0) becomes (-400, 300). No half-pixel shift is applied on this path.
@@ -121,20 +119,20 @@ namespace DorvoTor {
 
 			PCVertex[] vertices = new PCVertex[2];
 			vertices[0].Color = color;
-			vertices[0].Position = new Vector3D(X1, Y1, depth);
+			vertices[0].Position = new Vector3D(X1, Y1, m_ConstDepth);
 			vertices[1].Color = color;
-			vertices[1].Position = new Vector3D(X2, Y2, depth);
+			vertices[1].Position = new Vector3D(X2, Y2, m_ConstDepth);
 
 			m_D3DDevice.VertexFormat = VertexFormat.Position| VertexFormat.Diffuse;
 			m_D3DDevice.SetTexture(0, null);
 
 			if (m_ActiveEffect != null) {
-				Effect activeEffect1 = m_ActiveEffect.Effect;
+				Effect activeEffect = m_ActiveEffect.Effect;
 				// DoNotSaveState means the effect does not restore the device state it changes
 				// when End is called. The fixed-function path clears both shaders so a shader left
 				// by an earlier effect draw is not reused.
-				activeEffect1.Begin(FX.DoNotSaveState);
-				activeEffect1.BeginPass(0);			
+				activeEffect.Begin(FX.DoNotSaveState);
+				activeEffect.BeginPass(0);			
 			} else {
 				m_D3DDevice.PixelShader = null;
 				m_D3DDevice.VertexShader = null;
@@ -144,9 +142,9 @@ namespace DorvoTor {
 						PrimitiveType.LineList, 1, vertices);
 
 			if (m_ActiveEffect != null) {
-				Effect activeEffect2 = m_ActiveEffect.Effect;
-				activeEffect2.EndPass();
-				activeEffect2.End();
+				Effect activeEffect = m_ActiveEffect.Effect;
+				activeEffect.EndPass();
+				activeEffect.End();
 			}
 
 			return ReturnCode.Success;
@@ -395,16 +393,16 @@ namespace DorvoTor {
 			PCT2Vertex[] vertices = new PCT2Vertex[4];
 			// 0
 			vertices[0].Position = new Vector3D(x1, y1, m_ConstDepth);
-			vertices[0].Color = (uint)clr;
+			vertices[0].Color = clr;
 			// 1
 			vertices[1].Position = new Vector3D(x2, y1, m_ConstDepth);
-			vertices[1].Color = (uint)clr;
+			vertices[1].Color = clr;
 			// 2
 			vertices[2].Position = new Vector3D(x1, y2, m_ConstDepth);
-			vertices[2].Color = (uint)clr;
+			vertices[2].Color = clr;
 			// 3
 			vertices[3].Position = new Vector3D(x2, y2, m_ConstDepth);
-			vertices[3].Color = (uint)clr;
+			vertices[3].Color = clr;
         
 			if (texCoords1 != null) { // filling up texture coords
 				// 0
@@ -498,8 +496,7 @@ namespace DorvoTor {
 			if (!m_Textures.ContainsKey(texName)) {
 				return ReturnCode.NameNotFound;
 			}
-			Texture tex = m_Textures[texName];
-			DrawQuad(tex, rect.X, rect.Y, rect.Right, rect.Top,
+			DrawQuad(m_Textures[texName], rect.X, rect.Y, rect.Right, rect.Top,
 				rect.Right, rect.Bottom, rect.Left, rect.Bottom, -1, null);
 
 			return ReturnCode.Success;

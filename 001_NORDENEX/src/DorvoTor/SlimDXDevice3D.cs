@@ -146,10 +146,9 @@ namespace DorvoTor
         /// </summary>
         public void CreateReferenceObject(string objName, TELSABEX.Model mdl)
         {
-            Obj3D o = new Obj3D(mdl);
             // Replaces any object of the same name. The model is referenced, not copied, so later
             // changes to it show up when it is drawn.
-            m_objs[objName] = o;
+            m_objs[objName] = new Obj3D(mdl);
         }
 
 

@@ -46,8 +46,7 @@ namespace DorvoTor {
 		/// <param name="varName">the name of the variable to be set</param>
 		/// <param name="val">the value of the variable to be set</param>
 		public void SetFloat4( string varName, float4 val ) {
-			SlimDX.Vector4 temp = new SlimDX.Vector4( val.x, val.y, val.z, val.w );
-			Effect.SetValue<SlimDX.Vector4>( varName, temp );
+			Effect.SetValue<SlimDX.Vector4>( varName, new SlimDX.Vector4( val.x, val.y, val.z, val.w ) );
 		}
 
 		/// <summary>
