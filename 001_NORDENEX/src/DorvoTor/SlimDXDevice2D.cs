@@ -369,7 +369,7 @@ namespace DorvoTor {
 			}
 			return DrawRectangle(
 				m_Textures[texName], rect, clr, texCoords1, texCoords2);
-		}//DrawTexture
+		}//DrawRectangle
 
 		//-----------------------------------------------------------------------
 		private ReturnCode DrawRectangle(
@@ -645,7 +645,7 @@ namespace DorvoTor {
 				points[2].X, points[2].Y,
 				points[3].X, points[3].Y,
 				color.ToArgb(), null);
-		}//DrawQuad
+		}//FillRectangle
 
 		//-----------------------------------------------------------------------
 		public override void FillRectangle(RectangleF rect, Color color) {
@@ -655,7 +655,7 @@ namespace DorvoTor {
 				rect.Right, rect.Bottom,
 				rect.Left, rect.Bottom,
 				color.ToArgb(), null);
-		}//DrawQuad
+		}//FillRectangle
 
 		//-----------------------------------------------------------------------
 		public override ReturnCode FillTriangle(

@@ -118,5 +118,5 @@ namespace DorvoTor {
 		private System.Collections.Generic.Dictionary<string, SlimDX.Direct3D9.Texture> m_Textures;
 		public string WorldViewProjectionVarName;
 
-	} // end class EORenderSlimDX... still inside namespace DorvoTor
+	} // end class SlimDXEffectController... still inside namespace DorvoTor
 } // end namespace DorvoTor

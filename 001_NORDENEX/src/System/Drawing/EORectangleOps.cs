@@ -1,7 +1,7 @@
 namespace System.Drawing {
 	// Static extra ops for the Rectangle and RectangleF structure
 	internal static class EORectangleOps {
-		/* { CreateFromCenterPoint + GetCenterPoint methods 
+		/* { FromCenterPoint + GetCenterPoint methods 
 		 * remember that the treatment of a point for a rectangle is that its the top left corner
 		 */
 		public static RectangleF FromCenterPoint( PointF center, float width, float height ) {
