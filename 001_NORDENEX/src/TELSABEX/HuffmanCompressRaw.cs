@@ -79,8 +79,7 @@ namespace TELSABEX
       {
         if (frequency[i] > 0)
         {
-          Node subnode = new Node((byte)i, frequency[i]);
-          queue.Add(subnode);
+          queue.Add(new Node((byte)i, frequency[i]));
         }
       }
       while (queue.Count > 1)

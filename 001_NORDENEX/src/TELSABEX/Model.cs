@@ -975,8 +975,7 @@ namespace TELSABEX
                 
                 // An empty unused block is written only so the layout matches what Load expects to
                 // skip.
-                int size = 0;
-                stream.Write(size);
+                stream.Write(0);
 
 
                 if (string.IsNullOrEmpty(Effect))
@@ -998,8 +997,7 @@ namespace TELSABEX
                     {
                         // A single zero byte stands for an empty or null texture name, so Load
                         // reads it back as an empty string.
-                        byte[] temp = new byte[1];
-                        stream.Write(temp[0]);
+                        stream.Write((byte)0);
                     }
                     else
                     {
@@ -1149,8 +1147,7 @@ namespace TELSABEX
                 byte[] namebytes = Encoding.ASCII.GetBytes(this.m_name);
                 bw.Write(namebytes);
                 bw.Write((byte)0x00); //null terminator
-                uint type = (uint)m_type;
-                bw.Write(type);
+                bw.Write((uint)m_type);
                 bw.Write(Position1.X);
                 bw.Write(Position1.Y);
                 bw.Write(Position1.Z);
