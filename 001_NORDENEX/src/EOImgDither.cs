@@ -54,9 +54,9 @@ internal class EOImgDither
 
     public static unsafe void DoDither32(uint* oldbits, int w, int h, uint[] palette, byte[] newbits, OctreeQuantizer quant)
     {
-        for (int i1 = 0; i1 < h; i1++)
+        for (int row = 0; row < h; row++)
         {
-            DitherRow32(oldbits, w, h, i1, palette, (uint)palette.Length, newbits, quant);
+            DitherRow32(oldbits, w, h, row, palette, (uint)palette.Length, newbits, quant);
         }
     }
 

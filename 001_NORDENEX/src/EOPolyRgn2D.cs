@@ -251,8 +251,8 @@ public class EOPolyRgn2D
 				// The following intersection here is absolutely needed! It means that the inside check below this point should be performed with the new inside value!
 				iX = (int)Math.Round(m_lastIntersections[curinter].pos.X);
 			}
-			// The while loop is skipped when a crossing precedes another at the same pixel, so two
-			// crossings on one pixel collapse to a single toggle per pixel.
+			// At most one crossing is taken per pixel, so a second crossing at the same pixel
+			// toggles at the next pixel.
 			points[i] = inside;
 		}
 	}
@@ -426,9 +426,8 @@ public class EOPolyRgn2D
 		for (int n = 0; n < pointscount; n++)
 		{
 			LineSegment2D ls = m_segments[n];
-			p1 = new PointF( ls.Point1.X, m_segments[ n ].Point1.Y );
-			ls = m_segments[ n ];
-			p2 = new PointF( ls.Point2.X, m_segments[ n ].Point2.Y );
+			p1 = new PointF( ls.Point1.X, ls.Point1.Y );
+			p2 = new PointF( ls.Point2.X, ls.Point2.Y );
 			// Segment n runs from point n to point n+1, with the wrap-around list closing the last
 			// edge back to point 0.
 			t1 = m_points[n].texc;
@@ -666,8 +665,7 @@ public class EOPolyRgn2D
 		dx = v1.pos.X - point.X;
 		dy = v1.pos.Y - point.Y;
 		float portion = (float)( Math.Sqrt( dx * dx + dy * dy ) / len );
-		Vertex newVert = new Vertex( point, new PointF( v1.texc.X + portion * ( v2.texc.X - v1.texc.X ), v1.texc.Y + portion * ( v2.texc.Y - v1.texc.Y ) ) );
-		return newVert;
+		return new Vertex( point, new PointF( v1.texc.X + portion * ( v2.texc.X - v1.texc.X ), v1.texc.Y + portion * ( v2.texc.Y - v1.texc.Y ) ) );
 	}
 
 	/// <summary>
