@@ -67,8 +67,8 @@ namespace DorvoTor {
 			// downward. The extra -1 (and +1 for y) moves every point half a pixel left and up,
 			// which lines pixel corners up with Direct3D 9 pixel centres. With width 800, x=0
 			// gives -1.00125 and x=800 gives 0.99875; with height 600, y=0 gives 1.00167.
-			x = (float)(2 * x - m_BBWidth - 1) / m_BBWidth;
-			y = (float)(-2 * y + m_BBHeight + 1) / m_BBHeight;
+			x = (2 * x - m_BBWidth - 1) / m_BBWidth;
+			y = (-2 * y + m_BBHeight + 1) / m_BBHeight;
 		}//ConvertPoint
 
 		//-----------------------------------------------------------------------

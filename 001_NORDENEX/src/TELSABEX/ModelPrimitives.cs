@@ -293,10 +293,10 @@ namespace TELSABEX
                     p1x = radius * (float) Math.Cos(theta1);
                     // The stack's bottom and top heights. For example, height 2 with 4 stacks
                     // gives ring boundaries at -1, -0.5, 0, 0.5 and 1.
-                    p1y = (float) bot_y + (dis/stacks) * height;
+                    p1y = bot_y + (dis/stacks) * height;
                     p1z = radius * (float) Math.Sin(theta1);
                     p2x = radius * (float)Math.Cos(theta2);
-                    p2y = (float)bot_y + ((dis+1) / stacks) * height;
+                    p2y = bot_y + ((dis+1) / stacks) * height;
                     p2z = radius * (float)Math.Sin(theta2);
                     // Side normals are the horizontal unit direction of the rim angle, independent
                     // of radius.

@@ -60,18 +60,18 @@ namespace TELSABEX
 			if(t < 0)
 				return false;
 
-			u = (float)((rayd.X*(rayTo.Y*m_v.Z-m_v.Y*rayTo.Z) - rayTo.X*(rayd.Y*m_v.Z-m_v.Y*rayd.Z)
-					+m_v.X*(rayd.Y*rayTo.Z-rayTo.Y*rayd.Z)));
+			u = (rayd.X*(rayTo.Y*m_v.Z-m_v.Y*rayTo.Z) - rayTo.X*(rayd.Y*m_v.Z-m_v.Y*rayd.Z)
+					+m_v.X*(rayd.Y*rayTo.Z-rayTo.Y*rayd.Z));
 
-			u = u / (float)det;
+			u = u / det;
 
 			if(u < -1 || u > 1)
 				return false;
 
-			v = (float)((rayd.X*(m_u.Y*rayTo.Z-rayTo.Y*m_u.Z) - m_u.X*(rayd.Y*rayTo.Z-rayTo.Y*rayd.Z)
-					+rayTo.X*(rayd.Y*m_u.Z-m_u.Y*rayd.Z)));
+			v = (rayd.X*(m_u.Y*rayTo.Z-rayTo.Y*m_u.Z) - m_u.X*(rayd.Y*rayTo.Z-rayTo.Y*rayd.Z)
+					+rayTo.X*(rayd.Y*m_u.Z-m_u.Y*rayd.Z));
 
-			v = v / (float)det;
+			v = v / det;
 
 			if(v < -1 || v > 1)
 				return false;
