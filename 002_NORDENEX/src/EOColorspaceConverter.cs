@@ -6,15 +6,15 @@ static class EOColorspaceConverter
     /// Hue distance in degrees on the circle, in 0..180. Colours are read as 0x00RRGGBB, and the
     /// top byte is ignored.
     /// </summary>
-    public static double CompareHue(uint RGBA1, uint RGBA2)
+    public static double CompareHue(uint color1, uint color2)
     {
-        uint R2 = (RGBA1 & 0x00FF0000) >> 16;
-        uint G2 = (RGBA1 & 0x0000FF00) >> 8;
-        uint B2 = (RGBA1 & 0x000000FF);
+        uint R1 = (color1 & 0x00FF0000) >> 16;
+        uint G1 = (color1 & 0x0000FF00) >> 8;
+        uint B1 = (color1 & 0x000000FF);
 
-        uint R1 = (RGBA2 & 0x00FF0000) >> 16;
-        uint G1 = (RGBA2 & 0x0000FF00) >> 8;
-        uint B1 = (RGBA2 & 0x000000FF);
+        uint R2 = (color2 & 0x00FF0000) >> 16;
+        uint G2 = (color2 & 0x0000FF00) >> 8;
+        uint B2 = (color2 & 0x000000FF);
         double h1 = 0.0, s1, v1;
         double h2 = 0.0, s2, v2;
 
@@ -28,7 +28,7 @@ static class EOColorspaceConverter
     public static void BGRAtoHSV(uint BGRA, out double outH, out double outS, out double outV)
     {
         // The low byte is blue, then green, then red. The top byte is dropped.
-        uint B = (uint)((byte)BGRA);
+        uint B = (byte)BGRA;
         uint G = (BGRA & 0x0000FF00) >> 8;
         uint R = (BGRA & 0x00FF0000) >> 16;
         RGBtoHSV(R, G, B, out outH, out outS, out outV);
@@ -40,9 +40,9 @@ static class EOColorspaceConverter
     /// </summary>
     public static void RGBtoHSV(uint R, uint G, uint B, out double outH, out double outS, out double outV)
     {
-        double nr = ((double)R) / 255.0;
-        double ng = ((double)G) / 255.0;
-        double nb = ((double)B) / 255.0;
+        double nr = R / 255.0;
+        double ng = G / 255.0;
+        double nb = B / 255.0;
         double max = Math.Max(Math.Max(nr, ng), nb);
         double min = Math.Min(Math.Min(nr, ng), nb);
         double C = max - min;
@@ -97,31 +97,31 @@ static class EOColorspaceConverter
 
         // Sector 0 to 5 of the hue circle. The % 6 wraps 360 to sector 0, while negative hues give
         // negative sectors and fall to the last branch.
-        double hfrac = Math.Floor(h / 60) % 6;
+        double sector = Math.Floor(h / 60) % 6;
         double f = (h / 60) - Math.Floor(h / 60);
         double p = v * (1.0 - s);
         double q = v * (1.0 - f * s);
         double t = v * (1.0 - (1.0 - f) * s);
         double R, G, B;
-        if (hfrac == 0)
+        if (sector == 0)
         {
             //Red
             R = v; G = t; B = p;
         }
-        else if (hfrac == 1)
+        else if (sector == 1)
         {
             //Green
             R = q; G = v; B = p;
         }
-        else if (hfrac == 2)
+        else if (sector == 2)
         {
             R = p; G = v; B = t;
         }
-        else if (hfrac == 3)
+        else if (sector == 3)
         {
             R = p; G = q; B = v;
         }
-        else if (hfrac == 4)
+        else if (sector == 4)
         {
             R = t; G = p; B = v;
         }
