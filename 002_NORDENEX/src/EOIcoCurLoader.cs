@@ -147,11 +147,11 @@ internal unsafe class EOIcoCurLoader
                 paletteSize = 1 << bpp;
         }
 
-        int pixels = headerSize + paletteSize * 4;
+        int pixelOffset = headerSize + paletteSize * 4;
         int stride = (w * bpp + 31) / 32 * 4;
-        int mask = pixels + stride * h;
+        int maskOffset = pixelOffset + stride * h;
         int maskStride = (w + 31) / 32 * 4;
-        if (mask + maskStride * h > data.Length)
+        if (maskOffset + maskStride * h > data.Length)
             return null;
 
         uint* bits = (uint*)m_alloc(w * h * 4);
@@ -161,7 +161,7 @@ internal unsafe class EOIcoCurLoader
         bool hasAlpha = false;
         for (int y = 0; y < h; y++)
         {
-            int row = pixels + y * stride;
+            int row = pixelOffset + y * stride;
             for (int x = 0; x < w; x++)
             {
                 uint c;
@@ -193,7 +193,7 @@ internal unsafe class EOIcoCurLoader
             {
                 for (int x = 0; x < w; x++)
                 {
-                    bool transparent = (data[mask + y * maskStride + x / 8] & (0x80 >> (x % 8))) != 0;
+                    bool transparent = (data[maskOffset + y * maskStride + x / 8] & (0x80 >> (x % 8))) != 0;
                     bits[y * w + x] = transparent ? 0 : bits[y * w + x] | 0xFF000000;
                 }
             }

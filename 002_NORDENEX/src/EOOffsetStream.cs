@@ -10,7 +10,7 @@ internal sealed class EOOffsetStream : Stream
 
     private Stream _base;
 
-    private long _pos;
+    private long _start;
 
     /// <summary>
     /// Captures the wrapped stream's current position as offset zero. For example, if the base is
@@ -19,7 +19,7 @@ internal sealed class EOOffsetStream : Stream
     public EOOffsetStream(Stream underlyingStream)
     {
         this._base = underlyingStream;
-        this._pos = underlyingStream.Position;
+        this._start = underlyingStream.Position;
     }
 
 
@@ -45,18 +45,18 @@ internal sealed class EOOffsetStream : Stream
 
     public override long Length
     {
-        get { return _base.Length - _pos; }
+        get { return _base.Length - _start; }
     }
 
     public override long Position
     {
         get
         {
-            return _base.Position - _pos;
+            return _base.Position - _start;
         }
         set
         {
-            _base.Position = _pos + value;
+            _base.Position = _start + value;
         }
     }
 
@@ -69,14 +69,14 @@ internal sealed class EOOffsetStream : Stream
     {
         // Only Begin needs shifting. Current and End offsets are already relative, so they pass
         // through unchanged.
-        long baseOffset = (origin == SeekOrigin.Begin) ? offset + _pos : offset;
-        return _base.Seek(baseOffset, origin) - _pos;
+        long baseOffset = (origin == SeekOrigin.Begin) ? offset + _start : offset;
+        return _base.Seek(baseOffset, origin) - _start;
     }
 
     public override void SetLength(long value)
     {
         // The requested length counts from the offset, so it is converted back to a base length.
-        _base.SetLength(value + _pos);
+        _base.SetLength(value + _start);
     }
 
     public override void Write(byte[] buffer, int offset, int count)
