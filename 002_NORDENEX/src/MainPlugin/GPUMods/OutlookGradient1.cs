@@ -14,9 +14,9 @@ namespace MainPlugin.GPUMods
     {
         public override NORDENEXReturnCode Execute(Document doc, int imageIndex, ExecuteFlags flags, Delegates.Basic updateFunc)
         {
-            // Returns zero without calling the update delegate and without a dialog; all the work
+            // Returns OK without calling the update delegate and without a dialog; all the work
             // is in the shader slice.
-            return 0;
+            return NORDENEXReturnCode.OK;
         }
         public override String HLSLMainCodeSlice
         {

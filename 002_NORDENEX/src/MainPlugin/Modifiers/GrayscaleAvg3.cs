@@ -23,9 +23,9 @@ namespace MainPlugin.Modifiers
             for (int pixelOff = 0; pixelOff < area; pixelOff++)
             {
                 // Unpack
-                uint r = (byte)(*imgData);
+                uint b = (byte)(*imgData);
                 uint g = (byte)(*imgData >> 8);
-                uint b = (byte)(*imgData >> 16);
+                uint r = (byte)(*imgData >> 16);
                 // Alpha is masked in place rather than shifted, so it can be ORed straight back.
                 uint alpha = *imgData & 0xFF000000;
 

@@ -15,11 +15,11 @@ namespace MainPlugin.Modifiers
             int length= imgWidth*imgHeight;
             for (int i = 0; i < length; i++)
             {
-                uint b = (byte)(*imgData >> 16);
+                uint r = (byte)(*imgData >> 16);
                 uint a = *imgData & 0xff000000;
                 // sel is indexed for every pixel, so this path expects a selection mask of
                 // imgWidth*imgHeight bytes.
-                ImageUtility.SelectionWeigh(imgData, a | ((b << 16) | (b << 8) | b), sel[i]);
+                ImageUtility.SelectionWeigh(imgData, a | ((r << 16) | (r << 8) | r), sel[i]);
                 imgData++;
             }
             return NORDENEXReturnCode.NoError;
