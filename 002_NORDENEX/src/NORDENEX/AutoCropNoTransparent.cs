@@ -22,20 +22,20 @@ namespace NORDENEX
 			if(0xFF000000u != (centerPixel & 0xFF000000u))
 			{
 				// With the Silent flag the warning is skipped, but NotSupported is still returned.
-				if(0 == ((uint)NORDENEX.Base.Modifier.ExecuteFlags.Silent & (uint)flags))
+				if(0 == (NORDENEX.Base.Modifier.ExecuteFlags.Silent & flags))
 					MessageBox.Show(AppForm, "The center pixel in this image is not fully opaque and the modifier cannot execute", NORDENEXApplication.Name, MessageBoxButtons.OK, MessageBoxIcon.Warning);
 				return NORDENEXReturnCode.NotSupported;
 			}
 
-			// topBestGuess and rightBestGuess hold columns; leftBestGuess and bottomBestGuess hold
+			// leftBestGuess and rightBestGuess hold columns; topBestGuess and bottomBestGuess hold
 			// rows.
-			int topBestGuess = centerX;
-			while(topBestGuess > 0 && IsOpaque(ImageUtility.GetPixel(imgData, topBestGuess - 1, centerY, w, h)))
-				--topBestGuess;
-
-			int leftBestGuess = centerY;
-			while(leftBestGuess > 0 && IsOpaque(ImageUtility.GetPixel(imgData, centerX, leftBestGuess - 1, w, h)))
+			int leftBestGuess = centerX;
+			while(leftBestGuess > 0 && IsOpaque(ImageUtility.GetPixel(imgData, leftBestGuess - 1, centerY, w, h)))
 				--leftBestGuess;
+
+			int topBestGuess = centerY;
+			while(topBestGuess > 0 && IsOpaque(ImageUtility.GetPixel(imgData, centerX, topBestGuess - 1, w, h)))
+				--topBestGuess;
 
 			int rightBestGuess = centerX;
 			while(rightBestGuess < (w - 1) && IsOpaque(ImageUtility.GetPixel(imgData, rightBestGuess + 1, centerY, w, h)))
@@ -50,30 +50,30 @@ namespace NORDENEX
 			// pass or the box collapses.
 			while(!bDone)
 			{
-				if(topBestGuess >= rightBestGuess || leftBestGuess >= bottomBestGuess)
+				if(leftBestGuess >= rightBestGuess || topBestGuess >= bottomBestGuess)
 					break;
 
 				bDone = true;
 
-				if(!IsVRangeOpaque(topBestGuess, leftBestGuess, bottomBestGuess, imgData, w, h))
-				{
-					topBestGuess++;
-					bDone = false;
-				}
-
-				if(!IsHRangeOpaque(leftBestGuess, topBestGuess, rightBestGuess, imgData, w, h))
+				if(!IsVRangeOpaque(leftBestGuess, topBestGuess, bottomBestGuess, imgData, w, h))
 				{
 					leftBestGuess++;
 					bDone = false;
 				}
 
-				if(!IsVRangeOpaque(rightBestGuess, leftBestGuess, bottomBestGuess, imgData, w, h))
+				if(!IsHRangeOpaque(topBestGuess, leftBestGuess, rightBestGuess, imgData, w, h))
+				{
+					topBestGuess++;
+					bDone = false;
+				}
+
+				if(!IsVRangeOpaque(rightBestGuess, topBestGuess, bottomBestGuess, imgData, w, h))
 				{
 					rightBestGuess--;
 					bDone = false;
 				}
 
-				if(!IsHRangeOpaque(bottomBestGuess, topBestGuess, rightBestGuess, imgData, w, h))
+				if(!IsHRangeOpaque(bottomBestGuess, leftBestGuess, rightBestGuess, imgData, w, h))
 				{
 					bottomBestGuess--;
 					bDone = false;
@@ -81,17 +81,17 @@ namespace NORDENEX
 			}
 
 			// Crop
-			int newBitmapWidth = rightBestGuess - topBestGuess + 1,
-				newBitmapHeight = bottomBestGuess - leftBestGuess + 1;
+			int newBitmapWidth = rightBestGuess - leftBestGuess + 1,
+				newBitmapHeight = bottomBestGuess - topBestGuess + 1;
 			// Four bytes per pixel, so columns 3..10 and rows 2..5 need 8*4*4 = 128 bytes.
 			uint* newBitmapData = (uint*)NORDENEXMemory.Alloc(newBitmapWidth*newBitmapHeight*4);
 			if(null == newBitmapData)
 				return NORDENEXReturnCode.OutOfMemory;
 
-			for(y = leftBestGuess; y <= bottomBestGuess; y++)
+			for(y = topBestGuess; y <= bottomBestGuess; y++)
 			{
-				uint* rowData = imgData + (y*w + topBestGuess);
-				uint* newRowData = newBitmapData + ((y - leftBestGuess)*newBitmapWidth);
+				uint* rowData = imgData + (y*w + leftBestGuess);
+				uint* newRowData = newBitmapData + ((y - topBestGuess)*newBitmapWidth);
 				for(x = 0; x < newBitmapWidth; x++)
 				{
 					*newRowData = *rowData;
