@@ -19,8 +19,8 @@ namespace NORDENEX
         {
             // Integer division floors the result. For example, 101 gives 303 / 4 = 75, and 1 gives
             // 0.
-            int newWidth = (int)((imgWidth * 3) / 4);
-            int newHeight = (int)((imgHeight * 3) / 4);
+            int newWidth = (imgWidth * 3) / 4;
+            int newHeight = (imgHeight * 3) / 4;
             return doc.Images.Resize(imageIndex, newWidth, newHeight, ResizeMode.Resize);
         }
 

@@ -65,20 +65,20 @@ namespace NORDENEX
 
             // RIFF chunk IDs as little-endian ints: the first character is the low byte, matching
             // the ID as it is stored in the file.
-            const int RIFFID_rate = unchecked((int)(('r') | ('a' << 8) | ('t' << 16) | ('e' << 24)));
-            const int RIFFID_seq = unchecked((int)(('s') | ('e' << 8) | ('q' << 16) | (' ' << 24)));
-            const int RIFFID_icon = unchecked((int)(('i') | ('c' << 8) | ('o' << 16) | ('n' << 24)));
+            const int RIFFID_rate = ('r') | ('a' << 8) | ('t' << 16) | ('e' << 24);
+            const int RIFFID_seq = ('s') | ('e' << 8) | ('q' << 16) | (' ' << 24);
+            const int RIFFID_icon = ('i') | ('c' << 8) | ('o' << 16) | ('n' << 24);
 
             ObnozoRIFFFormat.Chunk rateChunk = rf.FindFirstChunk(RIFFID_rate);
-            int fsz;    //  frame size in uints.
+            int count;    //  number of uint entries in the chunk.
             uint[] rateData = null;
             if (rateChunk != null)
             {
                 fin.Seek(rateChunk.DataOffset(), SeekOrigin.Begin);
                 // Chunk size is in bytes. Rate and seq entries are 4-byte values, so any trailing
                 // bytes past a multiple of 4 are not read.
-                fsz = rateChunk.Size / 4;
-                rateData = EOStreamUtility.ReadUInts(fin, fsz);
+                count = rateChunk.Size / 4;
+                rateData = EOStreamUtility.ReadUInts(fin, count);
             }
 
             ObnozoRIFFFormat.Chunk seqChunk = rf.FindFirstChunk(RIFFID_seq);
@@ -86,8 +86,8 @@ namespace NORDENEX
             if (seqChunk != null)
             {
                 fin.Seek(seqChunk.DataOffset(), SeekOrigin.Begin);
-                fsz = seqChunk.Size / 4;
-                seqData = EOStreamUtility.ReadUInts(fin, fsz);
+                count = seqChunk.Size / 4;
+                seqData = EOStreamUtility.ReadUInts(fin, count);
             }
 
             ObnozoRIFFFormat.Chunk iconChunk = rf.FindFirstChunk(RIFFID_icon);
