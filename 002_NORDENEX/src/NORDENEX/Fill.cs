@@ -18,9 +18,9 @@ namespace NORDENEX
                 // In silent mode whatever values the effect already holds are used.
                 if ((flags & ExecuteFlags.SilentMode) != ExecuteFlags.SilentMode)
                 {
-                    using (NORDENEX.Forms.Fill a = new NORDENEX.Forms.Fill(EffectController, updateFunc))
+                    using (NORDENEX.Forms.Fill dialog = new NORDENEX.Forms.Fill(EffectController, updateFunc))
                     {
-                        if (a.ShowDialog() != System.Windows.Forms.DialogResult.OK)
+                        if (dialog.ShowDialog() != System.Windows.Forms.DialogResult.OK)
                         {
                             return NORDENEXReturnCode.Cancelled;
                         }

@@ -43,9 +43,9 @@ namespace NORDENEX
                     // The callbacks change the offset and redraw the preview while the dialog is
                     // still open; a cancel puts the earlier offsets back.
                     float x0 = x, y0 = y;
-                    using (Forms.Shift hueDialog = new Forms.Shift(x, y, new ParameterAdjustment(XChange), new ParameterAdjustment(YChange)))
+                    using (Forms.Shift dialog = new Forms.Shift(x, y, new ParameterAdjustment(XChange), new ParameterAdjustment(YChange)))
                     {
-                        if (hueDialog.ShowDialog() != System.Windows.Forms.DialogResult.OK)
+                        if (dialog.ShowDialog() != System.Windows.Forms.DialogResult.OK)
                         {
                             x = x0;
                             y = y0;

@@ -37,9 +37,9 @@ namespace NORDENEX
                     // The dialog is disposed whichever way it closes. FactorChanged updates the
                     // preview live; a cancel puts the earlier factor back.
                     float factor = m_factor;
-                    using (NORDENEX.Forms.Tile a = new NORDENEX.Forms.Tile(new ParameterAdjustment(FactorChanged), m_factor))
+                    using (NORDENEX.Forms.Tile dialog = new NORDENEX.Forms.Tile(new ParameterAdjustment(FactorChanged), m_factor))
                     {
-                        if (a.ShowDialog() != System.Windows.Forms.DialogResult.OK)
+                        if (dialog.ShowDialog() != System.Windows.Forms.DialogResult.OK)
                         {
                             m_factor = factor;
                             return NORDENEXReturnCode.Cancelled;

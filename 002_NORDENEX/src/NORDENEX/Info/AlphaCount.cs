@@ -28,10 +28,10 @@ namespace NORDENEX.Info
 
             // Chooses "is one" or "are N" and adds "s" only when the count is not exactly one, so
             // zero reads "are 0 ... values".
-            String n = "Alpha Count\n\nThere " + ((n_values == 1) ? ("is one") : ("are " + Convert.ToString(n_values))) +
+            String message = "Alpha Count\n\nThere " + ((n_values == 1) ? ("is one") : ("are " + Convert.ToString(n_values))) +
                 " unique alpha value" + ((n_values == 1) ? ("") : (plural)) + " in this image.";
 
-            MessageBox.Show(n, AppName, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+            MessageBox.Show(message, AppName, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
 
             return NORDENEXReturnCode.OK;
         }
