@@ -11,18 +11,18 @@ namespace NORDENEX.Tools
     /// </summary>
     class Pencil : NORDENEX.Base.DrawingTool
     {
-        int m_xmin, m_miny, m_maxx, m_maxy;
-        Point m_downPt;
+        int m_minx, m_miny, m_maxx, m_maxy;
+        Point m_lastPt;
 
         public Pencil()
             : base()
         {
             // Sentinels so the first point always sets the bounds.
-            m_xmin = int.MaxValue;
+            m_minx = int.MaxValue;
             m_miny = int.MaxValue;
             m_maxx = int.MinValue;
             m_maxy = int.MinValue;
-            m_downPt = new Point(0, 0);
+            m_lastPt = new Point(0, 0);
         }
 
         /// <summary>
@@ -112,33 +112,33 @@ namespace NORDENEX.Tools
             int ddy_dx = ddy - 2 * dx;
             int error = ddy - dx;
             
-            int _y = y0;
-            int _x, __y;
+            int minor = y0;
+            int px, py;
             // The end point is excluded; it was drawn by the previous call or will be by the next.
-            for (int _x0 = x0; _x0 != x1; _x0 += xstep)
+            for (int major = x0; major != x1; major += xstep)
             {
                 if (steep)
                 {
-                    _x = _y;
-                    __y = _x0;
+                    px = minor;
+                    py = major;
                 }
                 else
                 {
-                    _x = _x0;
-                    __y = _y;
+                    px = major;
+                    py = minor;
                 }
                 // Pixels are clipped one by one, because the line may run outside the image.
-                if (_x >= 0 && _x < w && __y >= 0 && __y < h)
+                if (px >= 0 && px < w && py >= 0 && py < h)
                 {
                     if (null == sel)
-                        bits[__y * w + _x] = clr;
+                        bits[py * w + px] = clr;
                     else
-                        ImageUtility.SelectionWeigh(&bits[__y * w + _x], clr, sel[__y * w + _x]);
+                        ImageUtility.SelectionWeigh(&bits[py * w + px], clr, sel[py * w + px]);
                 }
                 if (error > 0)
                 {
                     error += ddy_dx;
-                    _y += ystep;
+                    minor += ystep;
                 }
                 else
                 {
@@ -170,10 +170,10 @@ namespace NORDENEX.Tools
             // or row 0.
             int _x = (int)Math.Floor(x);
             int _y = (int)Math.Floor(y);
-            m_downPt = new Point(_x, _y);
+            m_lastPt = new Point(_x, _y);
             // The start point and the bounds take the press even off-canvas, so a line drawn back
             // in starts from where the press actually was and its undo covers it.
-            if (_x < m_xmin) m_xmin = _x;
+            if (_x < m_minx) m_minx = _x;
             if (_x > m_maxx) m_maxx = _x;
             if (_y < m_miny) m_miny = _y;
             if (_y > m_maxy) m_maxy = _y;
@@ -195,24 +195,24 @@ namespace NORDENEX.Tools
 
             // else-if is valid because a single new point cannot be both a new minimum and a new
             // maximum once the bounds are set.
-            if (_x < m_xmin) m_xmin = _x;
+            if (_x < m_minx) m_minx = _x;
             else if (_x > m_maxx) m_maxx = _x;
             if (_y < m_miny) m_miny = _y;
             else if (_y > m_maxy) m_maxy = _y;
 
-            DrawLine(m_downPt.X, m_downPt.Y, _x, _y, clr, bits, w, h, sel);
-            Point prevPt = m_downPt;
-            m_downPt = new Point(_x, _y);
-            urects.Add(ComputeBR(prevPt, m_downPt, w, h));
+            DrawLine(m_lastPt.X, m_lastPt.Y, _x, _y, clr, bits, w, h, sel);
+            Point prevPt = m_lastPt;
+            m_lastPt = new Point(_x, _y);
+            urects.Add(ComputeBR(prevPt, m_lastPt, w, h));
         }
 
         public override unsafe void MouseUp(MouseEventArgs e, uint ToolClr, uint* bits, float x, float y, int w, int h, byte* sel, ref Rectangle VisualUpdateRect, ref Rectangle ModifiedRect)
         {
             // Bounds are inclusive, hence +1. With sentinels still in place, for example a press
             // off-canvas and no move, this rectangle overflows.
-            ModifiedRect = new Rectangle(m_xmin, m_miny, m_maxx + 1 - m_xmin, m_maxy + 1 - m_miny);
+            ModifiedRect = new Rectangle(m_minx, m_miny, m_maxx + 1 - m_minx, m_maxy + 1 - m_miny);
             // Reset so the next stroke starts fresh.
-            m_xmin = int.MaxValue;
+            m_minx = int.MaxValue;
             m_miny = int.MaxValue;
             m_maxx = int.MinValue;
             m_maxy = int.MinValue;
