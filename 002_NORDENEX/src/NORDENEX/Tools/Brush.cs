@@ -75,10 +75,10 @@ namespace NORDENEX.Tools
 						// Rim alpha is proportional to depth into the rim. For SRadius 2 and depth
 						// 1, alpha is 127. With SRadius 0 the rim test can never pass, so the edge
 						// is hard.
-						uint sel = (uint)((distance) * 255 / (SRadius));
+						uint alpha = (uint)((distance) * 255 / (SRadius));
 						// Only the colour bits of clr are kept and are combined with the computed
 						// rim alpha before blending.
-						blender.Blend((clr & 0x00FFFFFF) | sel << 24, p);
+						blender.Blend((clr & 0x00FFFFFF) | alpha << 24, p);
 					}
 					else if ((xComponent + yComponent) < denom)
 					{
@@ -147,10 +147,10 @@ namespace NORDENEX.Tools
 					float distance = Radius - (float)Math.Sqrt(xComponent + yComponent);
 					if (distance < SRadius && distance >= 0)
 					{
-						uint selwe = (uint)((distance) * 255 / (SRadius));
+						uint alpha = (uint)((distance) * 255 / (SRadius));
 						// Same rim ramp as DrawNoSelection, further scaled by the selection weight
 						// of the pixel.
-						blender.Blend((clr & 0x00FFFFFF) | selwe << 24, p, sel[(int)(j * wf + i)]);
+						blender.Blend((clr & 0x00FFFFFF) | alpha << 24, p, sel[(int)(j * wf + i)]);
 					}
 					else if ((xComponent + yComponent) < denom)
 					{

@@ -116,7 +116,7 @@ namespace NORDENEX.Tools
                     {
                         // anti-alias current pixel
                         UInt32 currA = ((*pixel) >> 24);
-                        UInt32 aliasA = (UInt32)(((SRadius - rad) * (float)currA) / SRadius);   // alpha ranges from 0 to 1 by rad
+                        UInt32 aliasA = (UInt32)(((SRadius - rad) * currA) / SRadius);   // alpha ranges from 0 to 1 by rad
                         // The mask byte for this pixel blends the original with the faded result.
                         ImageUtility.SelectionWeigh(pixel, ((*pixel) & 0x00ffffff) | (aliasA << 24), sel[((int)py * w + (int)px)]); // alpha = aliasA
                     }
@@ -193,7 +193,7 @@ namespace NORDENEX.Tools
                     {
                         // anti-alias current pixel
                         UInt32 currA = ((*pixel) >> 24);
-                        UInt32 aliasA = (UInt32)(((SRadius - rad) * (float)currA) / SRadius);   // alpha ranges from 0 to 1 by rad
+                        UInt32 aliasA = (UInt32)(((SRadius - rad) * currA) / SRadius);   // alpha ranges from 0 to 1 by rad
                         
                         *pixel = ((*pixel) & 0x00ffffff) | (aliasA << 24);
                     }

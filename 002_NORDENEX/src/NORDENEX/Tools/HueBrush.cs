@@ -60,15 +60,15 @@ namespace NORDENEX.Tools
 		/// </summary>
 		private uint Desaturate(uint color)
 		{
-			uint r, g, b, aa, ii;
+			uint r, g, b, aa, gray;
 			r = (color & 0xFF0000) >> 16;
 			g = (color & 0xFF00) >> 8;
 			b = (color & 0xFF);
 
 			aa = (color & 0xff000000);
 
-			ii = (r + g + b) / 3;
-			return aa | ii << 16 | ii << 8 | ii;
+			gray = (r + g + b) / 3;
+			return aa | gray << 16 | gray << 8 | gray;
 		}
 
 		public override string HintString
@@ -109,11 +109,11 @@ namespace NORDENEX.Tools
 			float denom = (Radius * Radius);
 			uint* p;
 
-			double h2 = 0;
+			double toolHue = 0;
 			double s = 0;
 			double v = 0;
 
-			EOColorspaceConverter.RGBtoHSV((clr & 0x00ff0000) >> 16, (clr & 0x0000ff00) >> 8, clr & 0xff, out h2, out s, out v);
+			EOColorspaceConverter.RGBtoHSV((clr & 0x00ff0000) >> 16, (clr & 0x0000ff00) >> 8, clr & 0xff, out toolHue, out s, out v);
 
 
 			if (actingRegionX1 < 0) actingRegionX1 = 0;
@@ -178,18 +178,18 @@ namespace NORDENEX.Tools
 							b = (*p & 0xFF);
 							aa = (*p & 0xFF000000);
 
-							double H_;
-							double S_;
-							double V_;
+							double pixelH;
+							double pixelS;
+							double pixelV;
 
-							EOColorspaceConverter.RGBtoHSV(r, g, b, out H_, out S_, out V_);
+							EOColorspaceConverter.RGBtoHSV(r, g, b, out pixelH, out pixelS, out pixelV);
 							if (sel == null)
 							{
-								*p = EOColorspaceConverter.HSVtoRGB(h2, S_, V_, aa);
+								*p = EOColorspaceConverter.HSVtoRGB(toolHue, pixelS, pixelV, aa);
 							}
 							else
 							{
-								ImageUtility.SelectionWeigh(p, EOColorspaceConverter.HSVtoRGB(h2, S_, V_, aa), sel[(int)j * w + (int)i]);
+								ImageUtility.SelectionWeigh(p, EOColorspaceConverter.HSVtoRGB(toolHue, pixelS, pixelV, aa), sel[(int)j * w + (int)i]);
 							}
 						}
 
@@ -211,8 +211,8 @@ namespace NORDENEX.Tools
 		public override unsafe void MouseUp(MouseEventArgs e, uint ToolClr, uint* bits,
 			float x, float y, int w, int h, byte* sel, ref Rectangle VisualUpdateRect, ref Rectangle ModifiedRect)
 		{
-			// Width and height are computed from truncated ints, so with bounds 2.0 to 10.0 the
-			// rectangle is 2 wide... at x=2 with width 8. If no dab landed in the image, MinX
+			// Width and height are computed from truncated ints, so bounds 2.0 to 10.0 give a
+			// rectangle at x=2 with width 8. If no dab landed in the image, MinX
 			// stays at float.MaxValue and the rectangle is empty.
 			ModifiedRect = MinX > MaxX ? Rectangle.Empty : new Rectangle((int)MinX, (int)MinY, (int)MaxX - (int)MinX, (int)MaxY - (int)MinY);
 

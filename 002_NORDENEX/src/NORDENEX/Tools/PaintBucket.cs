@@ -8,7 +8,7 @@ using System.Drawing.Drawing2D;
 namespace NORDENEX.Tools
 {
 	/// <summary>
-	/// Flood-fill tool. Pixels are 32-bit words read as red in the low byte and alpha in the high
+	/// Flood-fill tool. Pixels are 32-bit words read as blue in the low byte and alpha in the high
 	/// byte by PxlDistance.
 	/// </summary>
 	class PaintBucket : DrawingTool
@@ -221,13 +221,13 @@ namespace NORDENEX.Tools
 		{
 			uint r0, g0, b0, a0;
 			uint r1, g1, b1, a1;
-			r0 = P1 & 0x000000ff;
+			b0 = P1 & 0x000000ff;
 			g0 = (P1 & 0x0000ff00) >> 8;
-			b0 = (P1 & 0x00ff0000) >> 16;
+			r0 = (P1 & 0x00ff0000) >> 16;
 			a0 = (P1 & 0xff000000) >> 24;
-			r1 = P2 & 0x000000ff;
+			b1 = P2 & 0x000000ff;
 			g1 = (P2 & 0x0000ff00) >> 8;
-			b1 = (P2 & 0x00ff0000) >> 16;
+			r1 = (P2 & 0x00ff0000) >> 16;
 			a1 = (P2 & 0xff000000) >> 24;
 
 			// The uint subtraction wraps when r0 > r1, but the wrapped value squared keeps the

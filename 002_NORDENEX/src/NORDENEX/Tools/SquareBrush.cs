@@ -102,8 +102,8 @@ namespace NORDENEX.Tools
             float ya = (float)Math.Floor(y - m_size / 2.0f);
             float xb = xa + m_size;
             float yb = ya + m_size;
-            float ww = (float)w;
-            float hh = (float)h;
+            float ww = w;
+            float hh = h;
 
             // Keeps the tool colour's RGB but replaces its alpha with the brush's.
             clr = (clr & 0x00FFFFFF) | AlphaOR;
