@@ -34,15 +34,15 @@ namespace NORDENEX
 					uint k = i | (j << 8);
 
 					// Scales i by j/255. For example, i = 200 and j = 128 give 100.
-					uint pre = (uint)(i * j / 255);
+					uint pre = i * j / 255;
 					Premuls[k] = (byte)pre;
 
-					float la = (float)j/255.0f;
-					float border = (float)i/255.0f;
+					float srcA = (float)j/255.0f;
+					float destA = (float)i/255.0f;
 					
 					// This is "over" alpha: j plus i times (1 - j). For example, i = j = 128 gives
 					// 191.
-					float f = la + border * (1.0f - la);
+					float f = srcA + destA * (1.0f - srcA);
 
 					AlphaLookup[k] = (byte)(f * 255);
 
@@ -74,45 +74,45 @@ namespace NORDENEX
 		/// Blends one pixel.
 		/// </summary>
 		/// <param name="src">Pixel to compose, in original compositor format (ABGR).</param>
-		/// <param name="dest">Destination color, to be eveaded.</param>
+		/// <param name="dest">Destination color, blended in place.</param>
 		public void Blend(uint src, uint* dest)
 		{
-			uint l_border_r = (src & 0xFF);
-			uint l_border_g = (src & 0xFF00) >> 8;
-			uint l_border_b = (src & 0xFF0000) >> 16;
-			uint l_border_a = (src & 0xFF000000) >> 24;
-			uint l_1_a = (0xFF - l_border_a) << 8;
+			uint l_src_r = (src & 0xFF);
+			uint l_src_g = (src & 0xFF00) >> 8;
+			uint l_src_b = (src & 0xFF0000) >> 16;
+			uint l_src_a = (src & 0xFF000000) >> 24;
+			uint l_1_a = (0xFF - l_src_a) << 8;
 
-			uint l_la_r = (*dest & 0xFF);
-			uint l_la_g = (*dest & 0xFF00) >> 8;
-			uint l_la_b = (*dest & 0xFF0000) >> 16;
-			uint l_la_a = *dest >> 24;
+			uint l_dest_r = (*dest & 0xFF);
+			uint l_dest_g = (*dest & 0xFF00) >> 8;
+			uint l_dest_b = (*dest & 0xFF0000) >> 16;
+			uint l_dest_a = *dest >> 24;
 
-			uint la_a_shifted = l_la_a << 8;
-			uint border_a_shifted = l_border_a << 8;
+			uint dest_a_shifted = l_dest_a << 8;
+			uint src_a_shifted = l_src_a << 8;
 			
 			// Source alpha is the high byte and destination alpha the low byte, so this is src_a +
 			// dest_a * (1 - src_a).
-			uint final_a = AlphaLookup[border_a_shifted | l_la_a];
+			uint final_a = AlphaLookup[src_a_shifted | l_dest_a];
 
 			// Each channel is the premultiplied source plus the premultiplied destination scaled
 			// by (1 - src_a).
-			uint final_r = ((uint)(Premuls[border_a_shifted | l_border_r] + 
-							(uint)Premuls[(uint)Premuls[la_a_shifted | l_la_r] | (uint)l_1_a]));
-			uint final_g = ((uint)(Premuls[border_a_shifted | l_border_g] + 
-							(uint)Premuls[(uint)Premuls[la_a_shifted | l_la_g] | (uint)l_1_a]));
-			uint final_b = ((uint)(Premuls[border_a_shifted | l_border_b] + 
-							(uint)Premuls[(uint)Premuls[la_a_shifted | l_la_b] | (uint)l_1_a]));
+			uint final_r = ((uint)(Premuls[src_a_shifted | l_src_r] + 
+							(uint)Premuls[(uint)Premuls[dest_a_shifted | l_dest_r] | l_1_a]));
+			uint final_g = ((uint)(Premuls[src_a_shifted | l_src_g] + 
+							(uint)Premuls[(uint)Premuls[dest_a_shifted | l_dest_g] | l_1_a]));
+			uint final_b = ((uint)(Premuls[src_a_shifted | l_src_b] + 
+							(uint)Premuls[(uint)Premuls[dest_a_shifted | l_dest_b] | l_1_a]));
 			
 			uint final_a_shifted = final_a << 8;
 
 			// Divides by the combined alpha to return from premultiplied form to straight colour.
-			final_r = (uint)(Predivs[(uint)final_r | final_a_shifted]);
-			final_g = (uint)(Predivs[(uint)final_g | final_a_shifted]);
-			final_b = (uint)(Predivs[(uint)final_b | final_a_shifted]);
+			final_r = Predivs[final_r | final_a_shifted];
+			final_g = Predivs[final_g | final_a_shifted];
+			final_b = Predivs[final_b | final_a_shifted];
 			
 			//resulting pixel
-			uint result = (uint)((final_r | (final_g << 8) | (final_b << 16) | (final_a << 24)));
+			uint result = final_r | (final_g << 8) | (final_b << 16) | (final_a << 24);
 
 			//store it!
 			*dest = result;
@@ -122,7 +122,7 @@ namespace NORDENEX
 		/// Blends a pixel array onto another, pixel by pixel.
 		/// </summary>
 		/// <param name="src">Pixel array to compose</param>
-		/// <param name="dest">Destination array, to be evaded</param>
+		/// <param name="dest">Destination array, blended in place</param>
 		/// <param name="count">Number of pixels to blend</param>
 		public void Blend(uint* src, uint* dest, int count)
 		{
