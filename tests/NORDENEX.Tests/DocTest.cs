@@ -80,7 +80,7 @@ namespace NORDENEX.Tests
 				return false;
 
 			doc.BeginUndoAdd();
-			new ModifierExecutor(null).ExecL1Mods(new ModifierExecutor.Stuff(doc, mod, doc.Selection.IsEmpty, u => { }));
+			new ModifierExecutor(null).ExecCPUMod(new ModifierExecutor.WorkItem(doc, mod, doc.Selection.IsEmpty, u => { }));
 			return true;
 		}
 

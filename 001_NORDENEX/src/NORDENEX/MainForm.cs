@@ -1067,10 +1067,10 @@ namespace NORDENEX {
 
                     // The worker runs the modifier and ends by calling UnlockCrossThread, which
                     // releases the lock taken above.
-                    ModifierExecutor.Stuff stuff = new ModifierExecutor.Stuff(Doc, cm, NoSelection, UnlockCrossThread);
-                    ModifierExecutor e1Mods = new ModifierExecutor(this);
-                    Thread thd1 = new Thread(e1Mods.ExecL1Mods);
-                    thd1.Start(stuff);
+                    ModifierExecutor.WorkItem item = new ModifierExecutor.WorkItem(Doc, cm, NoSelection, UnlockCrossThread);
+                    ModifierExecutor executor = new ModifierExecutor(this);
+                    Thread thd1 = new Thread(executor.ExecCPUMod);
+                    thd1.Start(item);
                 }
             }
         }

@@ -25,9 +25,9 @@ namespace NORDENEX
 		/// Work item for the thread pool. The coordinating call carries index -1 and the unlock
 		/// delegate, and per-layer items carry a layer index.
 		/// </summary>
-		public class Stuff
+		public class WorkItem
 		{
-			public Stuff(Document d, int i, Base.CPUModifier plug)
+			public WorkItem(Document d, int i, Base.CPUModifier plug)
 			{
 				doc = d;
 				index = i;
@@ -35,7 +35,7 @@ namespace NORDENEX
 				unlock = null;
 			}
 
-			public Stuff(Document d, Base.CPUModifier plug, bool selEmpty, NORDENEXUnlockDelegate u)
+			public WorkItem(Document d, Base.CPUModifier plug, bool selEmpty, NORDENEXUnlockDelegate u)
 			{
 				doc = d;
 				mp = plug;
@@ -53,40 +53,40 @@ namespace NORDENEX
 
 		/// <summary>
 		/// Number of per-layer workers still running. Workers decrement it with Interlocked and
-		/// ExecL1Mods polls it.
+		/// ExecCPUMod polls it.
 		/// </summary>
 		private int m_remaining;
 
-		private unsafe void DoL1Mod(object state)
+		private unsafe void ExecCPUModOnLayer(object state)
 		{
-			Stuff stuff = (Stuff)state;
+			WorkItem item = (WorkItem)state;
 			int width, height;
-			uint* p = stuff.doc.Images.GetDataPointer(stuff.index, out width, out height);
+			uint* p = item.doc.Images.GetDataPointer(item.index, out width, out height);
 
-			byte* selBits = stuff.doc.Selection.Bytes;
+			byte* selBits = item.doc.Selection.Bytes;
 
-			Document doc = stuff.doc;
+			Document doc = item.doc;
 			// Workers add undos to the same group concurrently, so this is serialized on the
 			// document. The plugin Execute runs unlocked, each worker on its own layer buffer.
 			lock(doc) {
-				stuff.mp.AddUndos(stuff.doc, stuff.index);
+				item.mp.AddUndos(item.doc, item.index);
 			}
 
-			stuff.mp.Execute(p, width, height, selBits, stuff.doc, stuff.index, Base.Modifier.ExecuteFlags.NoPrompt);
+			item.mp.Execute(p, width, height, selBits, item.doc, item.index, Base.Modifier.ExecuteFlags.NoPrompt);
 
 			Interlocked.Decrement(ref m_remaining);
 		}
 
 		/// <summary>
 		/// Expects an undo group to be open already, since it closes it with EndUndoAdd, and
-		/// expects stuff.unlock to be non-null. It blocks, polling every 100 ms, until all layers
+		/// expects item.unlock to be non-null. It blocks, polling every 100 ms, until all layers
 		/// finish.
 		/// </summary>
-		public unsafe void ExecL1Mods(object o)
+		public unsafe void ExecCPUMod(object o)
 		{
-			Stuff stuff = (Stuff)o;
-			Document doc = stuff.doc;
-			Base.CPUModifier mp = stuff.mp;
+			WorkItem item = (WorkItem)o;
+			Document doc = item.doc;
+			Base.CPUModifier mp = item.mp;
 			byte* selBits = doc.Selection.Bytes;
 			// Set before any work is queued so no worker decrements a count that is not yet set.
 			// With no selected layers, the wait loop exits at once.
@@ -94,10 +94,10 @@ namespace NORDENEX
 
 			//Run the plugin in a separate thread for each selected image.
 			for(int i = 0; i < doc.SelectedImageIndices.Count; i++) {
-				Stuff s = new Stuff(doc, doc.SelectedImageIndices[i], mp);
-				s.SelectionEmpty = stuff.SelectionEmpty;
+				WorkItem s = new WorkItem(doc, doc.SelectedImageIndices[i], mp);
+				s.SelectionEmpty = item.SelectionEmpty;
 
-				ThreadPool.QueueUserWorkItem(new WaitCallback(DoL1Mod), s);
+				ThreadPool.QueueUserWorkItem(new WaitCallback(ExecCPUModOnLayer), s);
 			}
 
 			//Wait for work to be completed.
@@ -106,13 +106,13 @@ namespace NORDENEX
 			}
 
 			// Cleared only after all workers finish, because they read the selection bits.
-			if(stuff.SelectionEmpty)
+			if(item.SelectionEmpty)
 				doc.Selection.Clear();
 
 			doc.EndUndoAdd();
 			doc.Modified = true;
 
-			stuff.unlock.Invoke(true);
+			item.unlock.Invoke(true);
 		}
 
 		/// <summary>
@@ -135,10 +135,10 @@ namespace NORDENEX
 
 			bool emptySel = doc.Selection.IsEmpty;
 
-			//This is a correctness check: when the editor is in indexed mode
+			//This is a correctness check: when the editor is in frames mode
 			//and the selection isn't empty and not all layers have the same dimensions,
 			//we have to inform the user that they cannot use this type of modifier
-			//in indexed mode and with a selection.
+			//in frames mode and with a selection.
 			if(doc.WorkingMode == Document.eWorkingMode.Frames && !emptySel && !doc.AllSelectedSameDimensions) {
 				MessageBox.Show(appForm, Properties.Resources.SelectionConflictModifier,
 					NORDENEXApplication.Name, MessageBoxButtons.OK,
@@ -195,8 +195,6 @@ namespace NORDENEX
 			uint* p; //Holds the data that we're going to modify.
 			NORDENEXReturnCode result2 = NORDENEXReturnCode.GenericFailure;
 
-			int counter = 0;
-
 			doc.Undos.BeginAdd(doc);
 
 			Rectangle selRectangle;
@@ -232,8 +230,6 @@ namespace NORDENEX
 				rs.Device.GetTextureData(RenderingSystem.PrimaryTextureName, p);
 
 				rs.Device.FreeTexture(RenderingSystem.SecondaryTextureName);
-
-				++counter;
 			}
 
 			doc.Undos.EndAdd();
