@@ -25,7 +25,7 @@ namespace NORDENEX
             m_images = new List<NORDENEXImage>();
             compositor = null;
 
-            finishedAdding = null;
+            beforeAdding = null;
             CB_OnBeforeDelete = null;
             CB_OnProgress = null;
         }
@@ -71,8 +71,8 @@ namespace NORDENEX
 
             // The callback receives the index the image is about to take, because it is raised
             // before the Add.
-            if (finishedAdding != null)
-                finishedAdding(m_images.Count);
+            if (beforeAdding != null)
+                beforeAdding(m_images.Count);
             m_images.Add(img);
 
             return NORDENEXReturnCode.Success;
@@ -113,8 +113,8 @@ namespace NORDENEX
                 }
             }
 
-            if (finishedAdding != null)
-                finishedAdding(m_images.Count);
+            if (beforeAdding != null)
+                beforeAdding(m_images.Count);
             m_images.Add(img);
 
             return NORDENEXReturnCode.Success;
@@ -188,8 +188,8 @@ namespace NORDENEX
                 }
             }
 
-            if (finishedAdding != null)
-                finishedAdding(m_images.Count);
+            if (beforeAdding != null)
+                beforeAdding(m_images.Count);
             m_images.Add(newimg);
 
             return NORDENEXReturnCode.Success;
@@ -222,8 +222,8 @@ namespace NORDENEX
             newimg.ImageName = imageName;
             newimg.FileName = fileName;
 
-            if (finishedAdding != null)
-                finishedAdding(m_images.Count);
+            if (beforeAdding != null)
+                beforeAdding(m_images.Count);
             m_images.Add(newimg);
 
             return NORDENEXReturnCode.Success;
@@ -287,8 +287,6 @@ namespace NORDENEX
                 return 0;
             }
 
-            uint colorCount = 0;
-
             int pixCount = m_images[ImageIndex].Width * m_images[ImageIndex].Height;
             uint* pSrc = m_images[ImageIndex].Data;
             // One bit per possible 24-bit colour: 16777216 bits, or 2 MB.
@@ -301,8 +299,7 @@ namespace NORDENEX
                 colorsUsed.SetWithCount((int)pSrc[i] & 0x00FFFFFF, true);
             }
 
-            colorCount = (uint)colorsUsed.GetTrueCount();
-            return colorCount;
+            return (uint)colorsUsed.GetTrueCount();
         }
 
         public delegate void OnBeforeDeleteCallback(int ImageIndex);
@@ -844,7 +841,7 @@ namespace NORDENEX
             while (stream.Position < stream.Length)
             {
                 partHdrPos = stream.Position;
-                partHdrSize = (int)EOStreamUtility.ReadInt(stream);
+                partHdrSize = EOStreamUtility.ReadInt(stream);
 
                 // A size smaller than the 12-byte header would seek back into the same chunk.
                 if (partHdrSize < 12 || partHdrSize > stream.Length)
@@ -1329,14 +1326,14 @@ namespace NORDENEX
 
             // Only the overlap of the old and new sizes is copied. For example 100x50 to 80x70
             // copies 50 rows of 80 pixels.
-            int smoothW = oldWidth > NewWidth ? NewWidth : oldWidth;
-            int smoothH = oldHeight > NewHeight ? NewHeight : oldHeight;
+            int copyW = oldWidth > NewWidth ? NewWidth : oldWidth;
+            int copyH = oldHeight > NewHeight ? NewHeight : oldHeight;
 
             uint* srcOldBuf = m_images[imageIndex].Data;
             uint* dstNewBuf = newData;
-            int smallRowSize = smoothW * 4;
+            int smallRowSize = copyW * 4;
 
-            for (int y = 0; y < smoothH; y++)
+            for (int y = 0; y < copyH; y++)
             {
                 NORDENEXMemory.Copy(srcOldBuf, dstNewBuf, smallRowSize);
                 srcOldBuf += oldWidth;
@@ -1367,19 +1364,19 @@ namespace NORDENEX
             // width times height is unchanged.
             int[] temp = new int[width * height];
 
-            uint* pCopy = m_images[ImageIndex].Data;
+            uint* pData = m_images[ImageIndex].Data;
             for (int j = 0; j < height; j++)
             {
                 for (int i = 0; i < width; i++)
                 {
                     // Source column width-1-i becomes destination row i, so the right edge becomes
                     // the top edge.
-                    uint pixel = pCopy[(j * width) + ((width - 1) - i)];
+                    uint pixel = pData[(j * width) + ((width - 1) - i)];
                     temp[(i * height) + j] = (int)pixel;
                 }
             }
 
-            Marshal.Copy(temp, 0, new IntPtr(pCopy), (width * height));
+            Marshal.Copy(temp, 0, new IntPtr(pData), (width * height));
             m_images[ImageIndex].SwapWidthandHeight();
 
             return NORDENEXReturnCode.Success;
@@ -1395,20 +1392,20 @@ namespace NORDENEX
             int width = m_images[ImageIndex].Width;
             int height = m_images[ImageIndex].Height;
             int[] temp = new int[width * height];
-            uint* pCopy = m_images[ImageIndex].Data;
+            uint* pData = m_images[ImageIndex].Data;
 
             for (int j = 0; j < height; j++)
             {
                 for (int i = 0; i < width; i++)
                 {
-                    uint pixel = pCopy[(j * width) + i];
+                    uint pixel = pData[(j * width) + i];
                     // Source row j becomes destination column height-1-j, so the top row becomes
                     // the right edge.
                     temp[(i * height) + ((height - 1) - j)] = (int)pixel;
                 }
             }
 
-            Marshal.Copy(temp, 0, new IntPtr(pCopy), (width * height));
+            Marshal.Copy(temp, 0, new IntPtr(pData), (width * height));
 
             m_images[ImageIndex].SwapWidthandHeight();
 
@@ -1490,7 +1487,6 @@ namespace NORDENEX
             // |                     | ==IF "_IMGINFO"== KEY-VALUE PAIRS OF IMAGE INFORMATION                          |
             // |                     |                  (XOffset, YOffset, Name)                                       |
             // +---------------------+---------------------------------------------------------------------------------+
-            NORDENEXReturnCode retCode;
             int datasize;
 
             FileStream fs;
@@ -1514,7 +1510,7 @@ namespace NORDENEX
 
                 if (!string.IsNullOrEmpty(m_images[i].ImageName))
                 {
-                    EOStreamUtility.Write_uint(nameSizeStream, (uint)4); //length of ASCII string "Name"
+                    EOStreamUtility.Write_uint(nameSizeStream, 4); //length of ASCII string "Name"
                     EOStreamUtility.WriteString(nameSizeStream, "Name", false); //ASCII "Name" (no terminator)
                     // The written length counts characters but the string is written as ASCII, so
                     // this relies on names being single-byte characters.
@@ -1524,7 +1520,7 @@ namespace NORDENEX
 
                 // The chunk size is the 12-byte header plus the key-value bytes. Image info is
                 // always written first so that the loader can apply the name to the next image.
-                EOStreamUtility.Write_uint(fs, (uint)12 + (uint)nameSizeStream.Length);
+                EOStreamUtility.Write_uint(fs, 12 + (uint)nameSizeStream.Length);
                 EOStreamUtility.WriteString(fs, "_IMGINFO", false);
 
                 fs.Write(nameSizeStream.GetBuffer(), 0, (int)nameSizeStream.Length);
@@ -1555,17 +1551,17 @@ namespace NORDENEX
                     return NORDENEXReturnCode.CantAlloc;
                 }
                 ms.Seek(0, SeekOrigin.Begin);
-                ms.Read(imageData, 0, (int)datasize);
+                ms.Read(imageData, 0, datasize);
                 ms.Close();
 
                 // 12 covers the 4-byte size field and the 8-byte chunk type.
-                int nextIndex = 12 + datasize;
+                int chunkSize = 12 + datasize;
 
-                EOStreamUtility.Write_uint(fs, (uint)nextIndex);
+                EOStreamUtility.Write_uint(fs, (uint)chunkSize);
 
                 EOStreamUtility.WriteString(fs, "PNGIMAGE", false);
 
-                fs.Write(imageData, 0, (int)datasize);
+                fs.Write(imageData, 0, datasize);
             }
 
             fs.Close();
@@ -1642,7 +1638,7 @@ namespace NORDENEX
             uint* pDest;
             pDest = (uint*)data.Scan0.ToPointer();
 
-            MergeRangeToMemoryImage(0, m_images.Count - 1, (uint*)pDest, CanvasWidth, CanvasHeight);
+            MergeRangeToMemoryImage(0, m_images.Count - 1, pDest, CanvasWidth, CanvasHeight);
             bmp.UnlockBits(data);
 
             string extension = FileName.Substring(FileName.LastIndexOf('.')).ToLower();
@@ -1768,14 +1764,14 @@ namespace NORDENEX
         }
 
         /// <summary>
-        /// Despite the name of the backing field, the callback runs just before each add.
+        /// The callback runs just before each add.
         /// </summary>
         public delegate void OnBeforeAddCallback(int ImageIndex);
-        private OnBeforeAddCallback finishedAdding = null;
+        private OnBeforeAddCallback beforeAdding = null;
         public event OnBeforeAddCallback OnBeforeAdd
         {
-            add { finishedAdding += value; }
-            remove { finishedAdding -= value; }
+            add { beforeAdding += value; }
+            remove { beforeAdding -= value; }
         }
 
         public delegate void OnProgressCallback(float Percent, ImageList ListPtr);
