@@ -93,7 +93,6 @@ namespace NORDENEX
         /// </summary>
         private void GetImageCoordinates(int MouseX, int MouseY, out float out_x, out float out_y, RectangleF workingArea, Tool.eMouseCoordsType coordsType)
         {
-            int imgIndex = doc.FirstSelectedIndex;
             RectangleF canvasRect = GetCanvasRectangle(workingArea);
 
             if (Tool.eMouseCoordsType.RelativeToImage == coordsType && Document.eWorkingMode.Layers == doc.WorkingMode)
@@ -562,7 +561,7 @@ namespace NORDENEX
         /// </summary>
         public override void RenderDocument(DorvoTor.BaseDevice device, Document doc, RectangleF workingArea)
         {
-            RectangleF heightOffset = GetCanvasRectangle(workingArea);
+            RectangleF canvasRect = GetCanvasRectangle(workingArea);
 
             uint elapsed = (uint)(DateTime.Now.Ticks / TimeSpan.TicksPerMillisecond);
 
@@ -599,7 +598,7 @@ namespace NORDENEX
             // When ShiftBackground is on, the background texture coordinates move by up to one
             // tile per second. There is one tile per 32 image pixels.
             float scroll = _ro.ShiftBackground ? ((elapsed % 1000) / 1000.0f) : 0;
-            float[] heightMap = new float[]
+            float[] bgTexCoords = new float[]
                                 {
                                     0 + scroll, 0 + scroll,
                                     backgroundWidth / 32.0f + scroll, 0 + scroll,
@@ -616,7 +615,7 @@ namespace NORDENEX
             device.BeginScene(false, true, false, _ro.ClearColor);
 
             ecMain.SetTexture("g_ImgTexture", "BG");
-            dev2d.DrawQuad("BG", heightOffset.X, heightOffset.Y, heightOffset.Right, heightOffset.Y, heightOffset.Right, heightOffset.Bottom, heightOffset.X, heightOffset.Bottom, uint.MaxValue, heightMap);
+            dev2d.DrawQuad("BG", canvasRect.X, canvasRect.Y, canvasRect.Right, canvasRect.Y, canvasRect.Right, canvasRect.Bottom, canvasRect.X, canvasRect.Bottom, uint.MaxValue, bgTexCoords);
             // render the canvas
 
             dev2d.SetActiveEffect("MainEffect");
@@ -626,18 +625,18 @@ namespace NORDENEX
             if (doc.WorkingMode == Document.eWorkingMode.Layers)
             {
                 ecMain.SetTexture("g_ImgTexture", "BGImage");
-                dev2d.DrawTexture("BGImage", heightOffset.Left, heightOffset.Top, _ro.Zoom);
+                dev2d.DrawTexture("BGImage", canvasRect.Left, canvasRect.Top, _ro.Zoom);
             }
 
             ecMain.SetTexture("g_ImgTexture", RenderingSystem.PrimaryTextureName);
-            dev2d.DrawTexture(RenderingSystem.PrimaryTextureName, heightOffset.Left, heightOffset.Top, _ro.Zoom);
+            dev2d.DrawTexture(RenderingSystem.PrimaryTextureName, canvasRect.Left, canvasRect.Top, _ro.Zoom);
 			
 			//	Render Foreground layer
 			if (doc.WorkingMode == Document.eWorkingMode.Layers)
 			{
 				ecMain.SetTechnique("Default");
 				ecMain.SetTexture("g_ImgTexture", "FGImage");
-				dev2d.DrawTexture("FGImage", heightOffset.Left, heightOffset.Top, _ro.Zoom);
+				dev2d.DrawTexture("FGImage", canvasRect.Left, canvasRect.Top, _ro.Zoom);
 			}
 
             if (_tool is InteractiveRenderingTool)
@@ -657,13 +656,13 @@ namespace NORDENEX
                 device.BeginScene(false, false, false, Color.Black);
                 ecMain.SetTechnique("Default");
                 ecMain.SetTexture("g_ImgTexture", RenderingSystem.SecondaryTextureName);
-                dev2d.DrawTexture(RenderingSystem.SecondaryTextureName, heightOffset.X, heightOffset.Y, _ro.Zoom);
+                dev2d.DrawTexture(RenderingSystem.SecondaryTextureName, canvasRect.X, canvasRect.Y, _ro.Zoom);
             }
 
             //	Render selection mask
             ecMain.SetTechnique("SolidRGBA");
             dev2d.SetActiveEffect("MainEffect");
-            RenderSelectionOverlay(doc, heightOffset);
+            RenderSelectionOverlay(doc, canvasRect);
 
             //	Should we show an outline around the image?
             if (_ro.ShowBorder)
@@ -675,7 +674,7 @@ namespace NORDENEX
                 DorvoTor.float4 clrv = DorvoTor.float4.FromColor(clr);
                 ecMain.SetFloat4("g_clr", clrv);
 
-                RectangleF rect = heightOffset;
+                RectangleF rect = canvasRect;
                 // The frame grows by one pixel to the left and top, so it encloses the canvas
                 // instead of covering its edge pixels.
                 rect.X -= 1;

@@ -183,7 +183,7 @@ namespace NORDENEX
             RectangleF rLeft = GetLeftRect(workingArea);
             RectangleF rRight = GetRightRect(workingArea);
             // Ticks are 100 ns, so this is milliseconds; it drives the divider pulse.
-            uint animnum = (uint)(DateTime.Now.Ticks / 10000);
+            uint elapsed = (uint)(DateTime.Now.Ticks / TimeSpan.TicksPerMillisecond);
 
             //start by rendering the background
             device.SetRenderTarget(m_rtName);
@@ -214,11 +214,11 @@ namespace NORDENEX
 
             // Gray level cycles 0..255 over 2000 ms: 0 ms gives 255, 500 ms about 128, 1000 ms
             // gives 0.
-            int sx = (int)(127.5 * Math.Cos((animnum % 2000) / (2000.0f / (2 * Math.PI))) + 127.5);
-            Color ceTemp2 = Color.FromArgb(255, sx, sx, sx);
+            int gray = (int)(127.5 * Math.Cos((elapsed % 2000) / (2000.0f / (2 * Math.PI))) + 127.5);
+            Color dividerClr = Color.FromArgb(255, gray, gray, gray);
 
             ec.SetTechnique("SolidRGBA");
-            ec.SetFloat4("g_clr", float4.FromColor(ceTemp2));
+            ec.SetFloat4("g_clr", float4.FromColor(dividerClr));
             // A 4-pixel-wide divider centered on the split, running the full height.
             device.Device2D.DrawQuad(String.Empty, rRight.X - 2, 0, rRight.X + 2, 0, rRight.X + 2, rRight.Bottom, rRight.X - 2, rRight.Bottom, 0xFF000000, (float[])null);
 

@@ -337,8 +337,6 @@ namespace NORDENEX {
 		// does not lock/hlsl setup texture
 		public unsafe NORDENEXReturnCode MakeSelectionImage( string texName, Document doc, int imgIndex ) {
 			// Success is returned even when MakeAlphaTexture fails.
-			NORDENEXReturnCode retVal = NORDENEXReturnCode.Success;
-			
 			// create the texture
 			MakeAlphaTexture(
 				texName, doc.Selection.Bytes, doc.Selection.CanvasWidth, doc.Selection.CanvasHeight );
@@ -349,7 +347,7 @@ namespace NORDENEX {
 			// Binding here means MainEffect samples the new mask without a later call.
 			fx.SetTexture( "g_SelTexture", texName );
 
-			return retVal;
+			return NORDENEXReturnCode.Success;
 		}
 
 
