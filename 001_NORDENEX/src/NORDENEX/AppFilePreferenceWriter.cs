@@ -134,7 +134,7 @@ namespace NORDENEX
             {
                 // Keys or values containing '=' or line breaks will not read back unchanged.
                 byte[] p_buffer = Encoding.UTF8.GetBytes(p_pr.Key + "=" + p_pr.Value + "\r\n");
-                p_stream.Write(p_buffer, 0, (int)p_buffer.Length);
+                p_stream.Write(p_buffer, 0, p_buffer.Length);
             }
 
             p_stream.Close();

@@ -345,8 +345,6 @@ namespace NORDENEX {
         }
 
         private void InfoPluginMI_Click(object sender, EventArgs e) {
-            int imgIndex = docs[m_docIndex].FirstSelectedIndex;
-
             if (docs[m_docIndex].FirstSelectedIndex < 0) {
                 return;
             }
@@ -404,8 +402,6 @@ namespace NORDENEX {
         }
 
         private NORDENEXReturnCode LoadByFileName(string FileName, FileType.LoadSaveFlags flags) {
-            int iOldCount = docs[m_docIndex].Images.Count;
-
             // The built-in loader is tried first. Only UnknownType falls through to the plugins;
             // any other failure is returned as is.
             NORDENEXReturnCode eRC = docs[m_docIndex].Images.LoadFromFile(FileName);
@@ -1191,7 +1187,6 @@ namespace NORDENEX {
                 ext = SaveDlg.FileName.Substring(last).ToLower();
             }
 
-            int index = docs[m_docIndex].FirstSelectedIndex;
             NORDENEXReturnCode rc;
             //Is the save type NORDENEX?...
             if (ext.Equals(".nordenex")) {
@@ -1255,9 +1250,9 @@ namespace NORDENEX {
         }
 
         private void SetProgressCrossThread(float percent) {
-            Object[] OL_ProgreUpdates = new object[] { percent };
+            Object[] args = new object[] { percent };
             // Invoke blocks the calling worker until the UI thread has updated the bar.
-            this.Invoke(new NORDENEXProgressUpdate(SetProgress), OL_ProgreUpdates);
+            this.Invoke(new NORDENEXProgressUpdate(SetProgress), args);
         }
 
         private void SetRenderedCursor(CursorType cursorType, float radius) {
@@ -1683,7 +1678,6 @@ namespace NORDENEX {
         }
 
         private void tsmiUndo_Click(object sender, EventArgs e) {
-            int NumImages = docs[m_docIndex].Images.Count;
             docs[m_docIndex].Undos.Execute(docs[m_docIndex]);
             if (docs[m_docIndex].Undos.HasItems) {
                 tsmiUndo.Text = docs[m_docIndex].Undos.GetUndoText();
