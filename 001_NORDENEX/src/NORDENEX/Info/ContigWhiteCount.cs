@@ -85,7 +85,7 @@ namespace NORDENEX.Info
 				}
 
 				// Progress is reported once per row, as a fraction in [0, 1).
-				OnProgress((float)y / (float)h);
+				OnProgress((float)y / h);
 			}
 
 			// The colour is printed with the low byte as the first component.

@@ -15,7 +15,7 @@ namespace NORDENEX.RenderPanels
             // These three object names are the keys that MouseDown and RenderDocument pass to the
             // device, so they must stay in step.
             Model.Group sphere = new Model.Group("RPSphere");
-            ModelPrimitives.CreateSphere(sphere, 15.0f, 20, 20, ModelPrimitives.TextureMode.Once, new Vector3D(), (uint)0xFFFFFFFF);
+            ModelPrimitives.CreateSphere(sphere, 15.0f, 20, 20, ModelPrimitives.TextureMode.Once, new Vector3D(), 0xFFFFFFFF);
 
             if (device.Device3D.CreateObject("RPSphere", sphere) != DorvoTor.ReturnCode.Success)
             {
@@ -23,7 +23,7 @@ namespace NORDENEX.RenderPanels
             }
 
             Model.Group box = new Model.Group("RPBox");
-            ModelPrimitives.CreateCube(box, 20, 20, 20, new Vector3D(), ModelPrimitives.Facing.Outward, (uint)0xFFFFFFFF);
+            ModelPrimitives.CreateCube(box, 20, 20, 20, new Vector3D(), ModelPrimitives.Facing.Outward, 0xFFFFFFFF);
 
             if (device.Device3D.CreateObject("RPBox", box) != DorvoTor.ReturnCode.Success)
             {
@@ -33,7 +33,7 @@ namespace NORDENEX.RenderPanels
             Model.Group plane = new Model.Group("Plane");
             // The 50x50 floor sits at y = -20, below both the sphere (radius 15) and the box
             // (lowest face at y = -10).
-            ModelPrimitives.CreateRectangle(plane, 50, 50, ModelPrimitives.Plane.XZ, new Vector3D(0, -20, 0), (uint)0xFFFFFFFF);
+            ModelPrimitives.CreateRectangle(plane, 50, 50, ModelPrimitives.Plane.XZ, new Vector3D(0, -20, 0), 0xFFFFFFFF);
 
             if (device.Device3D.CreateObject("Plane", plane) != DorvoTor.ReturnCode.Success)
             {
@@ -61,7 +61,7 @@ namespace NORDENEX.RenderPanels
             long curTicks = DateTime.Now.Ticks / TimeSpan.TicksPerMillisecond;
             // This is the position within a 7-second orbit. For example, 1750 ms into the cycle
             // gives 0.25, which puts the eye at (0, 20, 50) circling the origin at radius 50.
-            double curDbl = (double)(curTicks % 7000) / 7000.0;
+            double curDbl = (curTicks % 7000) / 7000.0;
             device.EnableDepthStencil();
             DorvoTor.EffectController eff = device.GetEffectController("MainEffect");
             device.Clear(true, true, false, System.Drawing.Color.Black);

@@ -96,12 +96,12 @@ namespace NORDENEX.Tools
 			{
 				// Texture coordinates are positions divided by image size, so undeformed vertices
 				// map onto the image 1:1.
-				m_verts[index] = new PT1Vertex(t.Pt1.X, t.Pt1.Y, 1, (float)t.Pt1.X / wImg,
-					(float)t.Pt1.Y / hImg);
-				m_verts[index + 1] = new PT1Vertex(t.Pt2.X, t.Pt2.Y, 1, (float)t.Pt2.X / wImg,
-					(float)t.Pt2.Y / hImg);
-				m_verts[index + 2] = new PT1Vertex(t.Pt3.X, t.Pt3.Y, 1, (float)t.Pt3.X / wImg,
-					(float)t.Pt3.Y / hImg);
+				m_verts[index] = new PT1Vertex(t.Pt1.X, t.Pt1.Y, 1, t.Pt1.X / wImg,
+					t.Pt1.Y / hImg);
+				m_verts[index + 1] = new PT1Vertex(t.Pt2.X, t.Pt2.Y, 1, t.Pt2.X / wImg,
+					t.Pt2.Y / hImg);
+				m_verts[index + 2] = new PT1Vertex(t.Pt3.X, t.Pt3.Y, 1, t.Pt3.X / wImg,
+					t.Pt3.Y / hImg);
 
 				index += 3;
 			}
@@ -259,7 +259,7 @@ namespace NORDENEX.Tools
 			// One pulse every 2000 ms; 318.309886 is 1000/π, so the cosine covers exactly one
 			// period over that cycle.
 			uint pulse = (uint)(DateTime.Now.Ticks / 10000) % 2000;
-			int light = (int)((127.5) * Math.Cos((double)pulse / (double)318.309886) + 127.5);
+			int light = (int)((127.5) * Math.Cos((double)pulse / 318.309886) + 127.5);
 			Color clr = Color.FromArgb(255, 0, light, light);
 			float4 clrf4 = float4.FromColor(clr);
 			ec.SetFloat4("g_clr", clrf4);	// light blue

@@ -377,7 +377,7 @@ namespace NORDENEX.Tools
 
                 // Drags smaller than one unit are ignored, so the quad never collapses to zero
                 // thickness.
-                if ((float)Math.Abs(dist) >= 1.0f)
+                if (Math.Abs(dist) >= 1.0f)
                 {
                     if (0 == m_moveInfo.MoveIndex)
                     {
