@@ -37,21 +37,21 @@ namespace NORDENEX.RenderPanels
 
 			// top left thumb
 			ec.SetTechnique("RedChannelOnly");
-			device.Device2D.DrawTexturePDPAR("MainImage", workingArea.Location, dim, clr);
+			device.Device2D.DrawTexturePDPAR(RenderingSystem.PrimaryTextureName, workingArea.Location, dim, clr);
 
 			// top right thumb
 			ec.SetTechnique("GreenChannelOnly");
-			device.Device2D.DrawTexturePDPAR("MainImage", new PointF(
+			device.Device2D.DrawTexturePDPAR(RenderingSystem.PrimaryTextureName, new PointF(
 				workingArea.Location.X + dim, workingArea.Location.Y), dim, clr);
 
 			// bottom left thumb
 			ec.SetTechnique("BlueChannelOnly");
-			device.Device2D.DrawTexturePDPAR("MainImage", new PointF(
+			device.Device2D.DrawTexturePDPAR(RenderingSystem.PrimaryTextureName, new PointF(
 				workingArea.Location.X, workingArea.Location.Y + dim), dim, clr);
 
 			// bottom right thumb
 			ec.SetTechnique("AlphaGrayscale");
-			device.Device2D.DrawTexturePDPAR("MainImage", new PointF(
+			device.Device2D.DrawTexturePDPAR(RenderingSystem.PrimaryTextureName, new PointF(
 				workingArea.Location.X + dim, workingArea.Location.Y + dim), dim, clr);
 
 			device.Device2D.SetActiveEffect(prevEffect);

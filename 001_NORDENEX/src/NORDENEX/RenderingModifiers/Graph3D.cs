@@ -56,7 +56,7 @@ namespace NORDENEX.RenderingModifiers
         {
             EffectController effCtrl = device.GetEffectController("MainEffect");
             effCtrl.SetTechnique("Default");
-            effCtrl.SetTexture("g_ImgTexture", "MainImageBackup");
+            effCtrl.SetTexture("g_ImgTexture", RenderingSystem.SecondaryTextureName);
 
             device.Device3D.SetView(m_eye.V, new Vector3D(), Vector3D.UnitPositiveY);
             device.Device3D.SetActiveEffect("MainEffect");

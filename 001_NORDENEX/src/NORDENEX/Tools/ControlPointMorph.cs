@@ -125,7 +125,7 @@ namespace NORDENEX.Tools
 			rd.SetRenderTarget(RenderingSystem.PrimaryTextureName);
 			EffectController ec = rd.GetEffectController("MainEffect");
 			ec.SetTexture("g_ImgTexture", RenderingSystem.TertiaryTextureName);
-			ec.SetTexture("g_SelTexture", "Selection");
+			ec.SetTexture("g_SelTexture", RenderingSystem.SelectionTextureName);
 			rd.SetBlendFactor(BlendFactor.One, BlendFactor.Zero);
 			ec.SetTechnique("DefaultLinear");
 
@@ -258,7 +258,7 @@ namespace NORDENEX.Tools
 
 			// One pulse every 2000 ms; 318.309886 is 1000/π, so the cosine covers exactly one
 			// period over that cycle.
-			uint pulse = (uint)(DateTime.Now.Ticks / 10000) % 2000;
+			uint pulse = (uint)(DateTime.Now.Ticks / TimeSpan.TicksPerMillisecond) % 2000;
 			int light = (int)((127.5) * Math.Cos((double)pulse / 318.309886) + 127.5);
 			Color clr = Color.FromArgb(255, 0, light, light);
 			float4 clrf4 = float4.FromColor(clr);

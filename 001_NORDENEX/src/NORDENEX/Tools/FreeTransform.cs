@@ -185,7 +185,7 @@ namespace NORDENEX.Tools
 
             ec.SetTexture("g_ImgTexture", RenderingSystem.TertiaryTextureName);
 
-            ec.SetTexture("g_SelTexture", "Selection");
+            ec.SetTexture("g_SelTexture", RenderingSystem.SelectionTextureName);
 
             rd.SetBlendFactor(BlendFactor.One, BlendFactor.Zero);
 
