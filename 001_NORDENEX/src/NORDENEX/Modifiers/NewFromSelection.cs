@@ -55,20 +55,19 @@ namespace NORDENEX.Modifiers
             doc.Undos.Add(new DeleteImageRange("Undo new image from selection", srcIndex, srcIndex));
             doc.EndUndoAdd();
 
-            // The name says source, but this pointer walks the new image's buffer, which is
-            // rc.Width by rc.Height.
-            uint* srcPtr = Result.Data;
+            // This pointer walks the new image's buffer, which is rc.Width by rc.Height.
+            uint* dstPtr = Result.Data;
             for (int y = rc.Top; y < rc.Bottom; y++)
             {
                 uint* pxptr = &dataPtr[y * w + rc.Left];
                 for (int x = 0; x < rc.Width; x++)
                 {
-                    *srcPtr = *pxptr;
+                    *dstPtr = *pxptr;
                     // The mask byte is inverted, so pixels outside the selection are cleared and
                     // selected pixels are kept.
-                    ImageUtility.ClearPixel(srcPtr, (byte)~dataMask[(y * w) + x + rc.Left]);
+                    ImageUtility.ClearPixel(dstPtr, (byte)~dataMask[(y * w) + x + rc.Left]);
 
-                    srcPtr++;
+                    dstPtr++;
                     pxptr++;
                 }
             }
@@ -141,9 +140,9 @@ namespace NORDENEX.Modifiers
 
             NewFromSelOpts.eMode Mode = NewFromSelOpts.eMode.SameSize;
 
-            // The prompt is shown only when prompting is allowed and WorkingMode is 0. In every
-            // other case the same-size mode is used.
-            if ((Flags & ExecuteFlags.NoPrompt) == 0 && (int)doc.WorkingMode == 0)
+            // The prompt is shown only when prompting is allowed and the document is in Frames
+            // mode. In every other case the same-size mode is used.
+            if ((Flags & ExecuteFlags.NoPrompt) == 0 && doc.WorkingMode == Document.eWorkingMode.Frames)
             {
                 NewFromSelOpts Prompter = new NewFromSelOpts();
                 Mode = Prompter.DoPrompt();
