@@ -158,22 +158,22 @@ namespace NORDENEX.Controls
 				string type = (m_doc.WorkingMode == Document.eWorkingMode.Layers ? "Layer" : "Frame");
 				for( int i = 0; i < ItemsShown; ++i )
 				{
-					int len = i + vScrollBar1.Value;
+					int index = i + vScrollBar1.Value;
 
-					if( len >= m_doc.Images.Count )
+					if( index >= m_doc.Images.Count )
 						continue;
 
-					string name = m_doc.Images.GetName( len );
+					string name = m_doc.Images.GetName( index );
 					string text = string.Format( "{0}{1}{2}, {3}x{4}, {5} ms",
 						type,
-						len,
+						index,
 						string.IsNullOrEmpty( name ) ? string.Empty : (", " + name),
-						m_doc.Images.GetWidth( len ),
-						m_doc.Images.GetHeight( len ),
-						m_doc.Images.GetFrameDelayMS( len ) );
-					bool selected = m_doc.SelectedImageIndices.Contains( len );
+						m_doc.Images.GetWidth( index ),
+						m_doc.Images.GetHeight( index ),
+						m_doc.Images.GetFrameDelayMS( index ) );
+					bool selected = m_doc.SelectedImageIndices.Contains( index );
 
-					Bitmap b = m_doc.Images.GetBitmapResized( len, m_itemHeight, m_itemHeight, false );
+					Bitmap b = m_doc.Images.GetBitmapResized( index, m_itemHeight, m_itemHeight, false );
 					Color c = selected ? Color.Navy : BackColor;
 
 					// Text starts right of the thumbnail column.

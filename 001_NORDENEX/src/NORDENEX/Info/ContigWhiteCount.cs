@@ -20,7 +20,7 @@ namespace NORDENEX.Info
 			clr = 0x00FFFFFF;
 		}
 
-		unsafe void BoolFloodFill(uint* img, int w, int h, bool[] b, int x, int y)
+		unsafe void BoolFloodFill(uint* img, int w, int h, bool[] visited, int x, int y)
 		{
 			Point c;
 			int i;
@@ -35,9 +35,9 @@ namespace NORDENEX.Info
 				i = c.Y * w + c.X;
 				// A pixel is marked visited even when its colour does not match, so it is never
 				// tested again.
-				if (!b[i])
+				if (!visited[i])
 				{
-					b[i] = true;
+					visited[i] = true;
 					if ((img[i] & 0xFFFFFF) == clr)
 					{
 						// push neighbours
@@ -64,10 +64,10 @@ namespace NORDENEX.Info
 			uint* imageData = doc.Images.GetDataPointer(doc.FirstSelectedIndex,
 				out w, out h);
 			uint count = 0;
-			bool[] bs = new bool[w * h];
+			bool[] visited = new bool[w * h];
 
 			// New bool arrays are already false; this clear does not change the result.
-			Array.Clear(bs, 0, w * h);
+			Array.Clear(visited, 0, w * h);
 
 			for (int y = 0; y < h; y++)
 			{
@@ -76,10 +76,10 @@ namespace NORDENEX.Info
 				{
 					// Each unvisited matching pixel starts a new region, and the flood fill marks
 					// all of that region as visited.
-					if (((*p & clr) == clr) && (!bs[y * w + x]))
+					if (((*p & clr) == clr) && (!visited[y * w + x]))
 					{
 						count++;
-						BoolFloodFill(imageData, w, h, bs, x, y);
+						BoolFloodFill(imageData, w, h, visited, x, y);
 					}
 					p++;
 				}

@@ -10,16 +10,16 @@ namespace NORDENEX.Info
     class IsGrayscale : Information
     {
         /// <summary>
-        /// result2 tracks the whole image; result tracks only pixels with a nonzero selection
+        /// allGray tracks the whole image; selectedGray tracks only pixels with a nonzero selection
         /// value.
         /// </summary>
         public override unsafe NORDENEXReturnCode Execute(Document doc, Form AppForm) {
             int w, h, iTtl;
             uint* pBits;
-            bool result = true;      //assume result is true
-            bool result2 = true;
+            bool selectedGray = true;      //assume selectedGray is true
+            bool allGray = true;
             bool isGray;
-            int say = 0;
+            int nonGrayCount = 0;
 
             pBits = doc.Images.GetDataPointer(doc.FirstSelectedIndex, out w, out h);
 
@@ -29,33 +29,33 @@ namespace NORDENEX.Info
             byte* pSel = doc.Selection.Bytes;
             for (var i = 0; i < iTtl; i++) {
                 // Compares the three low bytes of each pixel; the top byte is ignored.
-                uint px = (*pBits & 0x00FF0000) >> 16;
-                uint py = (*pBits & 0x0000FF00) >> 8;
-                uint pz = *pBits & 0x000000FF;
+                uint r = (*pBits & 0x00FF0000) >> 16;
+                uint g = (*pBits & 0x0000FF00) >> 8;
+                uint b = *pBits & 0x000000FF;
 
-                isGray = (px == py && py == pz);
+                isGray = (r == g && g == b);
                 if (!isGray) {
-                    say++;
-                    result2 = false;
+                    nonGrayCount++;
+                    allGray = false;
                     // Any nonzero value counts, so partially selected pixels are included.
                     if (pSel[i] > 0) {
-                        result = false;
+                        selectedGray = false;
                     }
                 }
 
                 ++pBits;
             }
 
-            // This is tested first because an all-gray image also leaves result true.
-            if (result2) {
+            // This is tested first because an all-gray image also leaves selectedGray true.
+            if (allGray) {
                 MessageBox.Show(AppForm, "The entire image is grayscale.", AppName, MessageBoxButtons.OK, MessageBoxIcon.Information);
             }
-            else if (result) {
+            else if (selectedGray) {
                 MessageBox.Show(AppForm, "The entire image is NOT grayscale, but all pixels that are partially or fully selected are grayscale.", AppName, MessageBoxButtons.OK, MessageBoxIcon.Information);
             }
             else {
                 // The count covers every non-gray pixel in the image, not just the selected ones.
-                MessageBox.Show(AppForm, "The entire image is NOT grayscale, nor are selected pixels.\n"+Convert.ToString(say)+" out of the "+Convert.ToString(iTtl)+" pixels are not grayscale.", AppName, MessageBoxButtons.OK, MessageBoxIcon.Information);
+                MessageBox.Show(AppForm, "The entire image is NOT grayscale, nor are selected pixels.\n"+Convert.ToString(nonGrayCount)+" out of the "+Convert.ToString(iTtl)+" pixels are not grayscale.", AppName, MessageBoxButtons.OK, MessageBoxIcon.Information);
             }
 
             return NORDENEXReturnCode.Success;

@@ -547,9 +547,9 @@ namespace NORDENEX.Tools
         /// <param name="configToolStrip"></param>
         public override void PopulateToolStrip(ToolStrip configToolStrip)
         {
-            ToolStripLabel behaviorCombo = new ToolStripLabel("Behavior:");
+            ToolStripLabel behaviorLabel = new ToolStripLabel("Behavior:");
 
-            configToolStrip.Items.Add(behaviorCombo);
+            configToolStrip.Items.Add(behaviorLabel);
 
             ToolStripComboBox combo = new ToolStripComboBox();
 

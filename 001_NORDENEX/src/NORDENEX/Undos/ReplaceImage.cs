@@ -96,15 +96,15 @@ namespace NORDENEX.Undos
 
 
 				// decompress the pixels and replace
-				byte* ptroff = (byte*)NORDENEXMemory.Alloc( m_w * m_h * 4 );
+				byte* decompressed = (byte*)NORDENEXMemory.Alloc( m_w * m_h * 4 );
 				for ( int i = 0; i < 4; i++ )
-					m_comp[ i ].Decompress( ptroff + i, 4 );
+					m_comp[ i ].Decompress( decompressed + i, 4 );
 
 				// We need one the size we decompressed to, since the decompress function won't do any resizing when decompressing individual channels.
-				doc.Images.ReplaceBits( m_index, (uint*)ptroff, m_w, m_h );
+				doc.Images.ReplaceBits( m_index, (uint*)decompressed, m_w, m_h );
 
 				// release buffers
-				NORDENEXMemory.Free( ptroff );
+				NORDENEXMemory.Free( decompressed );
 			}
 			else
 			{
