@@ -65,7 +65,7 @@ namespace NORDENEX.Base
 
         /// <summary>
         /// Pointer to the main form. This is not guaranteed to always be set. If
-        /// it is set, it can be reliably interpreted as a NORDENEX.Forms.Appform *.
+        /// it is set, it can be reliably interpreted as a NORDENEX.MainForm.
         /// </summary>
         public System.Windows.Forms.Form AppForm;
 
@@ -93,7 +93,7 @@ namespace NORDENEX.Base
         /// in certain conditions - check for menu creation logic for when this
         /// is used, if at all.
         ///
-        /// In rare conditions, as with EA_Test, this can also be the same icon
+        /// In rare conditions this can also be the same icon
         /// that is used for the toolstrip icon.
         /// </summary>
         public virtual System.Drawing.Bitmap Icon

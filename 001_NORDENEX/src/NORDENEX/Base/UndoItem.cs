@@ -1,7 +1,7 @@
 namespace NORDENEX.Base
 {
     /// <summary>
-    /// Abstract base class for undo items. See NORDENEX.Base.UndoBuf for
+    /// Abstract base class for undo items. See NORDENEX.UndoSystem for
     /// how this interacts with the actual undo stack.
     /// </summary>
     public abstract class UndoItem
