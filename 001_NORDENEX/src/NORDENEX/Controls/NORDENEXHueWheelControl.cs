@@ -137,7 +137,7 @@ namespace NORDENEX.Controls
             if (m_lower < m_upper)
             {
                 e.Graphics.DrawArc(p, this.ClientRectangle,
-                                        -m_lower, (float)-(m_upper - m_lower));
+                                        -m_lower, -(m_upper - m_lower));
             }
             else
             {

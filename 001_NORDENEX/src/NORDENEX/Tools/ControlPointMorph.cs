@@ -259,7 +259,7 @@ namespace NORDENEX.Tools
 			// One pulse every 2000 ms; 318.309886 is 1000/π, so the cosine covers exactly one
 			// period over that cycle.
 			uint pulse = (uint)(DateTime.Now.Ticks / TimeSpan.TicksPerMillisecond) % 2000;
-			int light = (int)((127.5) * Math.Cos((double)pulse / 318.309886) + 127.5);
+			int light = (int)((127.5) * Math.Cos(pulse / 318.309886) + 127.5);
 			Color clr = Color.FromArgb(255, 0, light, light);
 			float4 clrf4 = float4.FromColor(clr);
 			ec.SetFloat4("g_clr", clrf4);	// light blue

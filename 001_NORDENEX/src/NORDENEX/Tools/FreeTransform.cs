@@ -592,7 +592,7 @@ namespace NORDENEX.Tools
             // t=1000 ms and back.
             uint time = (uint)(System.DateTime.Now.Ticks / TimeSpan.TicksPerMillisecond) % 2000;
 
-            int g = (int)(127.5 * Math.Cos(((double)time / 2000.0) * (2.0 * Math.PI)) + 127.5);
+            int g = (int)(127.5 * Math.Cos((time / 2000.0) * (2.0 * Math.PI)) + 127.5);
 
             Color color = Color.FromArgb(255, 0, g, g);
 
