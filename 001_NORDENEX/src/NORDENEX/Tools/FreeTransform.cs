@@ -185,7 +185,7 @@ namespace NORDENEX.Tools
 
             ec.SetTexture("g_ImgTexture", RenderingSystem.TertiaryTextureName);
 
-            ec.SetTexture("g_SelTexture", "Selection");
+            ec.SetTexture("g_SelTexture", RenderingSystem.SelectionTextureName);
 
             rd.SetBlendFactor(BlendFactor.One, BlendFactor.Zero);
 
@@ -377,7 +377,7 @@ namespace NORDENEX.Tools
 
                 // Drags smaller than one unit are ignored, so the quad never collapses to zero
                 // thickness.
-                if ((float)Math.Abs(dist) >= 1.0f)
+                if (Math.Abs(dist) >= 1.0f)
                 {
                     if (0 == m_moveInfo.MoveIndex)
                     {
@@ -547,9 +547,9 @@ namespace NORDENEX.Tools
         /// <param name="configToolStrip"></param>
         public override void PopulateToolStrip(ToolStrip configToolStrip)
         {
-            ToolStripLabel behaviorCombo = new ToolStripLabel("Behavior:");
+            ToolStripLabel behaviorLabel = new ToolStripLabel("Behavior:");
 
-            configToolStrip.Items.Add(behaviorCombo);
+            configToolStrip.Items.Add(behaviorLabel);
 
             ToolStripComboBox combo = new ToolStripComboBox();
 
@@ -592,7 +592,7 @@ namespace NORDENEX.Tools
             // t=1000 ms and back.
             uint time = (uint)(System.DateTime.Now.Ticks / TimeSpan.TicksPerMillisecond) % 2000;
 
-            int g = (int)(127.5 * Math.Cos(((double)time / 2000.0) * (2.0 * Math.PI)) + 127.5);
+            int g = (int)(127.5 * Math.Cos((time / 2000.0) * (2.0 * Math.PI)) + 127.5);
 
             Color color = Color.FromArgb(255, 0, g, g);
 
