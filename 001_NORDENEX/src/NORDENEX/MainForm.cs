@@ -1793,7 +1793,7 @@ namespace NORDENEX {
                 if (Doc.Selection == null || Doc.Selection.CanvasWidth != imgW || Doc.Selection.CanvasHeight != imgH) {
                     Doc.Selection = new NORDENEXSelection(imgW, imgH);
                     //Force a new selection bitmap to be created
-                    renderingSystem.Device.FreeTexture("Selection");
+                    renderingSystem.Device.FreeTexture(RenderingSystem.SelectionTextureName);
                 }
             }
 

@@ -181,8 +181,8 @@ namespace NORDENEX
 			ec = rs.Device.GetEffectController(effectName);
 
 			ec.SetTechnique("FinalTechnique");
-			ec.SetTexture("g_SelTexture", "Selection");
-			ec.SetTexture("g_ImgTexture", "MainImage");
+			ec.SetTexture("g_SelTexture", RenderingSystem.SelectionTextureName);
+			ec.SetTexture("g_ImgTexture", RenderingSystem.PrimaryTextureName);
 			rs.Device.SetEffectWVPMatrixName(effectName, "g_mWorldViewProjection");
 
 			rs.State = RenderingSystem.eState.ModifierHLSL;
@@ -283,7 +283,7 @@ namespace NORDENEX
 
 				//Backup in case of cancel:
 				uint* mainBackup = doc.Images.GetDataPointer(i, out wi, out he);
-				rs.Device.CreateTexture("MainImageBackup", wi, he, DorvoTor.TextureType.Color,
+				rs.Device.CreateTexture(RenderingSystem.SecondaryTextureName, wi, he, DorvoTor.TextureType.Color,
 					mainBackup);
 
 				//Create texture and surface with the same width and height as the main image.

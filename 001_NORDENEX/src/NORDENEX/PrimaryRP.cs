@@ -740,10 +740,10 @@ namespace NORDENEX
             ecTool.SetTexture("g_ImgTexture", RenderingSystem.TertiaryTextureName);
             ecTool.SetTexture("g_Img2", RenderingSystem.SecondaryTextureName);
             ecTool.SetTechnique("Default");
-            if (_rs.Device.TextureExists("Selection"))
+            if (_rs.Device.TextureExists(RenderingSystem.SelectionTextureName))
             {
                 ecTool.SetTechnique("ACaSW");
-                ecTool.SetTexture("g_SelTexture", "Selection");
+                ecTool.SetTexture("g_SelTexture", RenderingSystem.SelectionTextureName);
             }
             else
             {
@@ -827,7 +827,7 @@ namespace NORDENEX
             ecTool.SetTechnique(selEmpty ? "TechniqueNoSel" : "TechniqueSel");
             ecTool.SetTexture("g_ImgTexture", RenderingSystem.PrimaryTextureName);
             if (!selEmpty)
-                ecTool.SetTexture("g_SelTexture", "Selection");
+                ecTool.SetTexture("g_SelTexture", RenderingSystem.SelectionTextureName);
             dev2d.DrawRectangle(RenderingSystem.TertiaryTextureName, rect, color, texPos, null);
 
             //	Finally, undo the changes...
@@ -889,12 +889,12 @@ namespace NORDENEX
 
             dev2d.SetActiveEffect("MainEffect");
 
-            if (dev.TextureExists("Selection"))
+            if (dev.TextureExists(RenderingSystem.SelectionTextureName))
             {
-                ecMain.SetTexture("g_ImgTexture", "Selection");
+                ecMain.SetTexture("g_ImgTexture", RenderingSystem.SelectionTextureName);
                 ecMain.SetTechnique("SolidRGBModA");
                 ecMain.SetFloat4("g_clr", new DorvoTor.float4(0, 0, 1, (float)(alpha / 255.0d)));
-                dev2d.DrawTexture("Selection", off.X, off.Y, _ro.Zoom);
+                dev2d.DrawTexture(RenderingSystem.SelectionTextureName, off.X, off.Y, _ro.Zoom);
             }
 
             if (sel.PendingRegion != null)

@@ -479,10 +479,10 @@ namespace NORDENEX {
 			d2d.SetActiveEffect( "MainEffect" );
 			// With a selection mask, "SelectionWeigh" gets the modifier output, the secondary
 			// backup and the mask. Without one the output replaces primary.
-			if( device.TextureExists( "Selection" ) ) {
+			if( device.TextureExists( SelectionTextureName ) ) {
 				fx.SetTechnique( "SelectionWeigh" );
 				fx.SetTexture( "g_Img2", m_secondaryTexName );
-				fx.SetTexture( "g_SelTexture", "Selection" );
+				fx.SetTexture( "g_SelTexture", SelectionTextureName );
 			} else {
 				fx.SetTechnique( "Default" );
 			}
@@ -622,7 +622,7 @@ namespace NORDENEX {
 			int texHeight = 0;
 			uint* pImg = doc.Images.GetDataPointer( ImgIndex, out texWidth, out texHeight );
 			// Always writes into "MainImage", the primary texture, whatever ImgIndex is.
-			m_device.UpdateTextureRectangle( "MainImage", uRect, pImg );
+			m_device.UpdateTextureRectangle( m_primaryTexName, uRect, pImg );
 		}
 
 		// furthers a apperance update by updating the selection texture if necessary.

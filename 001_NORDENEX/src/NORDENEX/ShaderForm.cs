@@ -54,7 +54,7 @@ namespace NORDENEX
             EffectController ec = dev.GetEffectController(m_efctName);
             // The technique and texture names must match the declarations in the shader text.
             ec.SetTechnique("MainTechnique");
-            ec.SetTexture("g_MeshTexture", "MainImage");
+            ec.SetTexture("g_MeshTexture", RenderingSystem.PrimaryTextureName);
 
             // Code compiled and used, so we change state.
             rs.State = RenderingSystem.eState.ModifierHLSL;
