@@ -328,11 +328,11 @@ namespace NORDENEX.Tests
 			App.Run(app => {
 				Base.FileType ani = (Base.FileType)App.Call(app.Form, "FindPluginThatSaves", ".ani");
 				App.Answer(opts => App.Find<Button>(opts, b => b.Text == "Cancel").PerformClick());
-				Assert.Equal(NORDENEXReturnCode.Cancelled, ani.SaveToFile(InApp("a.ani"), app.Doc, app.Form, Base.FileType.LoadSaveFlags.None, -1));
+				Assert.Equal(NORDENEXReturnCode.ActionCanceled, ani.SaveToFile(InApp("a.ani"), app.Doc, app.Form, Base.FileType.LoadSaveFlags.None, -1));
 				Assert.False(File.Exists(InApp("a.ani")));
 
 				File.WriteAllBytes(InApp("bad.ani"), System.Text.Encoding.ASCII.GetBytes("RIFF\x12\0\0\0ACONicon\x06\0\0\0\x01\0\x01\0\0\0"));
-				Assert.Empty(DocTest.MessagesOf(() => ani.LoadFromFile(InApp("bad.ani"), app.Doc, app.Form, Base.FileType.LoadSaveFlags.SilentMode)));
+				Assert.Empty(DocTest.MessagesOf(() => ani.LoadFromFile(InApp("bad.ani"), app.Doc, app.Form, Base.FileType.LoadSaveFlags.NoPrompt)));
 				Assert.Equal(1, app.Doc.Images.Count);
 			}, Halves(0xFFFF0000, 0x800000FF));
 		}

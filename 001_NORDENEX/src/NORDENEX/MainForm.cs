@@ -405,7 +405,7 @@ namespace NORDENEX {
             // The built-in loader is tried first. Only UnknownType falls through to the plugins;
             // any other failure is returned as is.
             NORDENEXReturnCode eRC = docs[m_docIndex].Images.LoadFromFile(FileName);
-            if (eRC == NORDENEXReturnCode.OK) {
+            if (eRC == NORDENEXReturnCode.Success) {
                 return eRC;
             } else if (eRC != NORDENEXReturnCode.UnknownType) {
                 return eRC;
@@ -461,7 +461,7 @@ namespace NORDENEX {
 
             WantActionKill = false;
             for (i = 0; i < FNs.Length; i++) {
-                if (NORDENEXReturnCode.OK == LoadByFileName(FNs[i], flags)) {
+                if (NORDENEXReturnCode.Success == LoadByFileName(FNs[i], flags)) {
                     FilesLoaded++;
                 }
 
@@ -993,7 +993,7 @@ namespace NORDENEX {
 
                 NORDENEXReturnCode eRC = ((DocumentModifier)((ToolStripMenuItem)sender).Tag).Execute(docs[m_docIndex], Modifier.ExecuteFlags.None);
 
-                if (NORDENEXReturnCode.OK == eRC) {
+                if (NORDENEXReturnCode.Success == eRC) {
                     Doc.Modified = true;
                     FullUpdate();
                 }
@@ -1015,7 +1015,7 @@ namespace NORDENEX {
                 // HLSL modifiers run on the UI thread and redraw the current image directly.
                 if (((ToolStripMenuItem)sender).Tag.GetType().IsSubclassOf(typeof(NORDENEX.Base.HLSLModifier1)) || ((ToolStripMenuItem)sender).Tag.GetType().IsSubclassOf(typeof(NORDENEX.Base.HLSLModifier2))) {
                     //Modifier is HLSL and 1:1 so call it
-                    if (NORDENEXReturnCode.OK == ModifierExecutor.ExecHLSLMod((HLSLModifier)((ToolStripMenuItem)sender).Tag, docs[m_docIndex], renderingSystem, this)) {
+                    if (NORDENEXReturnCode.Success == ModifierExecutor.ExecHLSLMod((HLSLModifier)((ToolStripMenuItem)sender).Tag, docs[m_docIndex], renderingSystem, this)) {
                         Doc.Modified = true;
                         this.ProgBar.Visible = false;
 
@@ -1027,7 +1027,7 @@ namespace NORDENEX {
 
                     renderingSystem.InitState(ActiveTool, Doc);
                 } else if (((ToolStripMenuItem)sender).Tag is NORDENEX.Base.RenderingModifier) {
-                    if (NORDENEXReturnCode.OK == ModifierExecutor.ExecRenderingMod((RenderingModifier)((ToolStripMenuItem)sender).Tag, docs[m_docIndex], renderingSystem, this)) {
+                    if (NORDENEXReturnCode.Success == ModifierExecutor.ExecRenderingMod((RenderingModifier)((ToolStripMenuItem)sender).Tag, docs[m_docIndex], renderingSystem, this)) {
                         Doc.Modified = true;
                         this.ProgBar.Visible = false;
 
@@ -1218,7 +1218,7 @@ namespace NORDENEX {
             }
 
             // A failed or cancelled save keeps the document marked as modified.
-            if (rc == NORDENEXReturnCode.OK)
+            if (rc == NORDENEXReturnCode.Success)
                 docs[m_docIndex].Modified = false;
             // Unlock(false): saving changes no image data, so no FullUpdate is needed.
             object[] obj = new object[] { false };

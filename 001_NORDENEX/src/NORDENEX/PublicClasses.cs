@@ -139,7 +139,7 @@ namespace NORDENEX
 		}
 	}
 
-	public enum CursorType { None, Circular, Square, Default = None, Standard = None, Precise = None, Hotspotted_Arrow = None, Smooth = Circular, RasterizedVariable = Circular, BigSquare = Square }
+	public enum CursorType { None, Circular, Square }
 	public enum NORDENEXReturnCode
 	{
 		ActionCanceled = -1,
@@ -157,10 +157,7 @@ namespace NORDENEX
 		BadFile,
 		ImageTooLarge,
 		NotSupported,
-		UnmetPrecondition,
-		OK = Success, Ok = Success, NoError = Success, ModReturnNoError = Success, ExecuteSuccess = Success,
-		Cancel = ActionCanceled, Cancelled = ActionCanceled, CancelPreview = ActionCanceled, ExecuteCancelled = ActionCanceled, FilterCancelled = ActionCanceled, ModReturnNoChange = ActionCanceled, ModifierProcessCancelled = ActionCanceled, UserCancelled = ActionCanceled,
-		ErrorOpeningFile = CantOpenFile, IOError = CantOpenFile, FileFormatInvalid = BadFile, InvalidData = BadFile, MemoryAllocationError = CantAlloc, OutOfMemory = CantAlloc, NoImagesFound = NoImages
+		UnmetPrecondition
 	}
 
 	/// <summary>
@@ -198,5 +195,5 @@ namespace NORDENEX
 		}
 	}
 
-	public enum ResizeMode { NearestNeighbor, Bilinear, Stretch = Bilinear, ResizeImage = Bilinear, Resize = Bilinear };
+	public enum ResizeMode { NearestNeighbor, Bilinear };
 }

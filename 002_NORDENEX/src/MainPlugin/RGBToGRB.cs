@@ -10,7 +10,7 @@ namespace MainPlugin
         {
             public override NORDENEX.NORDENEXReturnCode Execute(NORDENEX.Document doc, int imageIndex, NORDENEX.Base.Modifier.ExecuteFlags flags, NORDENEX.Delegates.Basic updateFunc)
             {
-                return NORDENEX.NORDENEXReturnCode.OK;
+                return NORDENEX.NORDENEXReturnCode.Success;
             }
 
             public override string GroupTitle

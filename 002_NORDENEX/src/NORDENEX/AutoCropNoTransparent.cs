@@ -21,8 +21,8 @@ namespace NORDENEX
 			// The top byte is the alpha; anything below 0xFF there counts as not opaque.
 			if(0xFF000000u != (centerPixel & 0xFF000000u))
 			{
-				// With the Silent flag the warning is skipped, but NotSupported is still returned.
-				if(0 == (NORDENEX.Base.Modifier.ExecuteFlags.Silent & flags))
+				// With the NoPrompt flag the warning is skipped, but NotSupported is still returned.
+				if(0 == (NORDENEX.Base.Modifier.ExecuteFlags.NoPrompt & flags))
 					MessageBox.Show(AppForm, "The center pixel in this image is not fully opaque and the modifier cannot execute", NORDENEXApplication.Name, MessageBoxButtons.OK, MessageBoxIcon.Warning);
 				return NORDENEXReturnCode.NotSupported;
 			}
@@ -86,7 +86,7 @@ namespace NORDENEX
 			// Four bytes per pixel, so columns 3..10 and rows 2..5 need 8*4*4 = 128 bytes.
 			uint* newBitmapData = (uint*)NORDENEXMemory.Alloc(newBitmapWidth*newBitmapHeight*4);
 			if(null == newBitmapData)
-				return NORDENEXReturnCode.OutOfMemory;
+				return NORDENEXReturnCode.CantAlloc;
 
 			for(y = topBestGuess; y <= bottomBestGuess; y++)
 			{
@@ -105,7 +105,7 @@ namespace NORDENEX
 			NORDENEXMemory.Free(newBitmapData);
 
 			doc.Selection.Clear();
-			return NORDENEXReturnCode.Ok;
+			return NORDENEXReturnCode.Success;
 		}
 
 		public override string GroupTitle

@@ -16,8 +16,8 @@ namespace NORDENEX
                 f.ShowDialog(AppForm);
             }
 
-            // Returns OK whatever the user did in the dialog.
-            return NORDENEXReturnCode.OK;
+            // Returns Success whatever the user did in the dialog.
+            return NORDENEXReturnCode.Success;
         }
 
         public override string Title

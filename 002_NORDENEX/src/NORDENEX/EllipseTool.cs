@@ -15,7 +15,7 @@ namespace NORDENEX
 
         public override CursorType CursorType
         {
-            get { return CursorType.Standard; }
+            get { return CursorType.None; }
         }
 
         public override Bitmap Icon

@@ -16,17 +16,17 @@ namespace NORDENEX
             public override NORDENEX.NORDENEXReturnCode Execute(Document doc, int imageIndex, Base.Modifier.ExecuteFlags flags, Delegates.Basic updateFunc)
             {
                 // In silent mode whatever values the effect already holds are used.
-                if ((flags & ExecuteFlags.SilentMode) != ExecuteFlags.SilentMode)
+                if ((flags & ExecuteFlags.NoPrompt) != ExecuteFlags.NoPrompt)
                 {
                     using (NORDENEX.Forms.Fill dialog = new NORDENEX.Forms.Fill(EffectController, updateFunc))
                     {
                         if (dialog.ShowDialog() != System.Windows.Forms.DialogResult.OK)
                         {
-                            return NORDENEXReturnCode.Cancelled;
+                            return NORDENEXReturnCode.ActionCanceled;
                         }
                     }
                 }
-                return NORDENEXReturnCode.OK;
+                return NORDENEXReturnCode.Success;
             }
 
             public override string HLSLGlobalsDeclaration

@@ -73,7 +73,7 @@ namespace NORDENEX
         {
             get
             {
-                return CursorType.Precise;
+                return CursorType.None;
             }
         }
         

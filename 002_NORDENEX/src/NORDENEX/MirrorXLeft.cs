@@ -8,13 +8,13 @@ namespace NORDENEX
     namespace Modifiers
     {
         /// <summary>
-        /// Mirror with no parameters, so Execute has nothing to set and returns OK.
+        /// Mirror with no parameters, so Execute has nothing to set and returns Success.
         /// </summary>
         class MirrorXLeft : HLSLModifier1
         {
             public override NORDENEXReturnCode Execute(Document doc, int imageIndex, Base.Modifier.ExecuteFlags flags, Delegates.Basic updateFunc)
             {
-                return NORDENEXReturnCode.OK;
+                return NORDENEXReturnCode.Success;
             }
 
             public override string HLSLMainCodeSlice

@@ -14,7 +14,7 @@ namespace NORDENEX
 
             // The pixel pointer and selection are not used; the document's image list performs the
             // stretch by index.
-            return doc.Images.Resize(imageIndex, newWidth, newHeight, ResizeMode.Stretch);
+            return doc.Images.Resize(imageIndex, newWidth, newHeight, ResizeMode.Bilinear);
         }
 
         public override string GroupTitle

@@ -29,7 +29,7 @@ namespace NORDENEX
             int newHeight = h / 2;
 
             // Resize
-            return doc.Images.Resize(imageIndex, newWidth, newHeight, ResizeMode.ResizeImage);
+            return doc.Images.Resize(imageIndex, newWidth, newHeight, ResizeMode.Bilinear);
         }
 
         public override string GroupTitle

@@ -21,7 +21,7 @@ namespace NORDENEX
             // 0.
             int newWidth = (imgWidth * 3) / 4;
             int newHeight = (imgHeight * 3) / 4;
-            return doc.Images.Resize(imageIndex, newWidth, newHeight, ResizeMode.Resize);
+            return doc.Images.Resize(imageIndex, newWidth, newHeight, ResizeMode.Bilinear);
         }
 
         public override string GroupTitle

@@ -32,35 +32,35 @@ namespace NORDENEX
             }
             catch (Exception e)
             {
-                if ((Flags & LoadSaveFlags.SilentMode) != LoadSaveFlags.SilentMode)
+                if ((Flags & LoadSaveFlags.NoPrompt) != LoadSaveFlags.NoPrompt)
                 {
                     MessageBox.Show(AppForm, "The file could not be opened. The system would not allow access to the file. The system provided the following details:\n\n" + e.ToString());
                 }
-                return NORDENEXReturnCode.IOError;
+                return NORDENEXReturnCode.CantOpenFile;
             }
 
             if (fin == null)
             {
-                return NORDENEXReturnCode.IOError;
+                return NORDENEXReturnCode.CantOpenFile;
             }
 
             ObnozoRIFFFormat rf = new ObnozoRIFFFormat();
 
 
-            // A nonzero result from InitFromStream ends the load with Cancelled and no message.
+            // A nonzero result from InitFromStream ends the load with ActionCanceled and no message.
             int err = rf.InitFromStream(fin);
             if (err != 0)
             {
-                return NORDENEXReturnCode.Cancelled;
+                return NORDENEXReturnCode.ActionCanceled;
             }
 
             if (rf.MasterChunk.GetStringHeaderID().ToLower() != "acon")
             {
-                if ((Flags & LoadSaveFlags.SilentMode) != LoadSaveFlags.SilentMode)
+                if ((Flags & LoadSaveFlags.NoPrompt) != LoadSaveFlags.NoPrompt)
                 {
                     MessageBox.Show(AppForm, "The specified RIFF file is not an animated cursor.", "Invalid Animated Cursor");
                 }
-                return NORDENEXReturnCode.FileFormatInvalid;
+                return NORDENEXReturnCode.BadFile;
             }
 
             // RIFF chunk IDs as little-endian ints: the first character is the low byte, matching
@@ -93,11 +93,11 @@ namespace NORDENEX
             ObnozoRIFFFormat.Chunk iconChunk = rf.FindFirstChunk(RIFFID_icon);
             if (iconChunk == null)
             {
-                if ((Flags & LoadSaveFlags.SilentMode) != LoadSaveFlags.SilentMode)
+                if ((Flags & LoadSaveFlags.NoPrompt) != LoadSaveFlags.NoPrompt)
                 {
                     MessageBox.Show(AppForm, "Invalid Animated Cursor\n\nThe specified animated cursor does not contain any images.");
                 }
-                return NORDENEXReturnCode.Cancelled;
+                return NORDENEXReturnCode.ActionCanceled;
             }
 
             fin.Seek(iconChunk.DataOffset(), SeekOrigin.Begin);
@@ -107,27 +107,27 @@ namespace NORDENEX
             int icoImageCount = icoLoader.CountImages();
             if (icoImageCount == -2)
             {
-                if ((Flags & LoadSaveFlags.SilentMode) != LoadSaveFlags.SilentMode)
+                if ((Flags & LoadSaveFlags.NoPrompt) != LoadSaveFlags.NoPrompt)
                 {
                     MessageBox.Show(AppForm, "Icon/Cursor data is invalid and cannot be loaded");
                 }
-                return NORDENEXReturnCode.Cancelled;
+                return NORDENEXReturnCode.ActionCanceled;
             }
             else if (icoImageCount == -1)
             {
-                if ((Flags & LoadSaveFlags.SilentMode) != LoadSaveFlags.SilentMode)
+                if ((Flags & LoadSaveFlags.NoPrompt) != LoadSaveFlags.NoPrompt)
                 {
                     MessageBox.Show(AppForm, "An error occured while trying to load the icon/cursor data.");
                 }
-                return NORDENEXReturnCode.Cancelled;
+                return NORDENEXReturnCode.ActionCanceled;
             }
             else if (icoImageCount == 0)
             {
-                if ((Flags & LoadSaveFlags.SilentMode) != LoadSaveFlags.SilentMode)
+                if ((Flags & LoadSaveFlags.NoPrompt) != LoadSaveFlags.NoPrompt)
                 {
                     MessageBox.Show(AppForm, "No valid icons or cursors could be found in the specified file.");
                 }
-                return NORDENEXReturnCode.Cancelled;
+                return NORDENEXReturnCode.ActionCanceled;
             }
             else
             {
@@ -141,7 +141,7 @@ namespace NORDENEX
             var icoChunks = rf.FindAllChunks(RIFFID_icon);
             if (icoChunks.Count == 0)
             {
-                return NORDENEXReturnCode.NoImagesFound;
+                return NORDENEXReturnCode.NoImages;
             }
 
             // With a seq chunk, one frame is added per sequence entry, so the same icon chunk can
@@ -156,7 +156,7 @@ namespace NORDENEX
                     if (idx < 0 || idx >= icoChunks.Count)
                     {
                         //  Error; the ANI file did not have a valid sequence entry.
-                        return NORDENEXReturnCode.InvalidData;
+                        return NORDENEXReturnCode.BadFile;
                     }
                     else
                     {
@@ -197,7 +197,7 @@ namespace NORDENEX
             }
 
             fin.Close();
-            return NORDENEXReturnCode.OK;
+            return NORDENEXReturnCode.Success;
         }
 
         public override string OpenFilter
@@ -228,13 +228,13 @@ namespace NORDENEX
             uint nImages =  (uint)Document.Images.Count;
             // In silent mode iDelay stays 0, the info strings stay null, and HotSpot keeps the
             // value from the last dialog.
-            if ((flags & LoadSaveFlags.SilentMode) != LoadSaveFlags.SilentMode)
+            if ((flags & LoadSaveFlags.NoPrompt) != LoadSaveFlags.NoPrompt)
             {
                 using (NORDENEX.Forms.ANISaveOptForm dialog = new NORDENEX.Forms.ANISaveOptForm(Document))
                 {
                     if (dialog.ShowDialog() != DialogResult.OK)
                     {
-                        return NORDENEXReturnCode.Cancelled;
+                        return NORDENEXReturnCode.ActionCanceled;
                     }
                     // Average delay in milliseconds converted to jiffies. For example, 100 ms
                     // gives 60 * 100 / 1000 = 6.
@@ -254,12 +254,12 @@ namespace NORDENEX
             }
             catch (Exception e)
             {
-                if ((flags & LoadSaveFlags.SilentMode) != LoadSaveFlags.SilentMode)
+                if ((flags & LoadSaveFlags.NoPrompt) != LoadSaveFlags.NoPrompt)
                 {
                     MessageBox.Show(AppForm, "Animated Cursor Save Error\n\nCould not open the output file for writing. The system provided the following details:\n\"" + e.Message + "\"");
                 }
 
-                return NORDENEXReturnCode.Cancelled;
+                return NORDENEXReturnCode.ActionCanceled;
             }
 
 
@@ -293,7 +293,7 @@ namespace NORDENEX
             }
 
             outFile.Close();
-            return NORDENEXReturnCode.OK;
+            return NORDENEXReturnCode.Success;
         }
 
         public override bool SupportsExtensionOpen(string ext)

@@ -38,7 +38,7 @@ namespace NORDENEX
 
                 // In silent mode no dialog is shown and the stored offsets are applied as they
                 // are.
-                if ((flags & ExecuteFlags.SilentMode) != ExecuteFlags.SilentMode)
+                if ((flags & ExecuteFlags.NoPrompt) != ExecuteFlags.NoPrompt)
                 {
                     // The callbacks change the offset and redraw the preview while the dialog is
                     // still open; a cancel puts the earlier offsets back.
@@ -49,11 +49,11 @@ namespace NORDENEX
                         {
                             x = x0;
                             y = y0;
-                            return NORDENEXReturnCode.Cancelled;
+                            return NORDENEXReturnCode.ActionCanceled;
                         }
                     }
                 }
-                return NORDENEXReturnCode.OK;
+                return NORDENEXReturnCode.Success;
             }
 
             public override string HLSLGlobalsDeclaration

@@ -32,7 +32,7 @@ namespace NORDENEX
                 m_update();
 
                 // In silent mode the stored factor is applied without a dialog.
-                if ((flags & ExecuteFlags.SilentMode) != ExecuteFlags.SilentMode)
+                if ((flags & ExecuteFlags.NoPrompt) != ExecuteFlags.NoPrompt)
                 {
                     // The dialog is disposed whichever way it closes. FactorChanged updates the
                     // preview live; a cancel puts the earlier factor back.
@@ -42,11 +42,11 @@ namespace NORDENEX
                         if (dialog.ShowDialog() != System.Windows.Forms.DialogResult.OK)
                         {
                             m_factor = factor;
-                            return NORDENEXReturnCode.Cancelled;
+                            return NORDENEXReturnCode.ActionCanceled;
                         }
                     }
                 }
-                return NORDENEXReturnCode.OK;
+                return NORDENEXReturnCode.Success;
             }
 
             private void FactorChanged(float newFactor)

@@ -20,7 +20,7 @@ namespace WMVLoad
             WMMediaReader reader = new WMMediaReader();
             if (!reader.Open(fileName))
             {
-                return NORDENEXReturnCode.ErrorOpeningFile;
+                return NORDENEXReturnCode.CantOpenFile;
             }
 
             // The frame reader holds this same reader, so the reader must stay undisposed while
@@ -30,7 +30,7 @@ namespace WMVLoad
             {
                 extract.Dispose();
                 reader.Dispose();
-                return NORDENEXReturnCode.UserCancelled;
+                return NORDENEXReturnCode.ActionCanceled;
             }
 
             extract.Dispose();

@@ -15,8 +15,7 @@ namespace NORDENEX.Base
         [Flags()]
         public enum LoadSaveFlags {
             None = 0,
-            NoPrompt = 0x01,
-            SilentMode = NoPrompt
+            NoPrompt = 0x01
         }
 
         /// <summary>

@@ -39,7 +39,6 @@ namespace NORDENEX.Base
             /// exceptions. Just preview without invailidating.
             /// </summary>
             IsPreview = 2,
-            Preview = NoPrompt, Silent = NoPrompt, SilentMode = NoPrompt, NoAdjustNoDialog = NoPrompt, DoNotShowInterface = NoPrompt, QueryRepeat = NoPrompt, RunInBatch = NoPrompt, IsRepeated = NoPrompt,
         }
         
 

@@ -10,8 +10,7 @@ namespace NORDENEX.Base
 	public abstract class Tool
 	{
 		/// <summary>
-		/// Which coordinates the render panel hands to the mouse handlers. Image, CanvasInt and
-		/// Integer are other names for RelativeToImage.
+		/// Which coordinates the render panel hands to the mouse handlers.
 		/// </summary>
 		public enum eMouseCoordsType
 		{
@@ -22,10 +21,7 @@ namespace NORDENEX.Base
 			/// <summary>
 			/// Raw render control coordinates.
 			/// </summary>
-			ControlUnadjusted,
-			Image = RelativeToImage,
-			CanvasInt = RelativeToImage,
-			Integer = RelativeToImage
+			ControlUnadjusted
 		}
 
 		/// <summary>

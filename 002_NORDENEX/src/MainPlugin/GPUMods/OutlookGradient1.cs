@@ -14,9 +14,9 @@ namespace MainPlugin.GPUMods
     {
         public override NORDENEXReturnCode Execute(Document doc, int imageIndex, ExecuteFlags flags, Delegates.Basic updateFunc)
         {
-            // Returns OK without calling the update delegate and without a dialog; all the work
+            // Returns Success without calling the update delegate and without a dialog; all the work
             // is in the shader slice.
-            return NORDENEXReturnCode.OK;
+            return NORDENEXReturnCode.Success;
         }
         public override String HLSLMainCodeSlice
         {

@@ -13,8 +13,8 @@ namespace MainPlugin.GPUMods
             NORDENEX.Base.Modifier.ExecuteFlags flags,
             NORDENEX.Delegates.Basic updateFunc)
         {
-            // Returns OK without touching the image here.
-            return NORDENEXReturnCode.OK;
+            // Returns Success without touching the image here.
+            return NORDENEXReturnCode.Success;
         }
 
         public override string GroupTitle

@@ -41,7 +41,7 @@ namespace MainPlugin.Modifiers
                 imgData++;
             }
 
-            return NORDENEXReturnCode.OK;
+            return NORDENEXReturnCode.Success;
         }
 
         public override string GroupTitle

@@ -22,7 +22,7 @@ namespace MainPlugin.Modifiers
                 ImageUtility.SelectionWeigh(imgData, a | ((r << 16) | (r << 8) | r), sel[i]);
                 imgData++;
             }
-            return NORDENEXReturnCode.NoError;
+            return NORDENEXReturnCode.Success;
         }
 
         public override string GroupTitle

@@ -33,7 +33,7 @@ namespace NORDENEX.Info
 
             MessageBox.Show(message, AppName, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
 
-            return NORDENEXReturnCode.OK;
+            return NORDENEXReturnCode.Success;
         }
 
         public override String Title { get { return "Count number of unique alpha values in image"; } }

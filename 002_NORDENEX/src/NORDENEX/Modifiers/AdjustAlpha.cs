@@ -32,11 +32,11 @@ namespace NORDENEX.Modifiers
             m_update();
             
             // Batch runs skip the dialog and use the stored values.
-            if ((flags & NORDENEX.Base.Modifier.ExecuteFlags.RunInBatch) == 0)
+            if ((flags & NORDENEX.Base.Modifier.ExecuteFlags.NoPrompt) == 0)
             {
                 if (new NORDENEX.Forms.AdjustAlpha(m_amount, m_absolute, new ParameterAdjustment(OnAmountChange), new NORDENEXNotifyEvent(OnModeChange)).ShowDialog() != DialogResult.OK)
                 {
-                    return NORDENEXReturnCode.Cancel;
+                    return NORDENEXReturnCode.ActionCanceled;
                 }
             }
             

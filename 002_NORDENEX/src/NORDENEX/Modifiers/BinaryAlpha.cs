@@ -71,7 +71,7 @@ namespace NORDENEX.Modifiers
                 }
             }
             
-            return NORDENEXReturnCode.OK;
+            return NORDENEXReturnCode.Success;
         }
 
         /// <summary>

@@ -28,17 +28,17 @@ namespace NORDENEX.Modifiers
             m_update = updateFunc;
             m_update.Invoke();
 
-            // Only non-preview runs show the dialog; the using block disposes it on both the OK
+            // Only runs without NoPrompt show the dialog; the using block disposes it on both the OK
             // and the cancel paths.
-            if ((flags & ExecuteFlags.Preview) != ExecuteFlags.Preview) {
+            if ((flags & ExecuteFlags.NoPrompt) != ExecuteFlags.NoPrompt) {
                 using (Forms.AlphaTolerance f = new Forms.AlphaTolerance(ToleranceChange, m_tolerance))
                 {
                     if (f.ShowDialog() != System.Windows.Forms.DialogResult.OK)
-                        return NORDENEXReturnCode.CancelPreview;
+                        return NORDENEXReturnCode.ActionCanceled;
                 }
             }
 
-            return NORDENEXReturnCode.OK;
+            return NORDENEXReturnCode.Success;
         }
 
         public override String GroupTitle

@@ -29,7 +29,7 @@ namespace NORDENEX.Modifiers
             uint* tempBuffer = (uint*)NORDENEXMemory.Alloc(imgWidth * imgHeight * 4);
 
             if (tempBuffer == null)
-                return NORDENEXReturnCode.MemoryAllocationError;
+                return NORDENEXReturnCode.CantAlloc;
 
             uint* temp = tempBuffer;
 
@@ -117,7 +117,7 @@ namespace NORDENEX.Modifiers
             NORDENEXMemory.Copy(tempBuffer, imgData, imgWidth * imgHeight * 4);
             NORDENEXMemory.Free(tempBuffer);
 
-            return NORDENEXReturnCode.OK;
+            return NORDENEXReturnCode.Success;
         }
 
         private uint PackColor(float nX, float nY, float nZ)

@@ -27,7 +27,7 @@ namespace NORDENEX.Modifiers
 
             // The dialog is stored in m_cff so OptionChanged can read its live values while it is
             // open.
-            if ((flags & NORDENEX.Base.Modifier.ExecuteFlags.DoNotShowInterface) == 0)
+            if ((flags & NORDENEX.Base.Modifier.ExecuteFlags.NoPrompt) == 0)
             {
                 m_cff = new Forms.Colorfade(clr1, clr2, new NORDENEX.Delegates.Basic(OptionChanged));
 
@@ -37,7 +37,7 @@ namespace NORDENEX.Modifiers
                     // nothing, rather than read a disposed form.
                     m_cff.Dispose();
                     m_cff = null;
-                    return NORDENEXReturnCode.ModifierProcessCancelled;
+                    return NORDENEXReturnCode.ActionCanceled;
                 }
 
                 // The dialog values are copied back only on OK, so a cancelled run keeps the
@@ -50,7 +50,7 @@ namespace NORDENEX.Modifiers
                 m_cff.Dispose();
                 m_cff = null;
             }
-            return NORDENEXReturnCode.NoError;
+            return NORDENEXReturnCode.Success;
         }
 
         public override System.Drawing.Bitmap Icon

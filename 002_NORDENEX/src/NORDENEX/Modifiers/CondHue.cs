@@ -42,9 +42,9 @@ namespace NORDENEX.Modifiers
             // preview; calling them before Execute would hit a null delegate.
             m_update();
 
-            // With QueryRepeat set, the dialog is skipped and the stored angles and shift are
+            // With NoPrompt set, the dialog is skipped and the stored angles and shift are
             // applied as they are.
-            if ((flags & ExecuteFlags.QueryRepeat) == 0)
+            if ((flags & ExecuteFlags.NoPrompt) == 0)
             {
                 ConditionalHue ch = new ConditionalHue(LowerAngleChange, UpperAngleChange, HueChange, m_l, m_u, m_h);
 
@@ -53,11 +53,11 @@ namespace NORDENEX.Modifiers
 
                 if (dr != DialogResult.OK)
                 {
-                    return NORDENEXReturnCode.ExecuteCancelled;
+                    return NORDENEXReturnCode.ActionCanceled;
                 }
             }
 
-            return NORDENEXReturnCode.ExecuteSuccess;
+            return NORDENEXReturnCode.Success;
         }
 
         public override System.Drawing.Bitmap Icon

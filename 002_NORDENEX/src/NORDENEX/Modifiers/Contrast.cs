@@ -31,7 +31,7 @@ namespace NORDENEX.Modifiers
             m_update = updateFunc;
             m_update();
 
-            if ((flags & Modifier.ExecuteFlags.DoNotShowInterface) != Modifier.ExecuteFlags.DoNotShowInterface)
+            if ((flags & Modifier.ExecuteFlags.NoPrompt) != Modifier.ExecuteFlags.NoPrompt)
             {
                 using (NORDENEX.Forms.Contrast cform = new NORDENEX.Forms.Contrast(m_tol, m_adj,
                     new NORDENEX.Delegates.ParameterAdjustment(ToleranceChange),
@@ -41,11 +41,11 @@ namespace NORDENEX.Modifiers
                     // they are not rolled back here.
                     if (cform.ShowDialog() != System.Windows.Forms.DialogResult.OK)
                     {
-                        return NORDENEXReturnCode.ModifierProcessCancelled;
+                        return NORDENEXReturnCode.ActionCanceled;
                     }
                 }
             }
-            return NORDENEXReturnCode.NoError;
+            return NORDENEXReturnCode.Success;
         }
 
         public override string GroupTitle

@@ -44,17 +44,17 @@ namespace NORDENEX.Modifiers
 			m_update = updateFunc;
 			m_update();
 
-			if ((flags & ExecuteFlags.NoAdjustNoDialog) == 0)
+			if ((flags & ExecuteFlags.NoPrompt) == 0)
 			{
 				using (ConvolutionMatrix dlg = new ConvolutionMatrix(m_Matrix, new NORDENEXNotifyEvent(MatrixChange)))
 				{
 					if (dlg.ShowDialog() != DialogResult.OK)
 					{
-						return NORDENEXReturnCode.FilterCancelled;
+						return NORDENEXReturnCode.ActionCanceled;
 					}
 				}
 			}
-			return NORDENEXReturnCode.NoError;
+			return NORDENEXReturnCode.Success;
 		}
 
 		public override string HLSLGlobalsDeclaration

@@ -12,7 +12,7 @@ namespace NORDENEX.Modifiers
         /// </summary>
         public override NORDENEXReturnCode Execute(Document doc, int imageIndex, ExecuteFlags flags, Basic updateFunc)
         {
-            return NORDENEXReturnCode.ModReturnNoError;
+            return NORDENEXReturnCode.Success;
         }
 
         public override string HLSLMainCodeSlice

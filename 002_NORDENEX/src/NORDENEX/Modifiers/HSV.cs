@@ -36,15 +36,15 @@ namespace NORDENEX.Modifiers
             updateFunc();
 
             // A repeated run skips the dialog and applies the stored offsets directly.
-            if ((flags & ExecuteFlags.IsRepeated) == 0)
+            if ((flags & ExecuteFlags.NoPrompt) == 0)
             {
                 HSVAdjust dlg = new HSVAdjust(HueChange, SatChange, ValueChange, m_h, m_s, m_v);
                 if (dlg.ShowDialog() != System.Windows.Forms.DialogResult.OK)
                 {
-                    return NORDENEXReturnCode.ModReturnNoChange;
+                    return NORDENEXReturnCode.ActionCanceled;
                 }
             }
-            return NORDENEXReturnCode.ModReturnNoError;
+            return NORDENEXReturnCode.Success;
         }
 
         public override string GroupTitle

@@ -15,7 +15,7 @@ namespace NORDENEX.Modifiers
         {
             if (doc.SelectedImageIndices.Count != 2)
             {
-                if ((Flags & ExecuteFlags.NoAdjustNoDialog) != ExecuteFlags.NoAdjustNoDialog)
+                if ((Flags & ExecuteFlags.NoPrompt) != ExecuteFlags.NoPrompt)
                     MessageBox.Show(AppForm, "You must have exactly 2 images selected in the image list to execute this modifier.", NORDENEXApplication.Name, MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 return NORDENEXReturnCode.UnmetPrecondition;
             }
@@ -24,7 +24,7 @@ namespace NORDENEX.Modifiers
             uint* i1 = doc.Images.GetDataPointer(doc.SelectedImageIndices[1], out w1, out h1);
             if (w0 != w1 || h0 != h1)
             {
-                if ((Flags & ExecuteFlags.NoAdjustNoDialog) != ExecuteFlags.NoAdjustNoDialog)
+                if ((Flags & ExecuteFlags.NoPrompt) != ExecuteFlags.NoPrompt)
                     MessageBox.Show(AppForm, "You must have exactly 2 equally sized images selected in the image list to execute this modifier.", NORDENEXApplication.Name, MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 return NORDENEXReturnCode.UnmetPrecondition;
             }
@@ -56,7 +56,7 @@ namespace NORDENEX.Modifiers
                     length--;
                 }
             }
-            return NORDENEXReturnCode.NoError;
+            return NORDENEXReturnCode.Success;
         }
 
         public override string Title

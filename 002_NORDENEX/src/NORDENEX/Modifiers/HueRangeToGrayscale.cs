@@ -35,14 +35,14 @@ namespace NORDENEX.Modifiers
             m_update = updateFunc;
             m_update.Invoke();
 
-            if ((flags & ExecuteFlags.Preview) == 0) {
+            if ((flags & ExecuteFlags.NoPrompt) == 0) {
                 Forms.HueToGS d = new Forms.HueToGS(LowerAngleChange, UpperAngleChange, m_lower, m_upper);
 
                 if (d.ShowDialog() != System.Windows.Forms.DialogResult.OK)
-                    return NORDENEXReturnCode.CancelPreview;
+                    return NORDENEXReturnCode.ActionCanceled;
             }
 
-            return NORDENEXReturnCode.OK;
+            return NORDENEXReturnCode.Success;
         }
 
         public override String HLSLGlobalsDeclaration { get {

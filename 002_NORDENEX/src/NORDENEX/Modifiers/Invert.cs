@@ -22,7 +22,7 @@ namespace NORDENEX.Modifiers
 
                 imgData++;
             }
-            return NORDENEXReturnCode.ModReturnNoError;
+            return NORDENEXReturnCode.Success;
         }
 
         public override string Title

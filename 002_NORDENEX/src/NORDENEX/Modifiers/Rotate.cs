@@ -40,17 +40,17 @@ namespace NORDENEX.Modifiers
 			m_update = updateFunc;
 			m_update();
 
-			if ((flags & ExecuteFlags.NoAdjustNoDialog) == 0)
+			if ((flags & ExecuteFlags.NoPrompt) == 0)
 			{
 				using (CroppedRotation cr = new CroppedRotation(m_angle, m_tile, new ParameterAdjustment(AngleChanged), new BooleanChange(TileBooleanChange)))
 				{
 					if (cr.ShowDialog() != DialogResult.OK)
 					{
-						return NORDENEXReturnCode.FilterCancelled;
+						return NORDENEXReturnCode.ActionCanceled;
 					}
 				}
 			}
-			return NORDENEXReturnCode.NoError;
+			return NORDENEXReturnCode.Success;
 		}
 
 		public override string GroupTitle

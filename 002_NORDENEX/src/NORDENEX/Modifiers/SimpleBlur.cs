@@ -25,15 +25,15 @@ namespace NORDENEX.Modifiers
             m_update.Invoke();
 
             // The dialog is shown only for a real run, not for a preview.
-            if ((flags & ExecuteFlags.Preview) == 0) {
+            if ((flags & ExecuteFlags.NoPrompt) == 0) {
                 // The dialog is disposed whichever way it closes.
                 using (NORDENEX.Forms.SimpleBlur f = new NORDENEX.Forms.SimpleBlur(OnPassCountChange, m_passCount)) {
                     if (f.ShowDialog() != System.Windows.Forms.DialogResult.OK)
-                        return NORDENEXReturnCode.CancelPreview;
+                        return NORDENEXReturnCode.ActionCanceled;
                 }
             }
 
-            return NORDENEXReturnCode.OK;
+            return NORDENEXReturnCode.Success;
         }
 
         public override String HLSLGlobalsDeclaration { get {

@@ -30,12 +30,12 @@ namespace NORDENEX.Tools
 		public override void Activate(Form
 			ParentForm)
 		{
-			this.SetRenderedCursor(CursorType.Smooth, Radius);
+			this.SetRenderedCursor(CursorType.Circular, Radius);
 		}
 
 		public override CursorType CursorType
 		{
-			get { return CursorType.Smooth; }
+			get { return CursorType.Circular; }
 		}
 
 		unsafe private void DrawNoSelection(MouseEventArgs e, uint clr, uint* bits, float x, float y, int w, int h, List<Rectangle> urects)
@@ -238,7 +238,7 @@ namespace NORDENEX.Tools
 			{
 				Radius = 1.0f;
 			}
-			this.SetRenderedCursor(CursorType.Smooth, Radius);
+			this.SetRenderedCursor(CursorType.Circular, Radius);
 		}
 
 		void SoftenChange(object sender, EventArgs e)

@@ -37,12 +37,12 @@ namespace NORDENEX.Tools
 
         public override void Activate(Form ParentForm)
         {
-            SetRenderedCursor(CursorType.RasterizedVariable, m_radius);
+            SetRenderedCursor(CursorType.Circular, m_radius);
         }
 
         public override CursorType CursorType
         {
-            get { return CursorType.RasterizedVariable; }
+            get { return CursorType.Circular; }
         }
 
         unsafe void Erase(UInt32 *bits, float x, float y, int w, int h,
@@ -292,7 +292,7 @@ namespace NORDENEX.Tools
             if (m_radius <= 0.0f)
                 m_radius = 1.0f;
 
-            SetRenderedCursor(CursorType.RasterizedVariable, m_radius);
+            SetRenderedCursor(CursorType.Circular, m_radius);
         }
     }
 }

@@ -32,7 +32,7 @@ namespace NORDENEX.Tools
 		public override void Activate(Form
 			ParentForm)
 		{
-			this.SetRenderedCursor(CursorType.Smooth, Radius);
+			this.SetRenderedCursor(CursorType.Circular, Radius);
 		}
 
 		/// <summary>
@@ -51,7 +51,7 @@ namespace NORDENEX.Tools
 
 		public override CursorType CursorType
 		{
-			get { return CursorType.Smooth; }
+			get { return CursorType.Circular; }
 		}
 
 		/// <summary>
@@ -246,7 +246,7 @@ namespace NORDENEX.Tools
 		void tscb_SelectedIndexChanged(object sender, EventArgs e)
 		{
 			Radius = Convert.ToSingle(((ToolStripComboBox)sender).Text);
-			this.SetRenderedCursor(CursorType.Smooth, Radius);
+			this.SetRenderedCursor(CursorType.Circular, Radius);
 		}
 		void tscb_TextChanged(object sender, EventArgs e)
 		{
@@ -260,7 +260,7 @@ namespace NORDENEX.Tools
 				// 10.
 				Radius = 10.0f;
 			}
-			this.SetRenderedCursor(CursorType.Smooth, Radius);
+			this.SetRenderedCursor(CursorType.Circular, Radius);
 		}
 	}
 }

@@ -43,7 +43,7 @@ namespace NORDENEX.Tools
 
 		public override CursorType CursorType
 		{
-			get { return CursorType.Hotspotted_Arrow; }
+			get { return CursorType.None; }
 		}
 
 

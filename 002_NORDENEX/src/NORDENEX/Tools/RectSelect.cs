@@ -23,12 +23,12 @@ namespace NORDENEX.Tools
 
         public override CursorType CursorType
         {
-            get { return CursorType.Default; }
+            get { return CursorType.None; }
         }
 
         public override NORDENEX.Base.Tool.eMouseCoordsType DesiredCoordinateType
         {
-            get { return NORDENEX.Base.Tool.eMouseCoordsType.CanvasInt; }
+            get { return NORDENEX.Base.Tool.eMouseCoordsType.RelativeToImage; }
         }
 
         public override Bitmap Icon

@@ -74,7 +74,7 @@ namespace NORDENEX.Tools
                 // Keeps the on-screen cursor the same size as the brush. This is done only when a
                 // handler is attached.
                 if (SetRenderedCursor != null)
-                    SetRenderedCursor(CursorType.BigSquare, m_size);
+                    SetRenderedCursor(CursorType.Square, m_size);
             }
             // Handle cell text not being an integer
             catch (System.InvalidCastException exc)
@@ -85,12 +85,12 @@ namespace NORDENEX.Tools
 
         public override CursorType CursorType
         {
-            get { return CursorType.BigSquare; }
+            get { return CursorType.Square; }
         }
 
         public override Tool.eMouseCoordsType DesiredCoordinateType
         {
-            get { return Tool.eMouseCoordsType.Integer; }
+            get { return Tool.eMouseCoordsType.RelativeToImage; }
         }
 
         private unsafe void Draw(System.Windows.Forms.MouseEventArgs e, uint clr, uint* bits,
