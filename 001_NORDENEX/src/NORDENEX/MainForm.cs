@@ -1307,13 +1307,13 @@ namespace NORDENEX {
             //Check the button that the user clicked
             ToolStripButton Btn = (ToolStripButton)sender;
             Btn.Checked = true;
-            Tool Tool_ = (Tool)Btn.Tag;
+            Tool tool = (Tool)Btn.Tag;
 
             // Interactive rendering tools always disable the Modifiers menu. They may also disable
             // the whole menu bar through AllowsMenus.
-            if (null != Tool_ && Tool_ is InteractiveRenderingTool) {
+            if (null != tool && tool is InteractiveRenderingTool) {
                 tsmiModifiers.Enabled = false;
-                menuStrip1.Enabled = ((InteractiveRenderingTool)Tool_).AllowsMenus;
+                menuStrip1.Enabled = ((InteractiveRenderingTool)tool).AllowsMenus;
             } else {
                 tsmiModifiers.Enabled = true;
                 menuStrip1.Enabled = true;
@@ -1321,13 +1321,13 @@ namespace NORDENEX {
 
             // Render state is only built when an image is selected. A failure unchecks the button,
             // but the rest of the switch still runs.
-            if (docs[m_docIndex].FirstSelectedIndex >= 0 && false == renderingSystem.InitState(Tool_, docs[m_docIndex])) {
+            if (docs[m_docIndex].FirstSelectedIndex >= 0 && false == renderingSystem.InitState(tool, docs[m_docIndex])) {
                 MessageBox.Show(this, "Failed to initialize render state for drawing tool.", NORDENEXApplication.Name, MessageBoxButtons.OK, MessageBoxIcon.Error);
                 Btn.Checked = false;
             }
 
             if (null != m_activeLayout) {
-                m_activeLayout.ActiveTool = Tool_;
+                m_activeLayout.ActiveTool = tool;
             }
             //Done checking the button
 
@@ -1347,22 +1347,22 @@ namespace NORDENEX {
             // leaves no ToolEffect behind.
             renderingSystem.Device.FreeEffect("ToolEffect");
 
-            if (null == Tool_) {
+            if (null == tool) {
                 SetRenderedCursor(CursorType.None, 0f);
             } else {
-                Tool_.ActiveDocument = docs[m_docIndex];
-                m_hintsForm.ShowHintsFor(Tool_.Name);
-                Bitmap BM = Tool_.Icon;
+                tool.ActiveDocument = docs[m_docIndex];
+                m_hintsForm.ShowHintsFor(tool.Name);
+                Bitmap BM = tool.Icon;
                 ToolStripLabel tsi1 = new ToolStripLabel(BM);
                 ts.Items.Add(tsi1);
 
                 ToolStripSeparator tss1 = new ToolStripSeparator();
                 ts.Items.Add(tss1);
-                Tool_.PopulateToolStrip(ts);
+                tool.PopulateToolStrip(ts);
 
-                SetRenderedCursor(Tool_.CursorType, renderingSystem.CursorRad);
-                if (Tool_ is HLSLDrawingToolOld) {
-                    HLSLDrawingToolOld HDT = (HLSLDrawingToolOld)Tool_;
+                SetRenderedCursor(tool.CursorType, renderingSystem.CursorRad);
+                if (tool is HLSLDrawingToolOld) {
+                    HLSLDrawingToolOld HDT = (HLSLDrawingToolOld)tool;
                     string CompileErrs;
 
                     string FullCode = Properties.Resources.ToolsShader;
@@ -1378,11 +1378,11 @@ namespace NORDENEX {
                         return;
                     } else {
                         EffectController ec = renderingSystem.Device.GetEffectController("ToolEffect");
-                        ((HLSLDrawingToolOld)Tool_).EffectController = new NORDENEXEffectController(ec);
+                        ((HLSLDrawingToolOld)tool).EffectController = new NORDENEXEffectController(ec);
                         ec.SetTexture("g_ImgTexture", RenderingSystem.TertiaryTextureName);
                     }
-                } else if (Tool_ is HLSLDrawingTool) {
-                    HLSLDrawingTool HDT = (HLSLDrawingTool)Tool_;
+                } else if (tool is HLSLDrawingTool) {
+                    HLSLDrawingTool HDT = (HLSLDrawingTool)tool;
                     string CompileErrs;
 
                     string FullCode = Properties.Resources.ToolsShader;
@@ -1393,12 +1393,12 @@ namespace NORDENEX {
                         return;
                     } else {
                         EffectController ec = renderingSystem.Device.GetEffectController("ToolEffect");
-                        ((HLSLDrawingTool)Tool_).EffectController = new NORDENEXEffectController(ec);
+                        ((HLSLDrawingTool)tool).EffectController = new NORDENEXEffectController(ec);
                         ec.SetTexture("g_ImgTexture", RenderingSystem.TertiaryTextureName);
                     }
                 }
 
-                Tool_.Activate(this);
+                tool.Activate(this);
             }
 
             // The strip always holds the icon label and a separator. Two or fewer items means the
